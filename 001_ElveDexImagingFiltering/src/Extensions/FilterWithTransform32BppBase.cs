@@ -1,0 +1,71 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using AForge.Imaging;
+using AForge.Imaging.Filters;
+
+namespace ElveDex.Imaging.Filtering.Extensions
+{
+	/// <summary>
+	/// Base class for image filters applied on 32bpp RGB color images (24bppRgb, 32bppArgb, 32bppPArgb) 
+	/// on which transformation should be performed before a well-known filter.
+	/// </summary>
+	/// <typeparam name="TFilter">Type of filter required to be applied.</typeparam>
+	public class FilterWithTransform32BppBase<TFilter> : IFilter, IInPlaceFilter
+		where TFilter : IFilter, IInPlaceFilter, new()
+	{
+		readonly TFilter filter = new TFilter();
+
+		public UnmanagedImage Apply(UnmanagedImage image)
+		{
+			// The filter runs on color data extracted into a separate image rather than on the
+			// source layout.
+			UnmanagedImage grayImage = image.ExtractColorData32Bpp();
+			TFilter filterToApply = filter;
+			// The extracted image is changed in place. Neither the source nor the result has been
+			// touched yet.
+			filterToApply.ApplyInPlace(grayImage);
+			// The result takes the size and format of the source and receives the filtered color
+			// data below.
+			UnmanagedImage resultImage = image.CloneWithoutData();
+
+			resultImage.CopyColorData32Bpp(grayImage);
+			return resultImage;
+		}
+
+		public void ApplyInPlace(UnmanagedImage image)
+		{
+			UnmanagedImage grayImage = image.ExtractColorData32Bpp();
+			TFilter filterToApply = filter;
+			filterToApply.ApplyInPlace(grayImage);
+
+			// Writes the filtered color data back into the caller's image.
+			image.CopyColorData32Bpp(grayImage);
+		}
+
+		#region NotImplemented
+
+		public void Apply(UnmanagedImage sourceImage, UnmanagedImage destinationImage)
+		{
+			throw new NotImplementedException();
+		}
+		public Bitmap Apply(BitmapData imageData)
+		{
+			throw new NotImplementedException();
+		}
+		public Bitmap Apply(Bitmap image)
+		{
+			throw new NotImplementedException();
+		}
+		public void ApplyInPlace(BitmapData imageData)
+		{
+			throw new NotImplementedException();
+		}
+		public void ApplyInPlace(Bitmap image)
+		{
+			throw new NotImplementedException();
+		}
+
+		#endregion NotImplemented
+	}
+}

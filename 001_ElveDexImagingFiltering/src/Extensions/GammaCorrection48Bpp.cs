@@ -1,0 +1,149 @@
+using System;
+using AForge.Imaging;
+using AForge.Imaging.Filters;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace ElveDex.Imaging.Filtering.Extensions
+{
+	/// <summary>
+	/// Class wrapping and extending AForge functionalities regarding 
+	/// image processing (Filtering).
+	/// Class adjusts 48bpp color images in terms of their gamma.
+	/// </summary>
+	/// <remarks>
+	/// As a reference <a href="http://en.wikipedia.org/wiki/Gamma_correction">gamma correction 
+	/// at Wikipedia</a> has been used.
+	/// </remarks>
+	public class GammaCorrection48Bpp : IFilter, IInPlaceFilter
+	{
+		/// <summary>
+		/// Fixed at construction; applied to every channel on each call.
+		/// </summary>
+		readonly double gamma;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="GammaCorrection48Bpp"/> class
+		/// a sets provided gamma factor.
+		/// </summary>
+		/// <param name="gamma">Gamma factor.</param>
+		public GammaCorrection48Bpp(double gamma)
+		{
+			this.gamma = gamma;
+		}
+
+		/// <summary>
+		/// Applies new gamma filter to the given image.
+		/// </summary>
+		/// <param name="image">Source image.</param>
+		/// <returns>Processed image</returns>
+		public unsafe UnmanagedImage Apply(UnmanagedImage image)
+		{
+			// Create target image
+			UnmanagedImage resultImage = image.CloneWithoutData();
+
+			// Get pixel pointers
+			ushort* dataPtr = (ushort*)resultImage.ImageData;
+			int resultImgPixelSize = resultImage.PixelFormat.GetBytesPerPixel();
+			int resultImgWidthMinusPixelSize = (resultImage.Width * resultImgPixelSize);
+			int resultImgWidthMinusPixelSizePlusPadding = resultImage.Stride - resultImgWidthMinusPixelSize;
+
+			ushort* srcDataPtr = (ushort*)image.ImageData;
+			int imgPixelSize = image.PixelFormat.GetBytesPerPixel();
+			int imgWidthMinusPixelSize = (image.Width * imgPixelSize);
+			int imgWidthMinusPixelSizePlusPadding = image.Stride - imgWidthMinusPixelSize;
+
+			// Itterate
+			for (int y = 0; y < image.Height; ++y)
+			{
+				// Three ushorts per pixel: red, green and blue.
+				for (int x = 0; x < image.Width; ++x, ++dataPtr, ++srcDataPtr)
+				{
+					// red
+					*dataPtr = GammaCorrection(*srcDataPtr);
+
+					// green
+					*(++dataPtr) = GammaCorrection(*(++srcDataPtr));
+
+					// blue
+					*(++dataPtr) = GammaCorrection(*(++srcDataPtr));
+				}
+				// Skip the row padding in both images before the next row.
+				srcDataPtr += imgWidthMinusPixelSizePlusPadding;
+				dataPtr += resultImgWidthMinusPixelSizePlusPadding;
+			}
+
+			// Return new shifted image
+			return resultImage;
+		}
+
+		/// <summary>
+		/// Applies new gamma filter to the given image.
+		/// </summary>
+		/// <param name="image">Image to be processed.</param>
+		public unsafe void ApplyInPlace(UnmanagedImage image)
+		{
+			// Get pixel pointer
+			ushort* dataPtr = (ushort*)image.ImageData;
+			int pixelSize = image.PixelFormat.GetBytesPerPixel();
+			int widthMinusPixelSize = (image.Width * pixelSize);
+			int widthMinusPixelSizePlusPadding = image.Stride - widthMinusPixelSize;
+
+			// Itterate
+			for (int y = 0; y < image.Height; ++y)
+			{
+				// Three ushorts per pixel, each corrected in place.
+				for (int x = 0; x < image.Width; ++x, ++dataPtr)
+				{
+					// red
+					*dataPtr = GammaCorrection(*dataPtr);
+
+					// green
+					*(++dataPtr) = GammaCorrection(*dataPtr);
+
+					// blue
+					*(++dataPtr) = GammaCorrection(*dataPtr);
+				}
+				// Skip the row padding before the next row.
+				dataPtr += widthMinusPixelSizePlusPadding;
+			}
+		}
+
+		/// <summary>
+		/// Gamma correction principle: V_out = V_in ^ gamma
+		/// </summary>
+		/// <param name="value">Value to apply filter to.</param>
+		/// <returns>Filtered value.</returns>
+		ushort GammaCorrection(ushort value)
+		{
+			// Normalise to 0..1, raise to gamma, then scale back. The cast truncates, e.g. 32767
+			// with gamma 2 gives 16383.
+			return (ushort)(Math.Pow(value / (double)ushort.MaxValue, gamma) * ushort.MaxValue);
+		}
+
+		#region NoChanges
+
+		public void Apply(UnmanagedImage sourceImage, UnmanagedImage destinationImage)
+		{
+			throw new NotImplementedException();
+		}
+		public Bitmap Apply(Bitmap image)
+		{
+			throw new NotImplementedException();
+		}
+		public Bitmap Apply(BitmapData imageData)
+		{
+			throw new NotImplementedException();
+		}
+		public void ApplyInPlace(Bitmap image)
+		{
+			throw new NotImplementedException();
+		}
+		public void ApplyInPlace(BitmapData imageData)
+		{
+			throw new NotImplementedException();
+		}
+
+		#endregion NoChanges
+	}
+}

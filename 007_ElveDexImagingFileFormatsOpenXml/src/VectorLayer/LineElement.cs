@@ -1,0 +1,45 @@
+using System.Windows;
+using System.Xml.Linq;
+
+namespace ElveDex.Imaging.FileFormats.OpenXml.VectorLayer
+{
+  /// <summary>
+  /// Straight-line measurement between two points.
+  /// </summary>
+  public sealed class LineElement : MeasurementElement
+  {
+    #region Xml constants
+
+    /// <summary>
+    /// The type name links the stored element back to this class through the factory table.
+    /// </summary>
+    public new static readonly XName Type = MvisxNamespaces.VectorLayer + "line";
+
+    #endregion
+
+    public LineElement(XElement element) : base(element)
+    {
+    }
+
+    public LineElement() : this(CreateNewElement())
+    {
+    }
+
+    public Point Point1
+    {
+      get { return GetPointFromAttribute("Point1"); }
+      set { SetPointToAttribute("Point1", value); }
+    }
+
+    public Point Point2
+    {
+      get { return GetPointFromAttribute("Point2"); }
+      set { SetPointToAttribute("Point2", value); }
+    }
+
+    private static XElement CreateNewElement()
+    {
+      return CreateNewElementWithType(ElementName, Type, "vl");
+    }
+  }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using System.Windows;
+
+namespace ElveDex.Imaging.FileFormats.OpenXml.VectorLayer
+{
+    /// <summary>
+    /// Open shape; point order in the element is the drawing order.
+    /// </summary>
+    public sealed class PolylineElement : MultipointMeasurementElement
+    {
+        public static readonly XName Type = MvisxNamespaces.VectorLayer + "polyline";
+
+        public PolylineElement(XElement element)
+            : base(element) { }
+
+        public PolylineElement()
+            : this(CreateNewElement()) { }
+
+        /// <summary>
+        /// Points are appended in sequence order; a null sequence throws, an empty one gives a
+        /// polyline with no points.
+        /// </summary>
+        public PolylineElement(IEnumerable<PointElement> points)
+            : this()
+        {
+            if (points == null) throw new ArgumentNullException("points");
+            foreach (PointElement p in points) AppendPoint(p);
+        }
+
+        public PolylineElement(params PointElement[] points)
+            : this((IEnumerable<PointElement>)points) { }
+
+        /// <summary>
+        /// A null sequence passes through as null so the point-element constructor raises
+        /// ArgumentNullException.
+        /// </summary>
+        public PolylineElement(IEnumerable<Point> points)
+            : this(points?.Select(x => (PointElement)x)) { }
+
+        public PolylineElement(params Point[] points)
+            : this((IEnumerable<Point>)points) { }
+
+        private static XElement CreateNewElement()
+        {
+            return CreateNewElementWithType(ElementName, Type, "vl");
+        }
+    }
+}

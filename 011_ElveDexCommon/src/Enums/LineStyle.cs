@@ -1,0 +1,11 @@
+namespace ElveDex.Common.Enums
+{
+    /// <summary>
+    /// Dot is the zero default; Line is the only alternative.
+    /// </summary>
+    public enum LineStyle
+    {
+        Dot,
+        Line
+    }
+}

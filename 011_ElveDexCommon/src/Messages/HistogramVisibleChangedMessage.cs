@@ -1,0 +1,11 @@
+using Catel.Messaging;
+
+namespace ElveDex.Common.Messages
+{
+  /// <summary>
+  /// Catel message whose bool payload carries the new histogram visibility.
+  /// </summary>
+  public class HistogramVisibleChangedMessage : MessageBase<HistogramVisibleChangedMessage, bool>
+  {
+  }
+}

@@ -1,0 +1,12 @@
+namespace ElveDex.Common.Models
+{
+    /// <summary>
+    /// Other is the zero default, covering targets besides Word and Excel.
+    /// </summary>
+    public enum ExportType
+    {
+        Other,
+        ToWord,
+        ToExcel
+    }
+}

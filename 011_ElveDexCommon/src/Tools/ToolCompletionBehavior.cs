@@ -1,0 +1,11 @@
+namespace ElveDex.Common.Tools
+{
+  /// <summary>
+  /// Chooses what happens when a tool raises Completed: stay active, or return to the default tool.
+  /// </summary>
+  public enum ToolCompletionBehavior
+  {
+    Preserve,
+    ResetToDefault
+  }
+}

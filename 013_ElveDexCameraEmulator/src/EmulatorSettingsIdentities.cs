@@ -1,0 +1,21 @@
+using System;
+
+namespace ElveDex.Camera.Emulator
+{
+    /// <summary>
+    /// These Guids identify settings to anything that looks them up. Changing a value breaks
+    /// matching against the old one. FrameRate and SampleType are used by the device's settings.
+    /// </summary>
+    public static class EmulatorSettingsIdentities {
+        public static readonly Guid FlipMode = new Guid("3D22EBFD-6435-4113-8FA2-74D470DAFB6D");
+        public static readonly Guid Constrast = new Guid("A01D55C5-4F21-4C90-BE01-9426252EC525");
+        public static readonly Guid Exposure = new Guid("26AF62DB-770C-4490-AD5E-31F58E563A7E");
+        public static readonly Guid Gain = new Guid("72B699D4-FB03-4850-8D67-3ECCAACBF5B7");
+        public static readonly Guid GainR = new Guid("A23F7B00-21B0-4C29-8D62-DF4C8A48C23F");
+        public static readonly Guid GainG = new Guid("7B3B8268-3CF0-4203-9617-19C86157A664");
+        public static readonly Guid GainB = new Guid("566C2DE2-97E6-46FF-B030-C521C7716C5A");
+        public static readonly Guid FrameRate = new Guid("0F8FA60B-C0ED-4DA7-911F-FA69F3030F29");
+        public static readonly Guid SampleType = new Guid("52A1BACC-4A33-4F03-BA7F-2CBC813E1411");
+
+    }
+}

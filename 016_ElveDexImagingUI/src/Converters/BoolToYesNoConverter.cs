@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+using Catel.IoC;
+using Catel.Services;
+
+using WPFLocalizeExtension.Engine;
+
+namespace ElveDex.Imaging.UI.Converters
+{
+	/// <summary>
+	/// Converter that converts bool values into Yes or No values depending on a bool value.
+	/// </summary>
+	/// <seealso cref="System.Windows.Data.IValueConverter" />
+	public class BoolToYesNoConverter : System.Windows.Data.IValueConverter
+	{
+		#region Static members
+		/// <summary>
+		/// Stores the localized values for conversion.
+		/// </summary>
+		private static readonly Dictionary<bool, string> LocalizedValues;
+
+		/// <summary>
+		/// Initializes static members of the <see cref="BoolToYesNoConverter"/> class.
+		/// </summary>
+		static BoolToYesNoConverter()
+		{
+			// The strings are read once per process when the type is first used, so a later change
+			// of UI language is not reflected here.
+			ILanguageService LanguageService = ServiceLocator.Default.ResolveType<ILanguageService>();
+			// Both keys are filled, so Convert never misses a lookup for a boxed bool.
+			LocalizedValues = new Dictionary<bool, string>() { { false, LanguageService.GetString("BoolFalseNo") }, { true, LanguageService.GetString("BoolTrueYes") } };
+		}
+		#endregion
+		#region Methods
+		/// <summary>
+		/// Converts a value.
+		/// </summary>
+		/// <param name="value">The value produced by the binding destination.</param>
+		/// <param name="targetType">The type of the binding destination property.</param>
+		/// <param name="parameter">The converter parameter to use.</param>
+		/// <param name="culture">The culture to use in the converter.</param>
+		/// <returns>A converted value. If the method returns null, the valid null value is used.</returns>
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			// A null value passes through as null instead of failing the cast to bool below.
+			if (value == null)
+				return null;
+			return LocalizedValues[(bool)value];
+		}
+
+		/// <summary>
+		/// Converts a value back.
+		/// </summary>
+		/// <param name="value">The value that is produced by the binding target.</param>
+		/// <param name="targetType">The type to convert to.</param>
+		/// <param name="parameter">The converter parameter to use.</param>
+		/// <param name="culture">The culture to use in the converter.</param>
+		/// <returns>
+		/// A converted value. If the method returns null, the valid null value is used.
+		/// </returns>
+		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			// Single throws if the value matches neither string, and also if both localized
+			// strings happen to be equal.
+			return LocalizedValues.Single(x => x.Value.Equals(value)).Key;
+		}
+		#endregion
+	}
+}

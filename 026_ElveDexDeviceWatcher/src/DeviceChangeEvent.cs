@@ -1,0 +1,12 @@
+namespace ElveDex.DeviceWatcher
+{
+    /// <summary>
+    /// Names the two device changes reported through UsbWatcher events and the DevicesChange
+    /// stream.
+    /// </summary>
+    public enum DeviceChangeEvent
+    {
+        DeviceArrival,
+        DeviceRemovalComplete
+    }
+}

@@ -1,0 +1,100 @@
+namespace ElveDex.Behaviors
+{
+    using System;
+    using System.Windows;
+    using System.Windows.Input;
+    using System.ComponentModel;
+    using System.Windows.Interactivity;
+
+    using Xceed.Wpf.AvalonDock;
+    using Xceed.Wpf.AvalonDock.Layout.Serialization;
+
+    using Common.ViewModels;
+    using Common.Services;
+    using Common.Services.Shell;
+
+    using Catel.IoC;
+
+    using Properties;
+
+    public class DockingManagerLayoutPersistenceBehavior : Behavior<DockingManager>
+    {
+        protected override void OnAttached()
+        {
+            if (DesignerProperties.GetIsInDesignMode(AssociatedObject))
+            {
+                return;
+            }
+
+            AssociatedObject.Loaded += OnLoaded;
+            AssociatedObject.Unloaded += OnUnloaded;
+        }
+
+        protected override void OnDetaching()
+        {
+            AssociatedObject.Loaded -= OnLoaded;
+            AssociatedObject.Unloaded -= OnUnloaded;
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var programOptionsService = ServiceLocator.Default.ResolveType<IProgramOptionsService>();
+
+            if (Keyboard.IsKeyDown(Key.LeftShift) || programOptionsService.ResetLayout)
+            {
+                return;
+            }
+
+            string serializedDockSite = Settings.Default.Layout;
+            if (string.IsNullOrWhiteSpace(serializedDockSite))
+            {
+                return;
+            }
+
+            var deserializer = new XmlLayoutSerializer(AssociatedObject);
+            deserializer.LayoutSerializationCallback += (s, args) =>
+            {
+                Uri uri;
+                if (Uri.TryCreate(args.Model.ContentId, UriKind.Absolute, out uri))
+                {
+                    var shellService = ServiceLocator.Default.ResolveType<IShellService>();
+                    var viewModel = shellService.ShowDocument(uri, true);
+                    if (viewModel != null)
+                    {
+                        args.Model.Content = viewModel;
+                    }
+                    else
+                    {
+                        args.Cancel = true;
+                    }
+                }
+                else
+                {
+                    var viewModel = ServiceLocator.Default.TryResolveType<DockableViewModelBase>(args.Model.ContentId);
+                    if (viewModel != null)
+                    {
+                        args.Model.Content = viewModel;
+                    }
+                }
+            };
+
+            using (var reader = new System.IO.StringReader(serializedDockSite))
+            {
+                deserializer.Deserialize(reader);
+            }
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            var serializer = new XmlLayoutSerializer(AssociatedObject);
+            using (var writer = new System.IO.StringWriter())
+            {
+                serializer.Serialize(writer);
+                writer.Flush();
+
+                Settings.Default.Layout = writer.ToString();
+                Settings.Default.Save();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ElveDex.Imaging.Controls
+{
+    public interface IDoubleClickAction
+    {
+        Action ActionByDoubleClick { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElveDex.Imaging.Controls
+{
+    struct ValueColor
+    {
+        public int index;
+        public int value;
+        public int nextValue;
+    };
+}

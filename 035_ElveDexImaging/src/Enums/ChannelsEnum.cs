@@ -1,0 +1,7 @@
+namespace ElveDex.Imaging.Enums
+{
+    public enum ChannelsEnum
+    {
+        RGB, Red, Green, Blue, Grayscale
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElveDex.Imaging
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class IntersectionParameters
+    {
+    }
+}

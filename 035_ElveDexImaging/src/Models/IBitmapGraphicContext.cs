@@ -1,0 +1,9 @@
+using System.Windows.Media.Imaging;
+
+namespace ElveDex.Imaging.Models
+{
+    public interface IBitmapGraphicContext : IGraphicContext
+    {
+        WriteableBitmap Bitmap { get; set; }
+    }
+}

@@ -1,0 +1,334 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Media.Imaging;
+using ElveDex.Common;
+
+namespace ElveDex.Imaging
+{
+    /// <summary>
+    /// Расширения для типа WriteableBitmap.
+    /// </summary>
+    public static class WriteableBitmapExtension
+    {
+        /// <summary>
+        /// Объединение целевого изображения с наложеным.
+        /// </summary>
+        /// <param name="target">Целевое изображение.</param>
+        /// <param name="source">Изображение для наложения.</param>
+        /// <param name="offset">Смещение накладываемого изображения.</param>
+        public static void Merge(this WriteableBitmap target, WriteableBitmap source, Point offset)
+        {
+            if (target == null)
+            {
+                throw new ArgumentNullException("target");
+            }
+
+            if (source == null)
+            {
+                throw new ArgumentNullException("source");
+            }
+
+            // Both rectangles are in target pixel coordinates, with the source placed at the
+            // offset.
+            var d1Rectangle = new Rect(0.0, 0.0, target.PixelWidth, target.PixelHeight);
+            var imageRectangle = new Rect(offset.X, offset.Y, source.PixelWidth, source.PixelHeight);
+            if (!d1Rectangle.IntersectsWith(imageRectangle))
+            {
+                return;
+            }
+
+            // The target rectangle now holds the overlap in target coordinates.
+            d1Rectangle.Intersect(imageRectangle);
+            // A touching edge counts as an intersection but leaves a zero-width or zero-height
+            // overlap, so there is nothing to draw.
+            if (MathHelper.ApproximateEqual(d1Rectangle.Width, 0.0) || MathHelper.ApproximateEqual(d1Rectangle.Height, 0.0))
+            {
+                return;
+            }
+
+            // Shifting by the negative offset turns the overlap into source coordinates. Example:
+            // offset (10,5), source 100x100 and target 50x50 give target overlap (10,5,40,45) and
+            // source overlap (0,0,40,45).
+            imageRectangle.Intersect(d1Rectangle);
+            imageRectangle.Offset(-offset.X, -offset.Y);
+
+            int d1Width = target.PixelWidth;
+            int d1Height = target.PixelHeight;
+            int imageWidth = source.PixelWidth;
+            int imageHeight = source.PixelHeight;
+
+            var intersectframerectMinY = d1Rectangle.Y;
+            var intersectframerectMinX = d1Rectangle.X;
+            var intersectframerectMaxY = intersectframerectMinY + d1Rectangle.Height;
+            var intersectframerectMaxX = intersectframerectMinX + d1Rectangle.Width;
+
+            var imageframerectMinY = imageRectangle.Y;
+            var imageframerectMinX = imageRectangle.X;
+            var imageframerectMaxX = imageframerectMinX + imageRectangle.Width;
+
+            // Zero means nothing was allocated, so the finally block frees only a real allocation.
+            var temporaryPixels = IntPtr.Zero;
+            try
+            {
+                // Both back buffers stay locked until the finally block, so the pointers below
+                // remain valid for the whole loop.
+                source.Lock();
+                target.Lock();
+
+                // A two-byte scratch cell holds a derived 8- or 16-bit sample, such as a grey
+                // value computed from RGB or a constant alpha.
+                temporaryPixels = Marshal.AllocHGlobal(2);
+                IntPtr ptemporaryPixels = temporaryPixels;
+
+                unsafe
+                {
+                    byte* ptemporaryPixels1 = (byte*)ptemporaryPixels.ToPointer();
+
+                    var d1Ptr = (byte*)target.BackBuffer.ToPointer();
+                    var d1Samples = target.Format.GetSamplesInfo();
+                    var d1SamplesSize = d1Samples.Sum(x => x.Size);
+                    // This is the number of pixel bytes in one row. The difference from
+                    // BackBufferStride is the row's tail padding. Example: width 3 at 3 bytes per
+                    // pixel gives 9, and a stride of 12 leaves 3 bytes of padding.
+                    int d1RowPadding = (d1Width * d1SamplesSize);
+                    int d1ImageStride = target.BackBufferStride - d1RowPadding;
+
+                    var imagePtr = (byte*)source.BackBuffer.ToPointer();
+                    var imageSamples = source.Format.GetSamplesInfo();
+                    var imageSamplesSize = imageSamples.Sum(x => x.Size);
+                    int imageRowPadding = (imageWidth * imageSamplesSize);
+                    int imageImageStride = source.BackBufferStride - imageRowPadding;
+
+                    // SingleOrDefault assumes each sample type appears at most once in a format.
+                    var d1Red = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Red);
+                    var d1Green = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Green);
+                    var d1Blue = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Blue);
+                    var d1Gray = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Gray);
+                    var d1Alpha = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Alpha);
+
+                    var imageRed = imageSamples.SingleOrDefault(x => x.SampleType == SampleType.Red);
+                    var imageGreen = imageSamples.SingleOrDefault(x => x.SampleType == SampleType.Green);
+                    var imageBlue = imageSamples.SingleOrDefault(x => x.SampleType == SampleType.Blue);
+                    var imageGray = imageSamples.SingleOrDefault(x => x.SampleType == SampleType.Gray);
+                    var imageAlpha = imageSamples.SingleOrDefault(x => x.SampleType == SampleType.Alpha);
+
+                    // An offset of -1 marks a channel the format lacks. TrySetChannel skips a -1
+                    // target offset.
+                    int d1RedOffset = d1Samples.CalcChannelOffset(SampleType.Red);
+                    int d1GreenOffset = d1Samples.CalcChannelOffset(SampleType.Green);
+                    int d1BlueOffset = d1Samples.CalcChannelOffset(SampleType.Blue);
+                    int d1GrayOffset = d1Samples.CalcChannelOffset(SampleType.Gray);
+                    int d1AlphaOffset = d1Samples.CalcChannelOffset(SampleType.Alpha);
+
+                    int imageRedOffset = imageSamples.CalcChannelOffset(SampleType.Red);
+                    int imageGreenOffset = imageSamples.CalcChannelOffset(SampleType.Green);
+                    int imageBlueOffset = imageSamples.CalcChannelOffset(SampleType.Blue);
+                    int imageGrayOffset = imageSamples.CalcChannelOffset(SampleType.Gray);
+                    int imageAlphaOffset = imageSamples.CalcChannelOffset(SampleType.Alpha);
+
+                    // Row bytes plus padding equal the stride, so this moves to the first
+                    // overlapping row.
+                    imagePtr = imagePtr + ((int)(imageframerectMinY * (imageRowPadding + imageImageStride)));
+                    d1Ptr = d1Ptr + ((int)(intersectframerectMinY * (d1RowPadding + d1ImageStride)));
+
+                    // The grey sample written to the target takes its size and byte order from the
+                    // source grey channel, or from the source red channel when the source has no
+                    // grey.
+                    var d1GraySampleInfo = imageGrayOffset == -1
+                                    ? new SampleInfo(SampleType.Gray, imageRed.Size, imageRed.IsBigEndian, imageRed.IsPremultipliedByAlpha)
+                                    : new SampleInfo(SampleType.Gray, imageGray.Size, imageGray.IsBigEndian, imageGray.IsPremultipliedByAlpha);
+
+                    // For each row: skip the columns left of the overlap, blend, skip the columns
+                    // right of it, then skip the stride padding.
+                    for (var d1y = intersectframerectMinY; d1y < intersectframerectMaxY; d1y++)
+                    {
+                        d1Ptr = d1Ptr + ((int)(intersectframerectMinX * d1SamplesSize));
+                        imagePtr = imagePtr + ((int)(imageframerectMinX * imageSamplesSize));
+                        for (var d1x = intersectframerectMinX; d1x < intersectframerectMaxX; d1x++)
+                        {
+                            // A source without alpha counts as fully opaque. The inverted value is
+                            // 255 minus alpha.
+                            var imageAlphaValue = imageAlphaOffset >= 0 ? imagePtr[imageAlphaOffset] : (byte)0xff;
+                            var imageAlphaInvertedValue = (byte)(imageAlphaValue ^ 0xff);
+
+                            // The target has no grey channel, so grey from the source is copied
+                            // into each of red, green and blue.
+                            if (d1GrayOffset == -1)
+                            {
+                                if (imageGrayOffset == -1)
+                                {
+                                    TrySetChannel(d1Ptr, d1RedOffset, d1Red, imagePtr, imageRedOffset, imageRed, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(d1Ptr, d1GreenOffset, d1Green, imagePtr, imageGreenOffset, imageGreen, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(d1Ptr, d1BlueOffset, d1Blue, imagePtr, imageBlueOffset, imageBlue, imageAlphaValue, imageAlphaInvertedValue);
+                                }
+                                else
+                                {
+                                    TrySetChannel(d1Ptr, d1RedOffset, d1Red, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(d1Ptr, d1GreenOffset, d1Green, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(d1Ptr, d1BlueOffset, d1Blue, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                                }
+                            }
+                            else if (imageGrayOffset == -1)
+                            {
+                                // An RGB source is averaged into the scratch cell before it is
+                                // blended into a grey target.
+                                if (d1GraySampleInfo.Size == 1) // 1 byte channel
+                                {
+                                    *ptemporaryPixels1 = (byte)((imagePtr[imageRedOffset] + imagePtr[imageGreenOffset] + imagePtr[imageBlueOffset]) / 3d);
+                                }
+                                else // 2 byte channel
+                                {
+                                    var temporaryRed = ToUInt16(imagePtr, d1GraySampleInfo.IsBigEndian, imageRedOffset);
+                                    var temporaryGreen = ToUInt16(imagePtr, d1GraySampleInfo.IsBigEndian, imageGreenOffset);
+                                    var temporaryBlue = ToUInt16(imagePtr, d1GraySampleInfo.IsBigEndian, imageBlueOffset);
+                                    ((ushort)((temporaryRed + temporaryGreen + temporaryBlue) / 3d)).ToBytePointer(ptemporaryPixels1, d1GraySampleInfo.IsBigEndian);
+                                }
+
+                                // The grey channel is written at the start of the target pixel.
+                                TrySetChannel(d1Ptr, 0, d1Gray, ptemporaryPixels1, 0, d1GraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
+                            }
+                            else
+                            {
+                                TrySetChannel(d1Ptr, 0, d1Gray, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                            }
+
+                            if (d1AlphaOffset != -1) // target has alpha channel
+                            {
+                                // 0xFFFF in the scratch cell reads as 255 or 65535 for either
+                                // sample size. With the source taken as opaque, the target alpha
+                                // becomes fully opaque.
+                                if (imageAlphaOffset == -1) // source not has alpha channel set alpha to 255
+                                {
+                                    *ptemporaryPixels1 = (byte)255;
+                                    ptemporaryPixels1[1] = (byte)255;
+                                    TrySetChannel(d1Ptr, d1AlphaOffset, d1Alpha, ptemporaryPixels1, 0, d1GraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
+                                }
+                                else
+                                {
+                                    TrySetChannel(d1Ptr, d1AlphaOffset, d1Alpha, imagePtr, imageAlphaOffset, imageAlpha, imageAlphaValue, imageAlphaInvertedValue);
+                                }
+                            }
+
+                            // Advance one pixel in each buffer. Sample sizes are counted in bytes.
+                            d1Ptr += d1SamplesSize;
+                            imagePtr += imageSamplesSize;
+                        }
+
+                        // Skip the target columns to the right of the overlap so the next row
+                        // starts at column zero.
+                        if (intersectframerectMaxX < d1Width)
+                        {
+                            d1Ptr = d1Ptr + ((int)((d1Width - intersectframerectMaxX) * d1SamplesSize));
+                        }
+
+                        if (imageframerectMaxX < imageWidth)
+                        {
+                            imagePtr = imagePtr + ((int)((imageWidth - imageframerectMaxX) * imageSamplesSize));
+                        }
+
+                        d1Ptr = d1Ptr + d1ImageStride;
+                        imagePtr = imagePtr + imageImageStride;
+                    }
+                }
+            }
+            finally
+            {
+                if (temporaryPixels != IntPtr.Zero)
+                {
+                    Marshal.FreeHGlobal(temporaryPixels);
+                }
+
+                // The whole target is marked dirty, not just the overlap. This also runs on the
+                // early-exit path inside the try block.
+                target.AddDirtyRect(new Int32Rect(0, 0, target.PixelWidth, target.PixelHeight));
+                target.Unlock();
+                source.Unlock();
+            }
+        }
+        
+        /// <summary>
+        /// Объединение целевого изображения с наложеным.
+        /// </summary>
+        /// <param name="target">Целевое изображение.</param>
+        /// <param name="source">Изображение для наложения.</param>
+        public static void Merge(this WriteableBitmap target, WriteableBitmap source)
+        {
+            // Overlays the source at the target's top-left corner.
+            Merge(target, source, new Point(0, 0));
+        }
+
+
+        /// <summary>
+        /// Blends one channel as target*(255-a)/255 + source*a/255. Example: target 200, source
+        /// 100, a=128 gives 99.6+50.2, which truncates to 149. A premultiplied source is added as
+        /// it is.
+        /// </summary>
+        private static unsafe void TrySetChannel(byte* targetAddressBase, int targetChannelIndex,
+                                                 SampleInfo targetChannelInfo, byte* sourceAddressBase,
+                                                 int sourceChannelIndex, SampleInfo sourceChannelInfo,
+                                                 byte sourceAlpha, byte sourceAlphaInverted)
+        {
+            // The target lacks this channel, so nothing is written.
+            if (targetChannelIndex == -1)
+            {
+                return;
+            }
+
+            targetAddressBase = targetAddressBase + targetChannelIndex;
+            sourceAddressBase = sourceAddressBase + sourceChannelIndex;
+
+            if (targetChannelInfo.Size == 1)
+            {
+                // A 16-bit source is reduced to 8 bits by taking its high byte.
+                byte sourceColor = sourceChannelInfo.Size == 2
+                                    ? sourceChannelInfo.IsBigEndian ? *sourceAddressBase : sourceAddressBase[1]
+                                    : *sourceAddressBase;
+
+                double sourceColorWithPremultipliedByAlpha = sourceChannelInfo.IsPremultipliedByAlpha
+                                                                ? sourceColor
+                                                                : sourceColor * sourceAlpha / 255.0;
+
+                *targetAddressBase = (byte)((*targetAddressBase) * sourceAlphaInverted / 255.0 + sourceColorWithPremultipliedByAlpha);
+                return;
+            }
+
+            // An 8-bit source is widened to 16 bits by shifting it into the high byte.
+            var temporarySourceColor = sourceChannelInfo.Size == 2
+                                            ? ToUInt16(sourceAddressBase, sourceChannelInfo.IsBigEndian)
+                                            : *sourceAddressBase << 8;
+
+            var temporarySourceColorWithPremultipliedByAlpha = sourceChannelInfo.IsPremultipliedByAlpha
+                                                                    ? temporarySourceColor
+                                                                    : temporarySourceColor * sourceAlpha / 255.0;
+
+            ((ushort)(ToUInt16(targetAddressBase, targetChannelInfo.IsBigEndian) * sourceAlphaInverted / 255.0 + temporarySourceColorWithPremultipliedByAlpha)).ToBytePointer(targetAddressBase, targetChannelInfo.IsBigEndian);
+        }
+
+        /// <summary>
+        /// Reads two bytes at address+index in the given byte order.
+        /// </summary>
+        private static unsafe ushort ToUInt16(byte* address, bool isBigEndian, int index = 0)
+        {
+            return (ushort)(isBigEndian ? (address[index] << 8) + (address + index)[1] : ((address + index)[1] << 8) + address[index]);
+        }
+
+        /// <summary>
+        /// Writes the value into two bytes at address+index in the given byte order.
+        /// </summary>
+        private static unsafe void ToBytePointer(this ushort value, byte* address, bool isBigEndian, int index = 0)
+        {
+            if (isBigEndian)
+            {
+                address[index] = (byte)(value >> 8);
+                (address + index)[1] = (byte)(value & 0xff);
+            }
+            else
+            {
+                address[index] = (byte)(value & 0xff);
+                (address + index)[1] = (byte)(value >> 8);
+            }
+        }
+    }
+}

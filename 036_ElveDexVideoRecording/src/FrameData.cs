@@ -1,0 +1,21 @@
+using System;
+using System.Drawing;
+
+namespace ElveDex.VideoRecording
+{
+    /// <summary>
+    /// A queued frame whose time stamp is already relative to the recording start, ready to be
+    /// passed to the writer.
+    /// </summary>
+    internal class FrameData
+    {
+        internal Bitmap Frame { get; private set; }
+        internal TimeSpan TimeStamp { get; private set; }
+
+        internal FrameData( Bitmap frame, TimeSpan ts )
+        {
+            Frame = frame;
+            TimeStamp = ts;
+        }
+    }
+}
