@@ -62,15 +62,15 @@ namespace ElveDex.Common.Com.Interfaces
         }
 
         /// <summary>
-        /// Lets an ITask be awaited directly through the Microsoft.Bcl.Async awaiter pattern.
+        /// Lets an ITask be awaited directly.
         /// </summary>
-        public static Microsoft.Runtime.CompilerServices.TaskAwaiter GetAwaiter(this ITask comTask)
+        public static System.Runtime.CompilerServices.TaskAwaiter GetAwaiter(this ITask comTask)
         {
             var task = comTask.AsTask();
             return task.GetAwaiter();
         }
 
-        public static Microsoft.Runtime.CompilerServices.TaskAwaiter<object> GetAwaiter(this ITaskWithResult comTask)
+        public static System.Runtime.CompilerServices.TaskAwaiter<object> GetAwaiter(this ITaskWithResult comTask)
         {
             var task = comTask.AsTask();
             return task.GetAwaiter();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using CommandLine;
 using CommandLine.Text;
@@ -27,8 +28,8 @@ namespace ElveDex.CommandLine
         /// Takes several values after one switch, e.g. "-o a.txt b.txt".
         /// </summary>
         [DataMember]
-        [OptionArray('o', "open", HelpText = "Files to open")]
-        public string[] OpenFiles { get; set; }
+        [Option('o', "open", HelpText = "Files to open")]
+        public IEnumerable<string> OpenFiles { get; set; }
 
         [DataMember]
         [Option("resetlayout", HelpText = "Resets the application layout.")]
