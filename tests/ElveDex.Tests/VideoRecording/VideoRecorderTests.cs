@@ -1,0 +1,123 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reactive.Subjects;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using ElveDex.VideoRecording;
+using Xunit;
+
+namespace ElveDex.Tests.VideoRecording
+{
+    public class VideoRecorderTests : IDisposable
+    {
+        private readonly string file = Path.Combine( Path.GetTempPath(), Guid.NewGuid() + ".avi" );
+        private readonly Subject<Frame> frames = new Subject<Frame>();
+
+        public void Dispose() => File.Delete( file );
+
+        [Fact]
+        public void Start_writes_frames_in_order_at_even_size_and_Stop_closes_the_file()
+        {
+            var recorder = new VideoRecorder( frames, file, 33, 21, 25, VideoCodec.Raw, 1000000 );
+            recorder.Start();
+            foreach ( var color in new[] { Color.Red, Color.Lime, Color.Blue } ) {
+                Push( Solid( 33, 21, color ), DateTime.Now );
+            }
+            Drain( recorder );
+            recorder.Stop();
+
+            using ( File.Open( file, FileMode.Open, FileAccess.ReadWrite, FileShare.None ) ) { }
+            var avi = Avi.Read( file );
+            Assert.Equal( new Size( 34, 22 ), avi.Size );
+            Assert.Equal( new[] { Color.Red.ToArgb(), Color.Lime.ToArgb(), Color.Blue.ToArgb() },
+                          avi.Pictures.ConvertAll( p => avi.CenterPixel( p ).ToArgb() ) );
+        }
+
+        [Fact]
+        public void Frames_while_paused_are_dropped_and_the_pause_stays_a_gap()
+        {
+            using ( var recorder = new VideoRecorder( frames, file, 16, 16, 25, VideoCodec.Raw, 1000000 ) ) {
+                recorder.Start();
+                Push( Solid( 16, 16, Color.Red ), DateTime.Now );
+                recorder.Pause();
+                Push( Solid( 16, 16, Color.Lime ), DateTime.Now );
+                Push( Solid( 16, 16, Color.Lime ), DateTime.Now );
+                recorder.Resume();
+                Push( Solid( 16, 16, Color.Blue ), DateTime.Now.AddSeconds( 1 ) );
+                Drain( recorder );
+            }
+
+            var avi = Avi.Read( file );
+            Assert.Equal( 2, avi.Pictures.Count );
+            Assert.Equal( Color.Blue.ToArgb(), avi.CenterPixel( avi.Pictures[ 1 ] ).ToArgb() );
+            Assert.True( avi.TotalFrames >= 26, "a second stamped after the first frame starts 25 frames later" );
+        }
+
+        [Fact]
+        public void Calls_from_the_wrong_state_are_rejected()
+        {
+            var recorder = new VideoRecorder( frames, file, 16, 16, 25, VideoCodec.Raw, 1000000 );
+            Assert.Throws<InvalidOperationException>( () => recorder.Stop() );
+            Assert.Throws<InvalidOperationException>( () => recorder.Pause() );
+            recorder.Start();
+            Assert.Throws<InvalidOperationException>( () => recorder.Start() );
+            Assert.Throws<InvalidOperationException>( () => recorder.Resume() );
+            recorder.Stop();
+            Assert.Equal( VideoRecordingState.Stopped, recorder.State );
+            Assert.Throws<InvalidOperationException>( () => recorder.Stop() );
+        }
+
+        private void Push( Bitmap bitmap, DateTime timeStamp ) => frames.OnNext( new Frame( bitmap, timeStamp ) );
+
+        private static Bitmap Solid( int width, int height, Color color )
+        {
+            var bitmap = new Bitmap( width, height );
+            using ( var g = Graphics.FromImage( bitmap ) ) g.Clear( color );
+            return bitmap;
+        }
+
+        // Stop drops what is still queued, so wait until the writer thread has taken every frame.
+        private static void Drain( VideoRecorder recorder )
+        {
+            var queue = ( ICollection )typeof( VideoRecorder ).GetField( "queueFrameData", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( recorder );
+            Assert.True( SpinWait.SpinUntil( () => queue.Count == 0, 5000 ) );
+        }
+
+        // Reads back the AVI header and idx1 index of a recording.
+        private class Avi
+        {
+            private byte[] bytes;
+            public Size Size;
+            public int TotalFrames;
+            public List<int> Pictures = new List<int>(); // offsets of non-empty frame data
+
+            public static Avi Read( string path )
+            {
+                var avi = new Avi { bytes = File.ReadAllBytes( path ) };
+                var avih = avi.Find( "avih" ) + 8;
+                avi.TotalFrames = avi.Int( avih + 16 );
+                avi.Size = new Size( avi.Int( avih + 32 ), avi.Int( avih + 36 ) );
+                var movi = avi.Find( "movi" );
+                var idx1 = avi.Find( "idx1" );
+                for ( var e = idx1 + 8; e < idx1 + 8 + avi.Int( idx1 + 4 ); e += 16 ) {
+                    if ( avi.Int( e + 12 ) > 0 ) avi.Pictures.Add( movi + avi.Int( e + 8 ) + 8 );
+                }
+                return avi;
+            }
+
+            public Color CenterPixel( int data )
+            {
+                var stride = ( Size.Width * 3 + 3 ) / 4 * 4;
+                var p = data + ( Size.Height - 1 - Size.Height / 2 ) * stride + Size.Width / 2 * 3;
+                return Color.FromArgb( bytes[ p + 2 ], bytes[ p + 1 ], bytes[ p ] );
+            }
+
+            private int Find( string id ) => Encoding.GetEncoding( 28591 ).GetString( bytes ).IndexOf( id, StringComparison.Ordinal );
+            private int Int( int at ) => BitConverter.ToInt32( bytes, at );
+        }
+    }
+}
