@@ -17,7 +17,7 @@ namespace ElveDex.Imaging.Filtering
         private static readonly Dictionary<PixelFormat, SampleInfo[]> DrawingPixelFormatInfo = 
             new Dictionary<PixelFormat, SampleInfo[]>
                 {
-                    { PixelFormat.Format16bppGrayScale, new[] { new SampleInfo(SampleType.Luminance, 2, false, false) } },
+                    { PixelFormat.Format16bppGrayScale, new[] { new SampleInfo(SampleType.Gray, 2, false, false) } },
                     { 
                         PixelFormat.Format24bppRgb, 
                         new[] 
@@ -34,7 +34,7 @@ namespace ElveDex.Imaging.Filtering
                                 new SampleInfo(SampleType.Blue, 1, false, false),
                                 new SampleInfo(SampleType.Green, 1, false, false),
                                 new SampleInfo(SampleType.Red, 1, false, false),
-                                new SampleInfo(SampleType.Unused, 1, false, false)
+                                new SampleInfo(SampleType.None, 1, false, false)
                             }
                     },
                     { 

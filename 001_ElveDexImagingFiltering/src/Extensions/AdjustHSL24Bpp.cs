@@ -80,11 +80,11 @@ namespace ElveDex.Imaging.Filtering.Extensions
                         out inL);
 
                     float r, g, b;
-                    // This path subtracts the hue offset, while ApplyInPlace adds it. The C# %
-                    // keeps the sign, so the result can be negative, and GetRGB wraps it back.
+                    // Adds the hue offset, as ApplyInPlace does. The C# % keeps the sign, so the
+                    // result can be negative, and GetRGB wraps it back.
                     // Grey pixels have NaN hue, but with zero saturation q equals p, so the output
                     // stays grey.
-                    ColorConverter.GetRGB(((inH - this.h) % 1f), (inS * scaleS) + minS, (inL * scaleL) + minL, out r, out g, out b);
+                    ColorConverter.GetRGB(((inH + this.h) % 1f), (inS * scaleS) + minS, (inL * scaleL) + minL, out r, out g, out b);
 
                     // set output RGB
                     *dst = (byte)(r * 255);
@@ -150,7 +150,6 @@ namespace ElveDex.Imaging.Filtering.Extensions
 
                     // convert to RGB
                     float r, g, b;
-                    // This adds the hue offset; Apply subtracts it for the same h.
                     ColorConverter.GetRGB(((inH + this.h) % 1f), (inS * scaleS) + minS, (inL * scaleL) + minL, out r, out g, out b);
 
                     // Steps back over the three bytes just read and writes them in reverse order,

@@ -77,7 +77,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 						float outR, outG, outB;
 
 						// make HSL to RGB
-						ColorConverter.GetRGB((hue - this.h) % 1f, sat * satRange + satMin, lum * lumRange + lumMin,
+						ColorConverter.GetRGB((hue + this.h) % 1f, sat * satRange + satMin, lum * lumRange + lumMin,
 											  out outR, out outG, out outB);
 
 						// set result

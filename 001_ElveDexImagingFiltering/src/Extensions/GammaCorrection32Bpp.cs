@@ -9,7 +9,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 	/// <summary>
 	/// Class wrapping and extending AForge functionalities regarding 
 	/// image processing (Filtering).
-	/// Class adjusts color images (24 or 32 bpp) in terms of their gamma.
+	/// Class adjusts 32bpp color images in terms of their gamma.
 	/// </summary>
 	/// <remarks>
 	/// As a reference <a href="http://en.wikipedia.org/wiki/Gamma_correction">gamma correction 
@@ -56,7 +56,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
 			{
-				// Three steps per pixel, red, green and blue, each one byte.
+				// Four bytes per pixel. Red, green and blue are corrected and alpha is copied
+				// unchanged.
 				for (int x = 0; x < image.Width; ++x, ++dataPtr, ++srcDataPtr)
 				{
 					// red
@@ -67,6 +68,9 @@ namespace ElveDex.Imaging.Filtering.Extensions
 
 					// blue
 					*(++dataPtr) = GammaCorrection(*(++srcDataPtr));
+
+					// alpha
+					*(++dataPtr) = *(++srcDataPtr);
 				}
 				// Skip the row padding in both images before the next row.
 				srcDataPtr += imgWidthMinusPixelSizePlusPadding;
@@ -92,7 +96,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
 			{
-				// Three bytes per pixel, each corrected in place.
+				// Four bytes per pixel. The last one, alpha, is stepped over so it keeps its value.
 				for (int x = 0; x < image.Width; ++x, ++dataPtr)
 				{
 					// red
@@ -103,6 +107,9 @@ namespace ElveDex.Imaging.Filtering.Extensions
 
 					// blue
 					*(++dataPtr) = GammaCorrection(*dataPtr);
+
+					// alpha
+					dataPtr++;
 				}
 				// Skip the row padding before the next row.
 				dataPtr += widthMinusPixelSizePlusPadding;

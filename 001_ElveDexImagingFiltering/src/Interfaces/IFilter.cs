@@ -1,0 +1,9 @@
+using AForge.Imaging;
+
+namespace ElveDex.Imaging.Filtering.Interfaces
+{
+    public interface IFilter
+    {
+        UnmanagedImage Apply(UnmanagedImage image);
+    }
+}
