@@ -480,7 +480,10 @@ namespace ElveDex.Imaging.FileFormats.OpenXml {
 		protected MvisxElement ResolveElement(XElement element) {
 			// An XElement without a wrapper gets one from the override, and that wrapper is cached
 			// for later calls.
-			return Associations.GetValue(element, ResolveElementOverride);
+			// The override's wrapper adds itself to Associations in its constructor, so it is not
+			// added again here (Mono's GetValue would throw on that second add).
+			MvisxElement wrapper;
+			return Associations.TryGetValue(element, out wrapper) ? wrapper : ResolveElementOverride(element);
 		}
 
 		/// <summary>

@@ -137,6 +137,9 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Packaging
             // The overwrite flag switches to FileMode.Create, which replaces the data.
             Package package = Package.Open(stream,
                 (overwrite ? FileMode.Create : FileMode.CreateNew), FileAccess.ReadWrite);
+            // Mono's Package makes the empty relationship part before it first reads the
+            // relationships, and then fails to read it; reading them first avoids that.
+            package.GetRelationships();
 
             switch (packageType)
             {

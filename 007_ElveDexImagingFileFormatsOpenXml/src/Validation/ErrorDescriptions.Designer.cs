@@ -48,11 +48,14 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Package must have exactly one relationship with target of type {0}..
+        ///   Looks up a localized string similar to Package must have exactly one relationship with target of type {1}..
         /// </summary>
         /// <remarks>
         /// Parameters are:
-        /// 0 - relationship type
+        /// 0 - relationship count
+        /// 1 - relationship type
+        /// 2 - minimum count
+        /// 3 - maximum count
         /// </remarks>
         internal static string Package_InvalidPackageRelationshipCount {
             get {
@@ -70,12 +73,14 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Part {0} must have exactly one relationship of target type {1}..
+        ///   Looks up a localized string similar to Part must have exactly one relationship of target type {1}..
         /// </summary>
         /// <remarks>
         /// Parameters are:
-        /// 0 - part URI
+        /// 0 - relationship count
         /// 1 - relationship type
+        /// 2 - minimum count
+        /// 3 - maximum count
         /// </remarks>
         internal static string Package_InvalidPartRelationshipCount {
             get {
@@ -97,12 +102,11 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Target of {0} relationship from part {1} must be present..
+        ///   Looks up a localized string similar to Target of {0} relationship must be present..
         /// </summary>
         /// <remarks>
         /// Parameters are:
-        /// 0 - relationship type
-        /// 1 - part URI
+        /// 0 - relationship id
         /// </remarks>
         internal static string Package_MissingPartRelationshipTarget {
             get {
@@ -124,15 +128,12 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The element &apos;{0}&apos; in namespace &apos;{1}&apos; has invalid value {2} according to its datatype &apos;{3}&apos; - {4}..
+        ///   Looks up a localized string similar to The element in namespace &apos;{0}&apos; is not valid according to its schema - {1}..
         /// </summary>
         /// <remarks>
         /// Parameters are:
-        /// 0 - element name
-        /// 1 - namespace URI
-        /// 2 - length of incorrect element
-        /// 3 - expected data type
-        /// 4 - reason
+        /// 0 - namespace URI
+        /// 1 - reason
         /// </remarks>
         internal static string Schema_SchemaViolation {
             get {
@@ -141,14 +142,11 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Image version &apos;{0}&apos; in part &apos;{1}&apos; references &apos;{2}&apos; image version id that is not found among the supported image versions (highest formatVersion must be set to &apos;{3}&apos; in case the package contains a newer image version)..
+        ///   Looks up a localized string similar to Image version references &apos;{0}&apos; that is not found among the package parts..
         /// </summary>
         /// <remarks>
         /// Parameters are:
-        /// 0 - imade version id
-        /// 1 - part URI
-        /// 2 - image version id
-        /// 3 - latest highest image version id
+        /// 0 - referenced part id
         /// </remarks>
         internal static string Semantic_BrokenImageVersionLink {
             get {
@@ -171,14 +169,11 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Image version id value &apos;{0}&apos; is not valid in part &apos;{1}&apos; (higest image version in compliance with format {2} is &apos;{3}&apos;)..
+        ///   Looks up a localized string similar to Image version id value &apos;{0}&apos; is not valid..
         /// </summary>
         /// <remarks>
         /// Parameters are:
         /// 0 - version string
-        /// 1 - part URI
-        /// 2 - format
-        /// 3 - highest image version in compliance with above format
         /// </remarks>
         internal static string Semantic_InvalidImageVersionId {
             get {
@@ -215,14 +210,8 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Unversioned part &apos;{0}&apos; cannot reference more than one image version (was &apos;{1}&apos; and &apos;{2}&apos;)..
+        ///   Looks up a localized string similar to Unversioned package must reference exactly one image version..
         /// </summary>
-        /// <remarks>
-        /// Parameters are:
-        /// 0 - part URI
-        /// 1 - one image version
-        /// 2 - second image version
-        /// </remarks>
         internal static string Semantic_NoneVersioningInvalidVersionCount {
             get {
                 return ResourceManager.GetString("Semantic_NoneVersioningInvalidVersionCount", resourceCulture);

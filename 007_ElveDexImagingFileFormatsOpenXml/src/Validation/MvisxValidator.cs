@@ -102,7 +102,7 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation
             IEnumerable<ValidationErrorInfo> result =
                 ValidationRuleProvider.GetPartRules(formatVersion).SelectMany(rule => SafeValidate(rule, part, context)).Concat(part.Parts.Values.SelectMany(subPart => ValidatePart(subPart, context, formatVersion)));
 
-            var type = part.GetType();
+            var type = part.GetType().BaseType;
             // Only parts that hold an XML document get element rules; other part types are checked
             // only by part rules.
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(MvisxElementPart<>))

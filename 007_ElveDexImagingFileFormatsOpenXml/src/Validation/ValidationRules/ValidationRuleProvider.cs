@@ -4,6 +4,8 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules {
     using ElveDex.Imaging.FileFormats.OpenXml.Packaging;
     using ElveDex.Imaging.FileFormats.OpenXml.Snapshot;
     using ElveDex.Imaging.FileFormats.OpenXml.VectorLayer;
+    using CalibrationElement = ElveDex.Imaging.FileFormats.OpenXml.Calibration.CalibrationElement;
+    using VectorLayerElement = ElveDex.Imaging.FileFormats.OpenXml.VectorLayer.VectorLayerElement;
     using ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Element;
     using ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Package;
     using ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Part;

@@ -28,14 +28,14 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Package
         public InvalidPackageRelationshipCountRule(
             string relashionshipType,
             string errorId,
-            int minCount = 0,
-            int maxCount = int.MaxValue,
+            int minimumCount = 0,
+            int maximumCount = int.MaxValue,
             Func<MvisxPackage, bool> isApplicable = null)
         {
             this.relashionshipType = relashionshipType;
             this.errorId = errorId;
-            this.minCount = minCount;
-            this.maxCount = maxCount;
+            this.minCount = minimumCount;
+            this.maxCount = maximumCount;
             isApplicable = isApplicable ?? (x => true);
             this.isApplicable = isApplicable;
         }

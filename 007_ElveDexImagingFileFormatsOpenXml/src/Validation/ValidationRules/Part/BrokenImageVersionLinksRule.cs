@@ -17,11 +17,10 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Part
 
         private readonly Func<MvisxPart, bool> isApplicable;
 
-        public BrokenImageVersionLinksRule(string errorId, Func<MvisxPart, bool> isApplicable = null)
+        public BrokenImageVersionLinksRule(string errorId, Func<MvisxPart, bool> predicate = null)
         {
             this.errorId = errorId;
-            isApplicable = isApplicable ?? (x => true);
-            this.isApplicable = isApplicable;
+            this.isApplicable = predicate ?? (x => true);
         }
 
         public IEnumerable<ValidationErrorInfo> Validate(MvisxPart part, ValidationContext context)

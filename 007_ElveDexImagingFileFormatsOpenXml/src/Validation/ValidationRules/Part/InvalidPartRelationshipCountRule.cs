@@ -15,16 +15,16 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Part
     public InvalidPartRelationshipCountRule(
       string relashionshipType,
       string errorId,
-      int minCount = 0,
-      int maxCount = int.MaxValue,
-      Func<MvisxPart, bool> isApplicable = null)
+      int minimumCount = 0,
+      int maximumCount = int.MaxValue,
+      Func<MvisxPart, bool> predicate = null)
     {
       this.relashionshipType = relashionshipType;
       this.errorId = errorId;
-      this.minCount = minCount;
-      this.maxCount = maxCount;
+      this.minCount = minimumCount;
+      this.maxCount = maximumCount;
       // With no filter given, every part with a reachable package is checked.
-      this.isApplicable = isApplicable ?? ((Func<MvisxPart, bool>)(x => true));
+      this.isApplicable = predicate ?? ((Func<MvisxPart, bool>)(x => true));
     }
     public System.Collections.Generic.IEnumerable<ValidationErrorInfo> Validate(MvisxPart part, ValidationContext context)
     {
