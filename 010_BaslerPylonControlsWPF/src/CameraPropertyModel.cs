@@ -27,22 +27,22 @@ namespace Basler.Pylon.Controls.WPF
             if (deviceInterfaceType == DeviceType.GigE)
             {
                 iconName = "GigE_Plug.png";
-                this.InterfaceName = Resources.InterfaceEthernet;
+                this.InterfaceName = Basler.Pylon.Controls.Common.Properties.Resources.InterfaceEthernet;
             }
             else if (deviceInterfaceType == DeviceType.Usb)
             {
                 iconName = "USB3_Plug.png";
-                this.InterfaceName = Resources.InterfaceUSB3;
+                this.InterfaceName = Basler.Pylon.Controls.Common.Properties.Resources.InterfaceUSB3;
             }
             else if (deviceInterfaceType == DeviceType.CameraLink)
             {
                 iconName = "CL_Plug.png";
-                this.InterfaceName = Resources.InterfaceCamLink;
+                this.InterfaceName = Basler.Pylon.Controls.Common.Properties.Resources.InterfaceCamLink;
             }
             else
             {
                 iconName = "icon_unspecified_interface.png";
-                this.InterfaceName = Resources.InterfaceUnspecified;
+                this.InterfaceName = Basler.Pylon.Controls.Common.Properties.Resources.InterfaceUnspecified;
             }
 
             if (!String.IsNullOrEmpty(iconName))

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using Basler.Pylon.Controls.Common;
 using Basler.Pylon.Controls.Common.Parameters;
-using RoutedPropertyChangedEventArgs = Basler.Pylon.Controls.WPF.Common.RoutedPropertyChangedEventArgs;
 using BaseColorProperties = Basler.Pylon.Controls.WPF.Common.BaseColorProperties;
 
 namespace Basler.Pylon.Controls.WPF

@@ -115,7 +115,7 @@ namespace Basler.Pylon.Controls.WPF
             }
 
             var emptyParameter = new Basler.Pylon.Controls.Common.Parameters.EmptyParameter(
-                ParameterPropertyEnums.ParameterType.typeFloat, name, representation
+                ParameterPropertyEnums.ParameterType.Float, name, representation
                 );
             return new EmptyParameterModel(emptyParameter);
         }

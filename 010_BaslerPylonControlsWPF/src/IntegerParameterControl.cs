@@ -103,7 +103,7 @@ namespace Basler.Pylon.Controls.WPF
             }
 
             var emptyParameter = new Basler.Pylon.Controls.Common.Parameters.EmptyParameter(
-                ParameterPropertyEnums.ParameterType.typeInteger, name, representation
+                ParameterPropertyEnums.ParameterType.Integer, name, representation
                 );
             return new EmptyParameterModel(emptyParameter);
         }

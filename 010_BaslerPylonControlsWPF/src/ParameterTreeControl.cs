@@ -9,7 +9,6 @@ using System.Windows.Input;
 using Basler.Pylon.Controls.Common.Cameras;
 using Basler.Pylon.Controls.Common;
 using Basler.Pylon.Controls.WPF.Common;
-using Basler.Pylon.Controls.WPF.Extensions;
 using Basler.Pylon.Controls.WPF.Primitives;
 
 namespace Basler.Pylon.Controls.WPF

@@ -16,7 +16,7 @@ namespace Basler.Pylon.Controls.WPF
    /// The user control to handle camera parameters search.
    /// </summary>
    [DesignTimeVisible(false)]
-   public class ParameterTreeSearchPanel : Control
+   internal class ParameterTreeSearchPanel : Control
    {
       #region Fields
       public static readonly DependencyProperty TitleProperty;

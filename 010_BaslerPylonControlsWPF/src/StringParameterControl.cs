@@ -1,43 +1,89 @@
-using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Basler.Pylon.Controls.Common;
-using Basler.Pylon.Controls.Common.Parameters;
+using Basler.Pylon.Controls.Common.Properties;
+using Basler.Pylon.Controls.WPF.Common;
 
 namespace Basler.Pylon.Controls.WPF
 {
     /// <summary>
-    /// A parameter control for a parameter of type IStringParameter.
+    /// A control that can display and modify string type parameter values.
     /// </summary>
-    [System.Windows.StyleTypedProperty(Property="TextBoxStyle", StyleTargetType = typeof(System.Windows.Controls.TextBox))]
-    [System.Windows.StyleTypedProperty(Property="ButtonStyle", StyleTargetType = typeof(System.Windows.Controls.Button))]
+    [StyleTypedProperty(Property = "TextBoxStyle", StyleTargetType = typeof(TextBox))]
+    [StyleTypedProperty(Property = "ButtonStyle", StyleTargetType = typeof(Button))]
     public class StringParameterControl : BaseParameterControl, IConcreteParameterControl
     {
+
+        #region Commands
         /// <summary>
-        /// Initializes static members of the <see cref="StringParameterControl"/> class.
+        /// Command that sets the focus on the parameter control.
         /// </summary>
-        static StringParameterControl()
-        {
-            DefaultStyleKeyProperty.OverrideMetadata(
-                typeof (StringParameterControl),
-                new FrameworkPropertyMetadata(typeof (StringParameterControl)));
+        /// <example>
+        /// Sending the "SetFocus" command to a focus scope that contains a string parameter control.
+        /// <code>
+        /// &lt;ui:StringParameterControl 
+        ///         Parameter="Root/ActionControl/DeviceKey"     />
+        /// &lt;Button Command="{x:Static ui:StringParameterControl.SetFocusCommand}"
+        ///                   Content="Set Focus"          />
+        /// </code>
+        /// </example>
+        public static readonly ICommand SetFocusCommand;
+        #endregion Commands
 
-            CommandManager.RegisterClassCommandBinding(typeof(StringParameterControl), new CommandBinding(ExecuteCommand, OnExecuteCommandExecuted));
-
-            // add the Space and Enter key to the given object type
-            CommandManager.RegisterClassInputBinding(typeof(StringParameterControl), new InputBinding(ExecuteCommand, new KeyGesture(Key.Enter)));
-            CommandManager.RegisterClassInputBinding(typeof(StringParameterControl), new InputBinding(ExecuteCommand, new KeyGesture(Key.Space)));
-        }
-
+        #region Dependency properties
+        /// <summary>
+        /// Identifies the <see cref="StringParameterControl.TextBoxStyle"/> dependency property.
+        /// </summary>
+        public static readonly DependencyProperty TextBoxStyleProperty;
 
         /// <summary>
-        /// Gets or sets the Style of the TextBox.
+        /// Identifies the CommandParameter Style dependency property.
+        /// </summary>
+        public static readonly DependencyProperty ButtonStyleProperty =
+            DependencyProperty.Register("ButtonStyle", typeof(Style), typeof(StringParameterControl), new PropertyMetadata(null));
+        #endregion Dependency properties
+
+        #region Constructors
+        /// <summary>
+        /// Initializes the <see cref="StringParameterControl"/> class.
+        /// </summary>
+        static StringParameterControl( )
+        {
+            // The command is routed, so a button elsewhere in the focus scope can reach this
+            // control through the class binding registered below.
+            SetFocusCommand = new RoutedCommand("SetFocus", typeof(StringParameterControl));
+
+            TextBoxStyleProperty = DependencyProperty.Register("TextBoxStyle", typeof(Style), typeof(StringParameterControl), new PropertyMetadata(null));
+            // Points the default style lookup at this type, so the control picks up its own theme
+            // template instead of the base control's.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(StringParameterControl), new FrameworkPropertyMetadata(typeof (StringParameterControl)));
+
+            // A class binding applies to every instance, so no per-instance binding is needed for
+            // the focus command.
+            CommandManager.RegisterClassCommandBinding(typeof(StringParameterControl), new CommandBinding(SetFocusCommand, OnSetFocusExecuted));
+
+            // Enter and Space both move focus into the text box, letting a keyboard user start
+            // editing once the control itself has focus.
+            CommandManager.RegisterClassInputBinding(typeof(StringParameterControl), new InputBinding(SetFocusCommand, new KeyGesture(Key.Enter)));
+            CommandManager.RegisterClassInputBinding(typeof(StringParameterControl), new InputBinding(SetFocusCommand, new KeyGesture(Key.Space)));
+        }
+        #endregion Constructors
+
+        #region Properties
+        /// <summary>
+        /// Sets or gets the <see cref="Style"/> that is applied to TextBoxes in the StringParameterControl.
         /// </summary>
         public Style TextBoxStyle
         {
-            get { return (Style)GetValue(TextBoxStyleProperty); }
-            set { SetValue(TextBoxStyleProperty, value); }
+            get
+            {
+                return (Style) GetValue(TextBoxStyleProperty);
+            }
+            set
+            {
+                SetValue(TextBoxStyleProperty, value);
+            }
         }
 
         /// <summary>
@@ -48,108 +94,82 @@ namespace Basler.Pylon.Controls.WPF
             get { return (Style)GetValue(ButtonStyleProperty); }
             set { SetValue(ButtonStyleProperty, value); }
         }
+        #endregion Properties
 
-
+        #region Methods
         /// <summary>
-        /// Called when the Execute command for a command parameter is executing.
-        /// This method is called, when the Enter key or Space is pressed down or the Execute Button is clicked.
+        /// Creates a <see cref="BaseParameterModel"/> that represents a string parameter.
         /// </summary>
-        protected virtual void OnExecuteCommandExecuted(ExecutedRoutedEventArgs e)
-        {
-            if ((Model == null)||(!Model.IsEditable))
-            {
-                return;
-            }
-
-            StringParameterModel model = Model as StringParameterModel;
-            if (model == null)
-            {
-                return;
-            }
-
-            model.Execute();
-        }
-
-        /// <summary>
-        /// Static handler for the ExecuteCommand command.
-        /// </summary>
-        /// <param name="sender">The event sender.</param>
-        /// <param name="e">The executed command arguments.</param>
-        private static void OnExecuteCommandExecuted(object sender, ExecutedRoutedEventArgs e)
-        {
-            ((StringParameterControl)sender).OnExecuteCommandExecuted(e);
-        }
-
-        /// <summary>
-        /// Creates the model.
-        /// </summary>
-        /// <param name="parameter">The parameter object.</param>
-        /// <returns>The string parameter control model.</returns>
+        /// <param name="parameter">An <see cref="IParameter"/> for which to create a model.</param>
+        /// <returns>A string parameter model.</returns>
         protected override BaseParameterModel CreateModel(IParameter parameter)
         {
+            // A parameter of any other type, or null, yields the empty placeholder model instead
+            // of an exception.
             IStringParameter stringParameter = parameter as IStringParameter;
 
-            if (stringParameter != null)
-            {
-                return new StringParameterModel(stringParameter);
-            }
-
-            return CreateEmptyModel();
+            return ( stringParameter != null ? new StringParameterModel(stringParameter) : CreateEmptyModel() );
         }
 
         /// <summary>
-        /// Creates an empty model.
+        /// Creates an empty model that represents a string parameter with no name.
         /// </summary>
-        /// <returns>An EmptyParameterModel</returns>
-        protected override BaseParameterModel CreateEmptyModel()
+        /// <returns>A string parameter model with no name.</returns>
+        protected override BaseParameterModel CreateEmptyModel( )
         {
             string name = ParameterNameFromPath;
+            // The generic resource name is used only when neither the path nor a display name
+            // supplies a label.
             if (string.IsNullOrEmpty(name) && string.IsNullOrEmpty(ParameterDisplayName))
             {
                 name = Basler.Pylon.Controls.Common.Properties.Resources.StringParameterName;
             }
-
-            return new EmptyParameterModel(new EmptyParameter(ParameterPropertyEnums.ParameterType.String,name));
+            return new EmptyParameterModel(new Basler.Pylon.Controls.Common.Parameters.EmptyParameter(ParameterPropertyEnums.ParameterType.String, name));
         }
 
-#if !NETWORK
         /// <summary>
-        /// Looks for a parameter on the camera object.
+        /// Finds a string parameter by its node map path.
         /// </summary>
-        /// <param name="parameterPath">The path to the parameter.</param>
-        /// <returns>An IParameter object. Null if the path is invalid or the parameter
-        /// could not be found.</returns>
+        /// <param name="parameterPath">The path to the string parameter.</param>
+        /// <returns>The found <see cref="IStringParameter"/> or null.</returns>
         protected override IParameter FindParameter(string parameterPath)
         {
-            return Camera.Parameters[parameterPath];
-        }
-#else
-        /// <summary>
-        /// Looks for a parameter on the camera object.
-        /// </summary>
-        /// <param name="parameterPath">The path to the parameter.</param>
-        /// <returns>An IParameter object. Null if the path is invalid or the parameter
-        /// could not be found.</returns>
-        protected override IParameter FindParameter(string parameterPath)
-        {
+            // The cast picks the string-typed indexer, so the lookup returns a string parameter or
+            // whatever the indexer yields when it finds none.
             return Camera.Parameters[(StringName)parameterPath];
         }
-#endif
-
-        #region dependency properties
 
         /// <summary>
-        /// Identifies the TextBox style dependency property.
+        /// Copies the current <see cref="StringParameterModel"/> value to the clipboard.
         /// </summary>
-        public static readonly DependencyProperty TextBoxStyleProperty =
-            DependencyProperty.Register("TextBoxStyle", typeof(Style), typeof(StringParameterControl), new PropertyMetadata(null));
+        protected override void CopyToClipboard()
+        {
+            // Only a string model has a value to copy; the empty placeholder model copies nothing.
+            StringParameterModel stringParamModel = Model as StringParameterModel;
+            if (stringParamModel != null)
+            {
+                Clipboard.SetText(stringParamModel.Value);
+            }
+        }
 
         /// <summary>
-        /// Identifies the CommandParameter Style dependency property.
+        /// Runs when the Execution member of <see cref="ICommand"/> is called.
         /// </summary>
-        public static readonly DependencyProperty ButtonStyleProperty =
-            DependencyProperty.Register("ButtonStyle", typeof(Style), typeof(StringParameterControl), new PropertyMetadata(null));
-
-        #endregion
+        /// <param name="sender">The <see cref="StringParameterControl"/> to execute the <see cref="ICommand"/> on.</param>
+        /// <param name="e">Marked as handled when the text box was found.</param>
+        private static void OnSetFocusExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            // The name must match the text box name in the control template; if it is renamed, the
+            // command finds nothing and leaves the event unhandled.
+            TextBox textBox = DependencyObjectHelper.FindChild<TextBox>((DependencyObject) sender, "ParameterValueTextBox");
+            if (textBox != null)
+            {
+                // The event is marked handled only when a text box exists, so otherwise the routed
+                // command keeps bubbling to other handlers.
+                e.Handled = true;
+                textBox.Focus();
+            }
+        }
+        #endregion Methods
     }
 }

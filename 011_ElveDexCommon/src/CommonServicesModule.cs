@@ -18,10 +18,9 @@ namespace ElveDex.Common
         public void Register(IServiceLocator serviceLocator)
         {
             serviceLocator.RegisterType<IFileSystemService, LocalFileSystemService>();
-            // The shell service is registered under two interfaces; resolving each creates its
-            // instance as set by RegisterType's default lifetime.
+            // The shell service is registered under two interfaces; both resolve to one instance.
             serviceLocator.RegisterType<IShellService, Services.Shell.ShellService>();
-            serviceLocator.RegisterType<IShellServiceBase, Services.Shell.ShellService>();
+            serviceLocator.RegisterType<IShellServiceBase>(x => (IShellServiceBase)x.ResolveType<IShellService>());
             serviceLocator.RegisterType<IUndoService, UndoService>();
             serviceLocator.RegisterType<IUriResolver, UriResolver>();
             serviceLocator.RegisterType<IClipboardMonitor, ClipboardMonitor>();

@@ -1,4 +1,4 @@
-namespace Basler.Pylon.Controls.WPF.Common
+namespace ElveDex.Common
 {
     using System.Windows;
     using System.Windows.Data;

@@ -23,6 +23,21 @@ namespace Basler.Pylon.Controls.Common.Cameras
 		/// <summary>
 		/// The camera is opened
 		/// </summary>
-		Opened
+		Opened,
+
+		/// <summary>Same as <see cref="Opened"/>.</summary>
+		Open = Opened,
+		/// <summary>Same as <see cref="Available"/>.</summary>
+		Idle = Available,
+		/// <summary>Same as <see cref="Available"/>.</summary>
+		Found = Available,
+		/// <summary>Same as <see cref="Available"/>: the camera is found but not opened.</summary>
+		Closed = Available,
+		/// <summary>Same as <see cref="Blocked"/>.</summary>
+		Busy = Blocked,
+		/// <summary>Same as <see cref="Blocked"/>.</summary>
+		Paused = Blocked,
+		/// <summary>Same as <see cref="Unknown"/>.</summary>
+		Unavailable = Unknown
 	}
 }

@@ -37,7 +37,7 @@ namespace Basler.Pylon.Controls.Common.Helpers
         /// Returns 0 when no description matches, which cannot be told apart from a member whose
         /// value is 0; the cast to int throws for enums whose underlying type is not int.
         /// </summary>
-        public static int GetEnumFromDescription(string description, Type enumType)
+        public static int GetEnumFromDescription(this string description, Type enumType)
         {
             foreach (var field in enumType.GetFields())
             {

@@ -85,5 +85,29 @@ namespace Basler.Pylon.Controls.Common.Internal
     public sealed class PureAttribute : Attribute
     { }
 
+    /// <summary>
+    /// Indicates that the value of the marked element could never be null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Delegate | AttributeTargets.Field)]
+    public sealed class NotNullAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked attribute makes the symbol it marks count as used.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class MeansImplicitUseAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked parameter is a path to a file or folder.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Method)]
+    public class PathReferenceAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked method raises PropertyChanged for the property named by its argument.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute { }
+
     // ReSharper restore InheritdocConsiderUsage
 }

@@ -125,10 +125,10 @@ namespace Basler.Pylon.Controls.Common.Internal
 
             if (currentValue < OffsetToValue(-0.5, value, step, minimum, maximum))
             {
-                // This returns minimum, which is a value, not an offset; the same happens with
-                // maximum in the positive branch.
+                // A value at or beyond a bound maps to the end of the scale, -1 here and 1 in the
+                // positive branch.
                 if (currentValue <= minimum)
-                    return minimum;
+                    return -1;
 
                 var p = GetNegativeExponentParameters(k, value, minimum);
                 // This inverts A * e^(B * offset) + D for offsets below -0.5.
@@ -138,7 +138,7 @@ namespace Basler.Pylon.Controls.Common.Internal
             if (currentValue > OffsetToValue(0.5, value, step, minimum, maximum))
             {
                 if (currentValue >= maximum)
-                    return maximum;
+                    return 1;
 
                 var p = GetPositiveExponentParameters(k, value, maximum);
                 return Math.Log((currentValue - p.D) / p.A) / p.B;

@@ -31,6 +31,10 @@ namespace Basler.Pylon.Controls.Common.ParameterPropertyEnums
 		/// Undefined: The parameter is in an undefined state.
 		/// </summary>
 		Undefined = 5,
+		/// <summary>
+		/// Invisible: The parameter is hidden.
+		/// </summary>
+		Invisible = 6,
 	}
 
 	/// <summary>

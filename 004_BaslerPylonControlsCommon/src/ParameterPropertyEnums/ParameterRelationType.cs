@@ -22,6 +22,10 @@ namespace Basler.Pylon.Controls.Common.ParameterPropertyEnums
 		/// <summary>
 		/// The parameter has a related parameter.
 		/// </summary>
-		Selector
+		Selector,
+		/// <summary>Same as <see cref="Category"/>.</summary>
+		ParentChild = Category,
+		/// <summary>Same as <see cref="Selector"/>.</summary>
+		ConnectedTo = Selector
 	}
 }

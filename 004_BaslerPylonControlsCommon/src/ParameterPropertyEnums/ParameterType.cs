@@ -30,6 +30,9 @@ namespace Basler.Pylon.Controls.Common.ParameterPropertyEnums
 		/// </summary>
 		StringNode,
 
+		/// <summary>Same as <see cref="StringNode"/>.</summary>
+		String = StringNode,
+
 		/// <summary>
 		/// Parameter contains a list of values.
 		/// </summary>

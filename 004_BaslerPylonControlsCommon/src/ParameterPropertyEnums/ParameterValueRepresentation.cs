@@ -33,7 +33,13 @@ namespace Basler.Pylon.Controls.Common.ParameterPropertyEnums
 		/// <summary>
 		/// HexNumber: The value representation is a HexNumber.
 		/// </summary>
-		HexNumber
+		HexNumber,
+
+		/// <summary>Same as <see cref="Undefined"/>.</summary>
+		Default = Undefined,
+
+		/// <summary>Same as <see cref="Undefined"/>.</summary>
+		Unknown = Undefined
 	}
 
 	/// <summary>

@@ -598,5 +598,34 @@ namespace Basler.Pylon.Controls.WPF.Behaviors
 
             return false;
         }
+
+        /// <summary>
+        /// Finds the generated container of an item in the tree, searching the child containers
+        /// depth first; null when no generated container holds the item.
+        /// </summary>
+        private static DependencyObject FindTreeItem<T>(ItemsControl parent, object item) where T : ItemsControl
+        {
+            if (parent == null || item == null)
+            {
+                return null;
+            }
+
+            var container = parent.ItemContainerGenerator.ContainerFromItem(item) as T;
+            if (container != null)
+            {
+                return container;
+            }
+
+            foreach (var child in parent.Items)
+            {
+                var found = FindTreeItem<T>(parent.ItemContainerGenerator.ContainerFromItem(child) as ItemsControl, item);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace Basler.Pylon.Controls.WPF.Common
         /// <typeparam name="T">A parent type. Should be derived from DependencyObject.</typeparam>
         /// <param name="element">An element to find the closest parent for.</param>
         /// <returns>The closest parent.</returns>
-        public static T FindParent<T>(DependencyObject element) where T : DependencyObject
+        public static T FindParent<T>(this DependencyObject element) where T : DependencyObject
         {
             // The search starts at the parent, so the element itself is never returned even when
             // it is a T. VisualTreeHelper.GetParent throws for an element that is neither a Visual
@@ -40,7 +40,7 @@ namespace Basler.Pylon.Controls.WPF.Common
         /// <param name="parent">A parent element.</param>
         /// <param name="childName">A name of a child element.</param>
         /// <returns>The first child item that matches the specified type.</returns>
-        internal static T FindChild<T>(DependencyObject parent, string childName)
+        internal static T FindChild<T>(this DependencyObject parent, string childName)
            where T : DependencyObject
         {
             // Confirm parent and childName are valid. 
@@ -117,7 +117,7 @@ namespace Basler.Pylon.Controls.WPF.Common
         /// <typeparam name="I">An interface which the child should implement.</typeparam>	
         /// <param name="parent">A parent element.</param>	
         /// <returns>The first child item that matches the specified type.</returns>	
-        internal static T FindChild<T, I>(DependencyObject parent)
+        internal static T FindChild<T, I>(this DependencyObject parent)
            where T : DependencyObject
             where I : class
         {
@@ -170,7 +170,7 @@ namespace Basler.Pylon.Controls.WPF.Common
         /// <param name="startObject">A parent element.</param>	
         /// <param name="type">A expected up level item type.</param>	
         /// <returns>The dependency object item.</returns>		
-        internal static DependencyObject GetDependencyObjectFromVisualTree(DependencyObject startObject, System.Type type)
+        internal static DependencyObject GetDependencyObjectFromVisualTree(this DependencyObject startObject, System.Type type)
         {
             // Unlike FindParent, the start object itself is tested first, so it is returned when
             // it already has the requested type. A null start returns null.

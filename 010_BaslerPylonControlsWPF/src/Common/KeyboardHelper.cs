@@ -6,7 +6,7 @@ namespace Basler.Pylon.Controls.WPF.Common
 
     internal static class KeyboardHelper
     {
-        public static bool IsShortcutMatches(IList<KeyGesture> awaitedKeyGestures, Key key)
+        public static bool IsShortcutMatches(this IList<KeyGesture> awaitedKeyGestures, Key key)
         {
             if (awaitedKeyGestures != null && awaitedKeyGestures.Count > 0)
             {

@@ -2,6 +2,7 @@ namespace Basler.Pylon.Controls.WPF.Converters
 {
     using System;
     using System.Globalization;
+    using Common = Basler.Pylon.Controls.Common;
     using System.Windows.Data;
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace Basler.Pylon.Controls.WPF.Converters
 {
-    using Common.Cameras;
+    using Basler.Pylon.Controls.Common.Cameras;
     using System;
     using System.Globalization;
     using System.Windows;

@@ -44,6 +44,39 @@ namespace Basler.Pylon.Controls.WPF.Primitives
             base.OnSelectedItemChanged(e);
         }
 
+        /// <summary>
+        /// Scrolls the tree so that the given item's header is at the top of the view; a null item
+        /// is ignored.
+        /// </summary>
+        public void ScrollToTopOfView(TreeViewItem item)
+        {
+            ScrollItemIntoView(item, true);
+        }
+
+        /// <summary>
+        /// Scrolls the tree so that the given item's header is at the bottom of the view; a null
+        /// item is ignored.
+        /// </summary>
+        public void ScrollToBottomOfView(TreeViewItem item)
+        {
+            ScrollItemIntoView(item, false);
+        }
+
+        private void ScrollItemIntoView(TreeViewItem item, bool toTop)
+        {
+            var scrollViewer = Common.DependencyObjectHelper.FindChild<ScrollViewer>(this, null);
+            if (item == null || scrollViewer == null || !item.IsDescendantOf(scrollViewer))
+            {
+                return;
+            }
+
+            var header = item.Template == null ? null : item.Template.FindName("PART_Header", item) as FrameworkElement;
+            var headerHeight = header != null ? header.ActualHeight : item.ActualHeight;
+            var top = item.TransformToAncestor(scrollViewer).Transform(new Point(0, 0)).Y;
+            var offset = toTop ? top : top + headerHeight - scrollViewer.ViewportHeight;
+            scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + offset);
+        }
+
         protected override bool IsItemItsOwnContainerOverride(object item)
         {
             return (item is EnhancedTreeViewItem);

@@ -13,6 +13,11 @@ namespace Basler.Pylon.Controls.WPF.Primitives
         /// <summary>
         /// Pin button is on the right of both handles (horizontal orientation).
         /// </summary>
-        Right
+        Right,
+
+        /// <summary>
+        /// Same as <see cref="Bottom"/>.
+        /// </summary>
+        Left = Bottom
     }
 }

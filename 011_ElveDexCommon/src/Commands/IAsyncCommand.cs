@@ -16,7 +16,7 @@ namespace ElveDex.Common.Commands
         /// </summary>
         /// <param name="parameter">The parameter.</param>
         /// <returns></returns>
-        Task ExecuteAsync(object parameter);
+        Task ExecuteAsync(object parameter = null);
 
         /// <summary>
         /// Gets the execution.

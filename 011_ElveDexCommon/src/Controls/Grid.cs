@@ -230,7 +230,7 @@ namespace ElveDex.Common.Controls
         {
             // Runs before any value is set from XAML, so this reads the default Dot style and
             // selects Solid; a later change arrives through OnGridLineStyleChanged.
-            GridPen.DashStyle = GridLineStyle == LineStyle.Dash ? CustomDashStyle : DashStyles.Solid;
+            GridPen.DashStyle = GridLineStyle == LineStyle.Dashes ? CustomDashStyle : DashStyles.Solid;
             GridPen.StartLineCap = PenLineCap.Flat;
             GridPen.EndLineCap = PenLineCap.Flat;
             GridPen.DashCap = PenLineCap.Flat;
@@ -611,7 +611,7 @@ namespace ElveDex.Common.Controls
             {
                 // Changes the shared pen and then invalidates only this grid; other grids using
                 // the same pen show the new style when they next render.
-                GridPen.DashStyle = (LineStyle) e.NewValue == LineStyle.Dash ? CustomDashStyle : DashStyles.Solid;
+                GridPen.DashStyle = (LineStyle) e.NewValue == LineStyle.Dashes ? CustomDashStyle : DashStyles.Solid;
                 InvalidateVisual();
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 
 namespace ElveDex.Common.Converters
 {

@@ -1,11 +1,12 @@
 namespace ElveDex.Common.Enums
 {
     /// <summary>
-    /// Dot is the zero default; Line is the only alternative.
+    /// Dot is the zero default; Line and Dashes are the alternatives.
     /// </summary>
     public enum LineStyle
     {
         Dot,
-        Line
+        Line,
+        Dashes
     }
 }

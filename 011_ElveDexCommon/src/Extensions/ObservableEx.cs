@@ -12,7 +12,7 @@ namespace ElveDex.Common.Extensions
         /// Emits the source itself on each change. The source is held weakly, so the subscription
         /// alone does not keep it alive. A null source completes at once.
         /// </summary>
-        public static IObservable<T> FromNotifyPropertyChanged<T>(T source)
+        public static IObservable<T> FromNotifyPropertyChanged<T>(this T source)
             where T : class, INotifyPropertyChanged
         {
             if (source == null)
@@ -40,7 +40,7 @@ namespace ElveDex.Common.Extensions
                 .Select(x => (T)x.Sender);
         }
 
-        public static IObservable<TResult> FromNotifyPropertyChanged<T, TResult>(T source,
+        public static IObservable<TResult> FromNotifyPropertyChanged<T, TResult>(this T source,
             Expression<Func<T, TResult>> property,
             bool startWithCurrent,
             TResult defaultValue = default(TResult))

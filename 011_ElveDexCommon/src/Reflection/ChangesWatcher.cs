@@ -53,7 +53,7 @@ namespace ElveDex.Common.Reflection
             // The current value is emitted so a child watcher is built for it too; Skip(1) keeps
             // that first emission from counting as a change.
             var root =
-                source.FromNotifyPropertyChanged(propertyExpression, emitCurrentValue: true, defaultValue: value)
+                source.FromNotifyPropertyChanged(propertyExpression, startWithCurrent: true, defaultValue: value)
                     .Do(AttachSpecificHandlers)
                     .Do(x =>
                     {

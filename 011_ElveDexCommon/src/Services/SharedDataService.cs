@@ -23,6 +23,11 @@ namespace ElveDex.Common.Services
             GetOrCreateSubject().Item1.OnNext(data);
         }
 
+        public IDisposable Register(IObservable<TData> observable)
+        {
+            return observable.Subscribe(SetData);
+        }
+
         public IObservable<TData> GetSharedDataSubcribtion()
         {
             return GetOrCreateSubject().Item2;

@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 
 namespace ElveDex.Common.Services
 {
-    public class XmlSerializerHelper
+    public static class XmlSerializerHelper
     {
         public static string Serialize<T>(T obj)
         {
@@ -60,7 +60,7 @@ namespace ElveDex.Common.Services
         /// Uses Catel's own XML serialization rather than XmlSerializer; pair with
         /// CatelDeserialize.
         /// </summary>
-        public static string CatelSerialize<T>(T obj) where T : SavableModelBase<T>
+        public static string CatelSerialize<T>(this T obj) where T : SavableModelBase<T>
         {
             var stream = new MemoryStream();
             obj.Save(stream, SerializationMode.Xml); 
@@ -69,7 +69,7 @@ namespace ElveDex.Common.Services
             return new StreamReader(stream).ReadToEnd();
         }
 
-        public static T CatelDeserialize<T>(string xml) where T : SavableModelBase<T>
+        public static T CatelDeserialize<T>(this string xml) where T : SavableModelBase<T>
         {
             // Encoded as UTF-8 to match how CatelSerialize's output is read back.
             var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml));

@@ -13,7 +13,6 @@ using ElveDex.Backstage.UI.ViewModels;
 using ElveDex.Backstage.UI.Views;
 using ElveDex.Common.Messages;
 using ElveDex.Common.Services.Ribbon;
-using ElveDex.Common.Ribbon;
 using ElveDex.Common.ViewModels;
 using IServiceLocator = Catel.IoC.IServiceLocator;
 

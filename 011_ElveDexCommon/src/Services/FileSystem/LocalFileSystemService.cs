@@ -23,7 +23,7 @@ namespace ElveDex.Common.Services.FileSystem
         {
             // The caller owns the returned stream; errors such as a missing file surface when the
             // task is awaited.
-            return TaskEx.Run(() => File.Open(path, mode, access));
+            return TaskEx.Run<Stream>(() => File.Open(path, mode, access));
         }
 
         public Task<bool> FileExistsAsync(string path)

@@ -1,18 +1,10 @@
 using System;
 using System.Dynamic;
 using Catel;
-using Catel.Threading;
-using Catel.Windows.Input;
 using Catel.IoC;
 using Catel.MVVM;
 using Catel.Logging;
-using Catel.Collections;
 using Catel.Data;
-using Catel.ExceptionHandling;
-using Catel.MVVM.Services;
-using Catel.Reflection;
-using Catel.Runtime.Serialization;
-using Catel.Windows.Threading;
 using ElveDex.Common.Behaviors;
 
 namespace ElveDex.Common.Services.Shell

@@ -10,7 +10,6 @@ namespace ElveDex.Common.Services.Shell
     using Catel.IoC;
     using Catel.Messaging;
     using Catel.MVVM;
-    using Catel.Windows.Threading;
     using ElveDex.Common.Messages;
     using ElveDex.Common.Services.Ribbon;
     using ElveDex.Common.Services.UriResolution;
@@ -20,7 +19,7 @@ namespace ElveDex.Common.Services.Shell
     /// Shell-facing service that drives the docking layout through Catel messages and tracks, per
     /// view model type, the most recently active document of that type.
     /// </summary>
-    public class ShellService : IShellService
+    public class ShellService : IShellService, IShellServiceBase
     {
         /// <summary>
         /// Holds one entry per concrete view model type; a closed document leaves its key in place

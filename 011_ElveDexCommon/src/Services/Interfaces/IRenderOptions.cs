@@ -1,0 +1,9 @@
+namespace ElveDex.Common.Services.Interfaces
+{
+    /// <summary>
+    /// Marks the options an <see cref="IContentRenderer{TRenderOptions}"/> renders with.
+    /// </summary>
+    public interface IRenderOptions
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElveDex.Backstage.UI.Views
+{
+    public partial class DefaultRibbonBackstageTabView
+    {
+        public DefaultRibbonBackstageTabView()
+        {
+            InitializeComponent();
+        }
+    }
+}

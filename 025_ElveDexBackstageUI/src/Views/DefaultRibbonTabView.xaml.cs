@@ -1,0 +1,10 @@
+namespace ElveDex.Backstage.UI.Views
+{
+    public partial class DefaultRibbonTabView
+    {
+        public DefaultRibbonTabView()
+        {
+            InitializeComponent();
+        }
+    }
+}

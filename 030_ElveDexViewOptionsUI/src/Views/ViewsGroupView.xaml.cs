@@ -1,0 +1,10 @@
+namespace ElveDex.ViewOptions.UI.Views
+{
+    public partial class ViewsGroupView
+    {
+        public ViewsGroupView()
+        {
+            InitializeComponent();
+        }
+    }
+}

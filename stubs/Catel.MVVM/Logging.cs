@@ -1,0 +1,85 @@
+// Stand-in for Catel's logging (Catel.Logging): named loggers writing through System.Diagnostics.Trace.
+namespace Catel.Logging
+{
+    using System;
+    using System.Diagnostics;
+
+    public interface ILog
+    {
+        string Name { get; }
+
+        void Debug(string messageFormat, params object[] args);
+
+        void Info(string messageFormat, params object[] args);
+
+        void Warning(string messageFormat, params object[] args);
+
+        void Error(Exception exception, string messageFormat = null, params object[] args);
+
+        void Error(string messageFormat, params object[] args);
+    }
+
+    public static class LogManager
+    {
+        public static ILog GetLogger(Type type)
+        {
+            return new Log(type.FullName);
+        }
+
+        /// <summary>
+        /// The logger is named after the class that calls this method.
+        /// </summary>
+        public static ILog GetCurrentClassLogger()
+        {
+            return GetLogger(new StackFrame(1, false).GetMethod().DeclaringType);
+        }
+
+        private class Log : ILog
+        {
+            public Log(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; private set; }
+
+            public void Debug(string messageFormat, params object[] args)
+            {
+                Write("DEBUG", string.Format(messageFormat, args));
+            }
+
+            public void Info(string messageFormat, params object[] args)
+            {
+                Write("INFO", string.Format(messageFormat, args));
+            }
+
+            public void Warning(string messageFormat, params object[] args)
+            {
+                Write("WARNING", string.Format(messageFormat, args));
+            }
+
+            public void Error(Exception exception, string messageFormat = null, params object[] args)
+            {
+                Write("ERROR", (messageFormat == null ? string.Empty : string.Format(messageFormat, args) + ": ") + exception);
+            }
+
+            public void Error(string messageFormat, params object[] args)
+            {
+                Write("ERROR", string.Format(messageFormat, args));
+            }
+
+            private void Write(string level, string message)
+            {
+                Trace.WriteLine(string.Format("{0:O} [{1}] {2}: {3}", DateTime.Now, level, Name, message));
+            }
+        }
+    }
+
+    public static class LogExtensions
+    {
+        public static void ErrorWithData(this ILog log, Exception exception, string message)
+        {
+            log.Error(exception, "{0}", message);
+        }
+    }
+}

@@ -1,0 +1,246 @@
+// Stand-in for Catel's MVVM layer (Catel.MVVM): view models with lifetime events, commands with
+// CanExecute, and the locator that finds a view for a view model by naming convention.
+namespace Catel.MVVM
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Linq;
+    using System.Threading.Tasks;
+    using System.Windows.Input;
+    using Catel.Data;
+
+    public interface IViewModel : INotifyPropertyChanged
+    {
+        string Title { get; }
+
+        bool IsClosed { get; }
+
+        event AsyncEventHandler<EventArgs> InitializedAsync;
+
+        event AsyncEventHandler<ViewModelClosedEventArgs> ClosedAsync;
+
+        Task InitializeViewModelAsync();
+
+        Task CloseViewModelAsync(bool? result);
+    }
+
+    public class ViewModelClosedEventArgs : EventArgs
+    {
+        public ViewModelClosedEventArgs(IViewModel viewModel, bool? result)
+        {
+            ViewModel = viewModel;
+            Result = result;
+        }
+
+        public IViewModel ViewModel { get; private set; }
+        public bool? Result { get; private set; }
+    }
+
+    /// <summary>
+    /// A model for a view: initialized once when its view shows it, closed once when its view is
+    /// done with it.
+    /// </summary>
+    public abstract class ViewModelBase : ModelBase, IViewModel
+    {
+        private string title;
+        private bool isInitialized;
+
+        public virtual string Title
+        {
+            get { return title; }
+            set
+            {
+                if (title != value)
+                {
+                    title = value;
+                    RaisePropertyChanged("Title");
+                }
+            }
+        }
+
+        public bool IsClosed { get; private set; }
+
+        public event AsyncEventHandler<EventArgs> InitializedAsync;
+
+        public event AsyncEventHandler<ViewModelClosedEventArgs> ClosedAsync;
+
+        public async Task InitializeViewModelAsync()
+        {
+            if (isInitialized)
+            {
+                return;
+            }
+
+            isInitialized = true;
+            await InitializeAsync();
+            await InitializedAsync.SafeInvokeAsync(this, EventArgs.Empty);
+        }
+
+        protected virtual Task InitializeAsync()
+        {
+            return Task.FromResult(0);
+        }
+
+        public async Task CloseViewModelAsync(bool? result)
+        {
+            // A view model with validation errors is not closed as accepted.
+            if (IsClosed || (result == true && HasErrors))
+            {
+                return;
+            }
+
+            await OnClosingAsync();
+            IsClosed = true;
+            await OnClosedAsync(result);
+            await ClosedAsync.SafeInvokeAsync(this, new ViewModelClosedEventArgs(this, result));
+        }
+
+        protected virtual Task OnClosingAsync()
+        {
+            return Task.FromResult(0);
+        }
+
+        protected virtual Task OnClosedAsync(bool? result)
+        {
+            return Task.FromResult(0);
+        }
+    }
+
+    public interface ICatelCommand : ICommand
+    {
+        object Tag { get; }
+
+        void RaiseCanExecuteChanged();
+    }
+
+    public class Command<TExecuteParameter> : ICatelCommand
+    {
+        private readonly Action<TExecuteParameter> execute;
+        private readonly Func<TExecuteParameter, bool> canExecute;
+
+        public Command(Action<TExecuteParameter> execute, Func<TExecuteParameter, bool> canExecute = null, object tag = null)
+        {
+            this.execute = execute;
+            this.canExecute = canExecute;
+            Tag = tag;
+        }
+
+        public object Tag { get; private set; }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter)
+        {
+            return canExecute == null || canExecute(Convert(parameter));
+        }
+
+        public void Execute(object parameter)
+        {
+            if (CanExecute(parameter))
+            {
+                execute(Convert(parameter));
+            }
+        }
+
+        public void RaiseCanExecuteChanged()
+        {
+            var handler = CanExecuteChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        private static TExecuteParameter Convert(object parameter)
+        {
+            return parameter is TExecuteParameter ? (TExecuteParameter)parameter : default(TExecuteParameter);
+        }
+    }
+
+    public class Command : Command<object>
+    {
+        public Command(Action execute, Func<bool> canExecute = null, object tag = null)
+            : base(x => execute(), canExecute == null ? (Func<object, bool>)null : x => canExecute(), tag)
+        {
+        }
+    }
+
+    public interface IViewLocator
+    {
+        Type ResolveView(Type viewModelType);
+    }
+
+    /// <summary>
+    /// Finds a view for a view model by convention, the
+    /// "ViewModels" namespace part becoming "Views" and the "ViewModel" suffix becoming "View",
+    /// nothing, "Control", "Window" or "Page", in the view model's assembly or any loaded one.
+    /// </summary>
+    public class ViewLocator : IViewLocator
+    {
+        private static readonly string[] Suffixes = { "View", string.Empty, "Control", "Window", "Page" };
+
+        private readonly Dictionary<Type, Type> views = new Dictionary<Type, Type>();
+
+        public Type ResolveView(Type viewModelType)
+        {
+            lock (views)
+            {
+                Type viewType;
+                if (views.TryGetValue(viewModelType, out viewType))
+                {
+                    return viewType;
+                }
+
+                viewType = FindByConvention(viewModelType);
+                if (viewType != null)
+                {
+                    views[viewModelType] = viewType;
+                }
+
+                return viewType;
+            }
+        }
+
+        private static Type FindByConvention(Type viewModelType)
+        {
+            var name = viewModelType.Name;
+            if (name.EndsWith("ViewModel"))
+            {
+                name = name.Substring(0, name.Length - "ViewModel".Length);
+            }
+
+            var ns = (viewModelType.Namespace ?? string.Empty).Replace("ViewModels", "Views");
+            var assemblies = new[] { viewModelType.Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies()).Distinct();
+            foreach (var suffix in Suffixes)
+            {
+                var fullName = ns + "." + name + suffix;
+                if (fullName == viewModelType.FullName)
+                {
+                    continue;
+                }
+
+                foreach (var assembly in assemblies)
+                {
+                    var viewType = assembly.GetType(fullName, false);
+                    if (viewType != null)
+                    {
+                        return viewType;
+                    }
+                }
+            }
+
+            return null;
+        }
+    }
+}
+
+namespace Catel.MVVM.Converters
+{
+    /// <summary>
+    /// Catel's converter contract, the WPF one.
+    /// </summary>
+    public interface IValueConverter : System.Windows.Data.IValueConverter
+    {
+    }
+}
