@@ -578,7 +578,7 @@ namespace ElveDex.Camera.Interfaces
             // overwritten with true and ends up disagreeing with the source.
             Changeable = true;
             Blocked = false;
-            // Initial state: a pure Auto mode starts disabled; Full mode starts enabled no matter
+            // Initial state: a pure Auto mode starts disabled; Both mode starts enabled no matter
             // what the auto getter reports.
             IsEnabled = changeable && !blocked && (controlMode & CameraSettingControlMode.Manual) == CameraSettingControlMode.Manual;
         }
@@ -655,7 +655,7 @@ namespace ElveDex.Camera.Interfaces
         {
             get
             {
-                // Manual and Auto are fixed; any other mode, such as Full, asks the device and
+                // Manual and Auto are fixed; any other mode, such as Both, asks the device and
                 // counts a missing getter as manual.
                 switch (ControlMode)
                 {
@@ -670,9 +670,9 @@ namespace ElveDex.Camera.Interfaces
 
             set
             {
-                // Assigning Auto is ignored unless the mode is Full and a callback exists, and
+                // Assigning Auto is ignored unless the mode is Both and a callback exists, and
                 // then it raises no Auto change of its own.
-                if (ControlMode == CameraSettingControlMode.Full && autoChangedCallback != null)
+                if (ControlMode == CameraSettingControlMode.Both && autoChangedCallback != null)
                 {
                     autoChangedCallback(value);
                     // Refresh sends an empty property name so WPF rebinds every property, because

@@ -14,7 +14,7 @@ namespace ElveDex.Camera.Interfaces
     public enum CameraCapabilities
     {
         None = 0,
-        StillSnapshot = 1
+        WhiteBalanceSnapshot = 1
     }
     /// <summary>
     /// A camera that reports property changes and must be disposed to release the device.
@@ -70,7 +70,7 @@ namespace ElveDex.Camera.Interfaces
         ICollection<ICameraSettingItem> CameraSettingItems { get; }
 
         /// <summary>
-        /// Test StillSnapshot with a flag check, since more flags can be combined.
+        /// Test WhiteBalanceSnapshot with a flag check, since more flags can be combined.
         /// </summary>
         CameraCapabilities Capabilities { get; }
 

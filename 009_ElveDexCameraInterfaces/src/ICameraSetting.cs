@@ -18,7 +18,7 @@ namespace ElveDex.Camera.Interfaces
     }
 
     /// <summary>
-    /// Flags; Full means the setting supports both manual and automatic control.
+    /// Flags; Both means the setting supports both manual and automatic control.
     /// </summary>
     [Flags]
     public enum CameraSettingControlMode
@@ -26,7 +26,7 @@ namespace ElveDex.Camera.Interfaces
         None = 0,
         Manual = 1,
         Auto = 2,
-        Full = Manual | Auto,
+        Both = Manual | Auto,
     }
 
     /// <summary>

@@ -12,5 +12,7 @@ namespace ElveDex.Camera.Control
         {
             Camera = camera;
         }
+
+        public ICamera Camera { get; private set; }
     }
 }

@@ -145,13 +145,15 @@ namespace Catel.Data
         }
 
         protected static PropertyData RegisterProperty(string name, Type type, object defaultValue = null,
-            EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler = null, bool includeInSerialization = true)
+            EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler = null, bool includeInSerialization = true,
+            bool includeInBackup = true, bool setParent = true)
         {
             return new PropertyData(name, type, defaultValue, propertyChangedEventHandler, includeInSerialization);
         }
 
         protected static PropertyData RegisterProperty<TValue>(string name, Type type, TValue defaultValue,
-            EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler = null, bool includeInSerialization = true)
+            EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler = null, bool includeInSerialization = true,
+            bool includeInBackup = true, bool setParent = true)
         {
             return new PropertyData(name, type, defaultValue, propertyChangedEventHandler, includeInSerialization);
         }
@@ -160,7 +162,8 @@ namespace Catel.Data
         /// Each model gets its own default value from createDefaultValue, made on first read.
         /// </summary>
         protected static PropertyData RegisterProperty<TValue>(string name, Type type, Func<TValue> createDefaultValue,
-            EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler = null, bool includeInSerialization = true)
+            EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler = null, bool includeInSerialization = true,
+            bool includeInBackup = true, bool setParent = true)
         {
             return new PropertyData(name, type, null, propertyChangedEventHandler, includeInSerialization, () => createDefaultValue());
         }

@@ -334,6 +334,11 @@ namespace Catel.IoC
         {
             return (T)typeFactory.CreateInstanceWithParametersAndAutoCompletion(typeof(T), parameters);
         }
+
+        public static T CreateInstance<T>(this ITypeFactory typeFactory)
+        {
+            return (T)typeFactory.CreateInstance(typeof(T));
+        }
     }
 
     public static class ServiceLocatorExtensions
@@ -341,6 +346,23 @@ namespace Catel.IoC
         public static T ResolveType<T>(this IServiceLocator serviceLocator, object tag = null)
         {
             return (T)serviceLocator.ResolveType(typeof(T), tag);
+        }
+
+        /// <summary>
+        /// Default of T when nothing is registered for T under the tag.
+        /// </summary>
+        public static T TryResolveType<T>(this IServiceLocator serviceLocator, object tag = null)
+        {
+            return serviceLocator.IsTypeRegistered(typeof(T), tag) ? (T)serviceLocator.ResolveType(typeof(T), tag) : default(T);
+        }
+
+        /// <summary>
+        /// Registers T as a singleton of itself and creates it at once.
+        /// </summary>
+        public static T RegisterTypeAndInstantiate<T>(this IServiceLocator serviceLocator)
+        {
+            serviceLocator.RegisterType(typeof(T), typeof(T));
+            return (T)serviceLocator.ResolveType(typeof(T));
         }
 
         public static IEnumerable<T> ResolveTypes<T>(this IServiceLocator serviceLocator)

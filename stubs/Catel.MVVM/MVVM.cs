@@ -23,6 +23,8 @@ namespace Catel.MVVM
         Task InitializeViewModelAsync();
 
         Task CloseViewModelAsync(bool? result);
+
+        Task<bool> SaveAndCloseViewModelAsync();
     }
 
     public class ViewModelClosedEventArgs : EventArgs
@@ -94,6 +96,44 @@ namespace Catel.MVVM
             IsClosed = true;
             await OnClosedAsync(result);
             await ClosedAsync.SafeInvokeAsync(this, new ViewModelClosedEventArgs(this, result));
+        }
+
+        /// <summary>
+        /// Saves, then closes with true; when saving fails the view model stays open.
+        /// </summary>
+        public async Task<bool> SaveAndCloseViewModelAsync()
+        {
+            if (!await SaveAsync())
+            {
+                return false;
+            }
+
+            await CloseViewModelAsync(true);
+            return true;
+        }
+
+        /// <summary>
+        /// Cancels, then closes with false; when cancelling fails the view model stays open.
+        /// </summary>
+        public async Task<bool> CancelAndCloseViewModelAsync()
+        {
+            if (!await CancelAsync())
+            {
+                return false;
+            }
+
+            await CloseViewModelAsync(false);
+            return true;
+        }
+
+        protected virtual Task<bool> SaveAsync()
+        {
+            return Task.FromResult(true);
+        }
+
+        protected virtual Task<bool> CancelAsync()
+        {
+            return Task.FromResult(true);
         }
 
         protected virtual Task OnClosingAsync()

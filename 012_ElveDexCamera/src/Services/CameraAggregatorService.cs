@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
@@ -81,7 +82,7 @@ namespace ElveDex.Camera.Services
             SyncronizedDeviceToCamObservableCollection observableManagersCameras = new SyncronizedDeviceToCamObservableCollection(observableCollections);
             // Cameras whose serial is no longer in any manager's list lose their device and are
             // forgotten, so a later reappearance creates a new Camera.
-            observableManagersCameras.CollectionChanged += (sender, args)=>
+            ((INotifyCollectionChanged)observableManagersCameras).CollectionChanged += (sender, args)=>
             {
                 // Materialized with ToArray so entries can be removed from the dictionary inside
                 // the loop.

@@ -216,4 +216,22 @@ namespace ElveDex.Camera.Internal.Annotations
     /// </summary>
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Method, Inherited = true)]
     public sealed class RazorSectionAttribute : Attribute {}
+
+    /// <summary>
+    /// Indicates that the value of the marked element could never be null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Delegate | AttributeTargets.Field)]
+    public sealed class NotNullAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked parameter is a path to a file or folder.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Method)]
+    public class PathReferenceAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked method raises PropertyChanged for the property named by its argument.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute { }
 }
