@@ -28,7 +28,7 @@ namespace ElveDex.Camera.ZENNOZA
             settings[PIXELFORMAT] = PixelFormats.Bgr24.ToString();
             // Default resolution is 1280 by 1024.
             settings[RESOLUTION] = new Resolution(1280, 1024).ToString();
-            settings[FLIPMODE] = FLIP_MODE.FLIP_MODE_NONE.ToString();
+            settings[FLIPMODE] = FLIP_MODE.FLIP_NATURAL.ToString();
             settings[CONTRAST] = 16;
             settings[EXPOSURE] = 100;
             settings[GAIN] = 32;

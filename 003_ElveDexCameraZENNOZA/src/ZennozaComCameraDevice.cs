@@ -1,5 +1,3 @@
-using System.Security.Cryptography;
-
 namespace ElveDex.Camera.ZENNOZA
 {
     using System;
@@ -17,7 +15,6 @@ namespace ElveDex.Camera.ZENNOZA
     using System.Threading;
     using System.Threading.Tasks;
     using System.Windows.Media;
-    using Catel.IO;
     using Com.Interfaces;
     using Common;
     using Common.Commands;
@@ -140,8 +137,8 @@ namespace ElveDex.Camera.ZENNOZA
                                              this.camSettings.Last.PixelFormat = PixelFormat;
                                          },
                                          this.pixelFormatSettingChangeableSubject,
-                                         containingAssemblyName: typeof(Resources.ComSettingsWindow).Assembly.GetName().Name,
-                                         resourceAddress: "ComSettingsWindow"),
+                                         localizationAssembly: typeof(Resources.ComSettingsWindow).Assembly.GetName().Name,
+                                         localizationDictionary: "ComSettingsWindow"),
                                      new CameraSettingEnum(
                                          CommonSettingsIdentities.Resolution,
                                          this.AvailableResolutions,
@@ -179,8 +176,8 @@ namespace ElveDex.Camera.ZENNOZA
                                          {
                                              this.camSettings.Last.FlipMode = this.cameraInterface.FlipMode;
                                          },
-                                         containingAssemblyName: typeof(Resources.ComSettingsWindow).Assembly.GetName().Name,
-                                         resourceAddress: "ComSettingsWindow"),
+                                         localizationAssembly: typeof(Resources.ComSettingsWindow).Assembly.GetName().Name,
+                                         localizationDictionary: "ComSettingsWindow"),
                                      new CameraSettingInt32(
                                          RzSettingsIdentities.Constrast,
                                          () => this.cameraInterface.Contrast,
@@ -692,9 +689,9 @@ namespace ElveDex.Camera.ZENNOZA
                     camSettings = new CameraSettingsSet();
                     // Default and Last start out identical: 24-bit BGR at 1280 x 1024, with no
                     // flip and mid-range values.
-                    this.camSettings.Default.PixelFormat = this.camSettings.Last.PixelFormat = InternalFormatConverter.FromInternalColorMode(COLOR_MODE.S_BGR24);
+                    this.camSettings.Default.PixelFormat = this.camSettings.Last.PixelFormat = InternalFormatConverter.FromInternalColorMode(COLOR_MODE.COLOR_RGB24);
                     this.camSettings.Default.Resolution = this.camSettings.Last.Resolution = new ElveDex.Camera.Interfaces.Resolution(1280, 1024);
-                    this.camSettings.Default.FlipMode = this.camSettings.Last.FlipMode = FLIP_MODE.S_FLIP_NONE;
+                    this.camSettings.Default.FlipMode = this.camSettings.Last.FlipMode = FLIP_MODE.FLIP_NATURAL;
                     this.camSettings.Default.Contrast = this.camSettings.Last.Contrast = 16;
                     this.camSettings.Default.Exposure = this.camSettings.Last.Exposure = 100;
                     this.camSettings.Default.Gain = this.camSettings.Last.Gain = 32;
@@ -807,8 +804,8 @@ namespace ElveDex.Camera.ZENNOZA
 
             // Rotations by 90 or 270 degrees swap the axes. For example, a 1280 x 1024 source
             // becomes a 1024-wide, 1280-high frame.
-            bool horFlip = this.cameraInterface.FlipMode == FLIP_MODE.S_ROTATE90 || this.cameraInterface.FlipMode == FLIP_MODE.S_ROTATE90FLIPV 
-            || this.cameraInterface.FlipMode == FLIP_MODE.S_ROTATE270 || this.cameraInterface.FlipMode == FLIP_MODE.S_ROTATE270FLIPV;
+            bool horFlip = this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE90 || this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE90ANDFLIPV 
+            || this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE270 || this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE270ANDFLIPV;
 
             var pf = this.PixelFormat;
             var frame = new Frame
@@ -844,34 +841,34 @@ namespace ElveDex.Camera.ZENNOZA
                     {
                         // With no transform, the data is copied straight from the shared view. For
                         // Gray8, each row is first compacted in place to one byte per pixel.
-                        case FLIP_MODE.S_FLIP_NONE:
+                        case FLIP_MODE.FLIP_NATURAL:
                             if (PixelFormat == PixelFormats.Gray8)
                             {
                                 ThinOutImageDataThreeTimes(pData, frame.Width * 3, frame.Height);
                             }
                             source = pData;
                             break;
-                        case FLIP_MODE.S_FLIP_VERTICAL:
+                        case FLIP_MODE.FLIP_UPDOWN:
                             // Every other mode writes into the scratch buffer, which the copy
                             // below then reads, because source is still that buffer.
                             Transformations.FlipVertical(pData, sourceStride, sourcePixelFormat, this.targetImageBufferPointer, frame.Stride, frame.PixelFormat, frame.Height, frame.Width);
                             break;
-                        case FLIP_MODE.S_FLIP_HORIZONTAL:
+                        case FLIP_MODE.FLIP_LEFTRIGHT:
                             Transformations.FlipHorizontal(pData, sourceStride, sourcePixelFormat, this.targetImageBufferPointer, frame.Stride, frame.PixelFormat, frame.Height, frame.Width);
                             break;
-                        case FLIP_MODE.S_ROTATE180:
+                        case FLIP_MODE.FLIP_ROTATE180:
                             Transformations.Rotate180(pData, sourceStride, sourcePixelFormat, this.targetImageBufferPointer, frame.Stride, frame.PixelFormat, frame.Height, frame.Width);
                             break;
-                        case FLIP_MODE.S_ROTATE90:
+                        case FLIP_MODE.FLIP_ROTATE90:
                             Transformations.Rotate90(pData, sourceStride, sourcePixelFormat, this.targetImageBufferPointer, frame.Stride, frame.PixelFormat, frame.Height, frame.Width);
                             break;
-                        case FLIP_MODE.S_ROTATE90FLIPV:
+                        case FLIP_MODE.FLIP_ROTATE90ANDFLIPV:
                             Transformations.Rotate90AndFlipV(pData, sourceStride, sourcePixelFormat, this.targetImageBufferPointer, frame.Stride, frame.PixelFormat, frame.Height, frame.Width);
                             break;
-                        case FLIP_MODE.S_ROTATE270:
+                        case FLIP_MODE.FLIP_ROTATE270:
                             Transformations.Rotate270(pData, sourceStride, sourcePixelFormat, this.targetImageBufferPointer, frame.Stride, frame.PixelFormat, frame.Height, frame.Width);
                             break;
-                        case FLIP_MODE.S_ROTATE270FLIPV:
+                        case FLIP_MODE.FLIP_ROTATE270ANDFLIPV:
                             Transformations.Rotate270AndFlipV(pData, sourceStride, sourcePixelFormat, this.targetImageBufferPointer, frame.Stride, frame.PixelFormat, frame.Height, frame.Width);
                             break;
                     }

@@ -6,15 +6,15 @@ using System.Windows.Input;
 namespace ElveDex.Camera.Interfaces
 {
     /// <summary>
-    /// Flags; Full is Get and Set combined.
+    /// Flags; Full is ReadAccess and WriteAccess combined.
     /// </summary>
     [Flags]
     public enum CameraSettingAccessModes
     {
         None = 0,
-        Get = 1,
-        Set = 2,
-        Full = Get | Set,
+        ReadAccess = 1,
+        WriteAccess = 2,
+        Full = ReadAccess | WriteAccess,
     }
 
     /// <summary>

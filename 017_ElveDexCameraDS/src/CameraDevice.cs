@@ -14,7 +14,6 @@ using AForge.Video.DirectShow;
 using ElveDex.Camera.DS.ViewModels;
 using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
-using Microsoft.Threading.Tasks;
 using ElveDex.Common;
 using ElveDex.Common.Commands;
 using ElveDex.Common.DS;
@@ -34,7 +33,7 @@ namespace ElveDex.Camera.DS
 {
     public class CameraDevice : ICameraDevice
     {
-        private readonly ISettingsService settingsService;
+        protected readonly ISettingsService settingsService;
 
         private readonly object autoWhiteBalanceStateSync = new object();
 
@@ -46,8 +45,8 @@ namespace ElveDex.Camera.DS
         private CameraSettingInt32 gammaSetting;
         private CameraSettingInt32 hueSetting;
         private CameraSettingInt32 saturationSetting;
-        private CameraSettingBool flipHorizontalSetting;
-        private CameraSettingBool flipVerticalSetting;
+        protected CameraSettingBool flipHorizontalSetting;
+        protected CameraSettingBool flipVerticalSetting;
         private CameraSettingEnum flipModeSetting;
         private CameraSettingEnum resolutionSetting;
         private CameraSettingInt32 sharpnessSetting;
@@ -62,16 +61,16 @@ namespace ElveDex.Camera.DS
 
         private readonly Subject<bool> gainSettingChangeableSubject = new Subject<bool>();
         private readonly Subject<bool> autoExposurePrioritySettingChangeableSubject = new Subject<bool>();
-        private readonly Subject<bool> resolutionSettingChangeableSubject = new Subject<bool>();
+        protected readonly Subject<bool> resolutionSettingChangeableSubject = new Subject<bool>();
         #endregion
 
         private IAMVideoProcAmp amVideoProcAmp;
         private IVideoProcAmp videoProcAmp;
         private IAMVideoControl videoControl;
         private IPin videoPin;
-        private IBaseFilter captureFilter;
+        protected IBaseFilter captureFilter;
         private IAMCameraControl amCameraControl;
-        private IKsPropertySet ksPropertySet;
+        protected IKsPropertySet ksPropertySet;
         private readonly IDictionary<VideoCapabilities, Resolution> capabilitiesResolution;
         private readonly VideoCaptureDevice device;
         /// <summary>
@@ -83,10 +82,10 @@ namespace ElveDex.Camera.DS
         private bool isAutoWhiteBalanceOn;
         private readonly IntPtr targetImageBufferPointer = IntPtr.Zero;
         private bool isVideoStreamingOn;
-        private System.Windows.Media.PixelFormat pixelFormat;
-        private readonly Subject<bool> pixelFormatSettingChangeableSubject = new Subject<bool>();
+        protected System.Windows.Media.PixelFormat pixelFormat;
+        protected readonly Subject<bool> pixelFormatSettingChangeableSubject = new Subject<bool>();
         private readonly Subject<bool> frameRateSettingChangeableSubject = new Subject<bool>();
-        private CamDescriptor camDescriptor;
+        protected CamDescriptor camDescriptor;
 
         public event EventHandler<EventArgs> ResolutionChanged = (c, e) => { };
         public event EventHandler<EventArgs> Disconnected = (c, e) => { };
@@ -173,14 +172,14 @@ namespace ElveDex.Camera.DS
                 OnPropertyChanged();
             }
         }
-        public bool IsAutoExposureRunning { get; private set; }
+        public bool IsAutoExposureRunning { get; protected set; }
         #endregion
 
         public string SerialNumber { get; private set; }
         public bool IsAvailable { get { return true; } }
 
 
-        public ICollection<ICameraSettingItem> CameraSettingItems { get; private set; }
+        public ICollection<ICameraSettingItem> CameraSettingItems { get; protected set; }
 
         public CameraCapabilities Capabilities { get; private set; }
 
@@ -263,10 +262,10 @@ namespace ElveDex.Camera.DS
         {
             // The event is raised on the thread pool so that handlers do not block the capture
             // thread that delivers the snapshot.
-            ThreadPool.QueueUserWorkItem(o => ButtonPressed(this, new ButtonPressedEventArgs(CameraButtons.WhiteBalance)));
+            ThreadPool.QueueUserWorkItem(o => ButtonPressed(this, new ButtonPressedEventArgs(CameraButtons.Snapshot)));
         }
 
-        private void QuerySettings()
+        protected virtual void QuerySettings()
         {
             var advancedSettingsCommand = new Command<IntPtr>(DoAdvancedSettings, AdvancedSettingsCommandCanExecute);
 
@@ -485,7 +484,7 @@ namespace ElveDex.Camera.DS
                                                    powerlineFrequencySetting.Value = camSettings.Default.PowerlineFrequency;
                                                },
                                                null,
-                                               VideoProcAmpPowerLineFrequency.Freq50));
+                                               VideoProcAmpPowerLineFrequency.Frequency50Hz));
                 }
             }
 
@@ -924,7 +923,7 @@ namespace ElveDex.Camera.DS
                     () =>
                     {
                         VideoProcAmpFlags currentFlags = VideoProcAmpFlags.None;
-                        amVideoProcAmp.GetValue(videoProcAmpProperty, ref currentFlags);
+                        amVideoProcAmp.GetValue(videoProcAmpProperty, out currentFlags);
                         return (currentFlags & VideoProcAmpFlags.Auto) == VideoProcAmpFlags.Auto;
                     },
                     auto =>
@@ -971,7 +970,7 @@ namespace ElveDex.Camera.DS
 
 
 
-        private FlipModes[] AvailableFlipModes
+        protected FlipModes[] AvailableFlipModes
         {
             get
             {
@@ -1030,7 +1029,7 @@ namespace ElveDex.Camera.DS
             get
             {
                 CameraControlFlags controlFlags = CameraControlFlags.None;
-                amCameraControl.GetValue(CameraControlProperty.Exposure, ref controlFlags);
+                amCameraControl.GetValue(CameraControlProperty.Exposure, out controlFlags);
                 return (controlFlags & CameraControlFlags.Auto) == CameraControlFlags.Auto;
             }
             set
@@ -1111,7 +1110,7 @@ namespace ElveDex.Camera.DS
             return exposureSetting != null && (exposureSetting.ControlMode & CameraSettingControlMode.Auto) == CameraSettingControlMode.Auto;
         }
 
-        public async void ShowSettingsWindow(IntPtr parentWindowHandle)
+        public virtual async void ShowSettingsWindow(IntPtr parentWindowHandle)
         {
             var viewModel = TypeFactory.Default.CreateInstanceWithParametersAndAutoCompletion<SettingsWindowViewModel>(this);
             var result = await ServiceLocator.Default.ResolveType<IUIVisualizerService>().ShowDialogAsync(viewModel);
@@ -1150,7 +1149,7 @@ namespace ElveDex.Camera.DS
         /// exposure is turned back off only when the device supports both modes and the stored
         /// default is manual.
         /// </summary>
-        public void Reset()
+        public virtual void Reset()
         {
             this.resolutionSetting.Reset();
             if (flipModeSetting != null) this.flipModeSetting.Reset();
@@ -1182,7 +1181,7 @@ namespace ElveDex.Camera.DS
             if (sharpnessSetting != null) sharpnessSetting.Reset();
         }
 
-        public void SetAsDefault()
+        public virtual void SetAsDefault()
         {
             if (brightnessSetting != null)
                 camSettings.Default.Brightness = brightnessSetting.Value;
@@ -1293,7 +1292,7 @@ namespace ElveDex.Camera.DS
             frameRateSettingChangeableSubject.OnNext(!this.IsVideoStreamingOn);
         }
 
-        private void LoadSettings()
+        protected virtual void LoadSettings()
         {
             // The setting record is keyed by the device serial number. When the store returns
             // nothing, an empty entry is added and read back. Only if that read also gives null is

@@ -247,7 +247,7 @@ namespace ElveDex.Camera.DS
             var actualCamerasList = EnumerateAvailableCameras().ToArray();
             
             // on device removal event bypass.
-            if (deviceChangeInfo != null && deviceChangeInfo.ChangeEvent == DeviceChangeEvent.RemoveComplete)
+            if (deviceChangeInfo != null && deviceChangeInfo.ChangeEvent == DeviceChangeEvent.DeviceRemovalComplete)
             {
                 // Right after a removal the device can still be listed, so the list is re-read up
                 // to three times, 2 s apart, until it becomes shorter. This blocks the calling

@@ -6,7 +6,6 @@ using AForge.Video;
 using AForge.Video.DirectShow;
 using ElveDex.Camera.DS.Resources;
 using ElveDex.Common;
-using ElveDex.Common.ReactiveExtensions;
 using ElveDex.DeviceWatcher;
 using System.Windows.Controls;
 using ElveDex.Camera.DS.Converters;

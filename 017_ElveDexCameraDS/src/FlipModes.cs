@@ -1,8 +1,5 @@
 using System;
-using AForge.Video;
-using AForge.Video.DirectShow;
 using Catel.Data;
-using DirectShowLib;
 using ElveDex.Camera.Interfaces;
 using ElveDex.Common;
 

@@ -10,6 +10,7 @@ using Catel.Collections;
 using Catel.IoC;
 using Catel.Services;
 using ElveDex.Camera.Interfaces;
+using ElveDex.Camera.DS;
 using ElveDex.Camera.Interfaces.CameraInfo;
 using ElveDex.Common;
 using ElveDex.Common.Services.Settings;
@@ -165,7 +166,7 @@ namespace ElveDex.Camera.ValneRa
             for Arrival event, add delay to avoid incomplete device listing during device enumerating 
             sometimes system notified incomplete devices list after a new device arrival
             */
-            if (deviceChangeInfo != null && deviceChangeInfo.ChangeEvent == DeviceChangeEvent.Arrival)
+            if (deviceChangeInfo != null && deviceChangeInfo.ChangeEvent == DeviceChangeEvent.DeviceArrival)
             {
                 // After an arrival, rescan up to 3 times, 2 s apart, until the count grows past
                 // the first scan; this can block the caller for up to 6 s.

@@ -30,7 +30,7 @@ namespace ElveDex.Camera.ZENNOZA.Com
         /// </summary>
         private const string UnsetSerialNumber = "FF-FF-FF-FF-FF-FF-FF-FF-FF-FF-FF-FF-FF-FF-FF-FF";
 
-        [DllImport("kernel32.dll", EntryPoint = "CopyMemory")]
+        [DllImport("kernel32.dll", EntryPoint = "RtlMoveMemory")]
         private static extern void CopyMemory(IntPtr dest, IntPtr src, uint count);
 
         private MemoryMappedViewAccessor accessor;
@@ -121,7 +121,7 @@ namespace ElveDex.Camera.ZENNOZA.Com
         {
             get
             {
-                var ret = RZCAMERA.RZ_UNKNOWN;
+                var ret = RZCAMERA.RZUNKOWN;
                 wrapper.RzGetDeviceType(cameraHandle, ref ret);
                 return ret;
             }
@@ -416,11 +416,11 @@ namespace ElveDex.Camera.ZENNOZA.Com
             // afterwards signals that everything changed.
             using (parameterChanged.Mute())
             {
-                ColorMode = COLOR_MODE.RZNORMAL;
+                ColorMode = COLOR_MODE.COLOR_RGB24;
                 Contrast = 16;
                 Exposure = 100;
                 Error.Handle(wrapper.RzSetParamFlip(cameraHandle, GetAdjustedFlipMode(0)));
-                FlipMode = FLIP_MODE.FLIP_NONE;
+                FlipMode = FLIP_MODE.FLIP_NATURAL;
                 Gain = 32;
                 GainR = 500;
                 GainG = 500;
@@ -451,21 +451,21 @@ namespace ElveDex.Camera.ZENNOZA.Com
         }
 
         /// <summary>
-        /// Swaps the vertical component: NONE and VERTICAL trade places, and so do HORIZONTAL and
-        /// VERTICAL_HORIZONTAL. Any other value passes through unchanged.
+        /// Swaps the vertical component: NATURAL and UPDOWN trade places, and so do LEFTRIGHT and
+        /// ROTATE180. Any other value passes through unchanged.
         /// </summary>
         private static FLIP_MODE GetAdjustedFlipMode(FLIP_MODE originalFlipMode)
         {
             switch (originalFlipMode)
             {
-                case FLIP_MODE.FLIP_NONE:
-                    return FLIP_MODE.FLIP_VERTICAL;
-                case FLIP_MODE.FLIP_HORIZONTAL:
-                    return FLIP_MODE.FLIP_VERTICAL_HORIZONTAL;
-                case FLIP_MODE.FLIP_VERTICAL:
-                    return FLIP_MODE.FLIP_NONE;
-                case FLIP_MODE.FLIP_VERTICAL_HORIZONTAL:
-                    return FLIP_MODE.FLIP_HORIZONTAL;
+                case FLIP_MODE.FLIP_NATURAL:
+                    return FLIP_MODE.FLIP_UPDOWN;
+                case FLIP_MODE.FLIP_LEFTRIGHT:
+                    return FLIP_MODE.FLIP_ROTATE180;
+                case FLIP_MODE.FLIP_UPDOWN:
+                    return FLIP_MODE.FLIP_NATURAL;
+                case FLIP_MODE.FLIP_ROTATE180:
+                    return FLIP_MODE.FLIP_LEFTRIGHT;
             }
             return originalFlipMode;
         }
@@ -558,20 +558,20 @@ namespace ElveDex.Camera.ZENNOZA.Com
         {
             switch (cameraType)
             {
-                case RZCAMERA.RZ_DY130:
-                case RZCAMERA.RZ_DY130CA:
-                case RZCAMERA.RZ_DY130CB:
+                case RZCAMERA.RZ130:
+                case RZCAMERA.RZ130CF:
+                case RZCAMERA.RZ130C_1_3:
                     return DllFunction.lpszResolution130;
-                case RZCAMERA.RZ_DY300:
-                case RZCAMERA.RZ_DY300CA:
+                case RZCAMERA.RZ300:
+                case RZCAMERA.RZ300CF:
                     return DllFunction.lpszResolution300;
-                case RZCAMERA.RZ_DY200:
+                case RZCAMERA.RZ200CF:
                     return DllFunction.lpszResolution200;
-                case RZCAMERA.RZ_DY500:
+                case RZCAMERA.RZ500CF:
                     return DllFunction.lpszResolution500;
-                case RZCAMERA.RZ_DY900:
+                case RZCAMERA.RZ900CF:
                     return DllFunction.lpszResolution900;
-                case RZCAMERA.RZ_DY500P:
+                case RZCAMERA.RZ500P:
                     return DllFunction.lpszResolution500P;
             }
             // Unknown models get a single default-constructed resolution, so Max() still has an

@@ -1,8 +1,6 @@
 using System;
 
 using System.Runtime.InteropServices;
-using System.Drawing.Imaging;
-using System.Windows.Forms;
 
 namespace ElveDex.Camera.ZENNOZA.Com
 {
@@ -72,6 +70,46 @@ namespace ElveDex.Camera.ZENNOZA.Com
         idFlipMode = 11,
         idColorMode = 12,
     };
+
+    /// <summary>
+    /// One entry of a model's resolution table (DllFunction): its text and its size.
+    /// </summary>
+    internal struct TagResolution
+    {
+        public string m_name;
+        public int m_width;
+        public int m_height;
+
+        public TagResolution(string name, int width, int height)
+        {
+            m_name = name;
+            m_width = width;
+            m_height = height;
+        }
+    }
+
+    /// <summary>
+    /// Capture settings passed to RZ_Initialize, RZ_GetCapInfo and RZ_SetCapInfo: the frame
+    /// buffer the library writes into, the captured area and its offset on the sensor, exposure
+    /// and gains.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct CapInfoStruct
+    {
+        public IntPtr Buffer;
+        public uint Width;
+        public uint Height;
+        public uint OffsetX;
+        public uint OffsetY;
+        public uint Exposure;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+        public byte[] Gain;
+
+        public static CapInfoStruct Build()
+        {
+            return new CapInfoStruct { Gain = new byte[3] };
+        }
+    }
 
     internal enum RZIMAGETYPR
     {

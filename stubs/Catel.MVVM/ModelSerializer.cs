@@ -78,7 +78,12 @@ namespace Catel.Data
             var converter = TypeDescriptor.GetConverter(type);
             if (converter.CanConvertTo(typeof(string)) && converter.CanConvertFrom(typeof(string)))
             {
-                return new XElement("Value", new XAttribute("type", type.AssemblyQualifiedName), converter.ConvertToInvariantString(value));
+                // A converter that only gives the type name (a bitmap, for one) has no text form.
+                var text = converter.ConvertToInvariantString(value);
+                if (text != type.FullName)
+                {
+                    return new XElement("Value", new XAttribute("type", type.AssemblyQualifiedName), text);
+                }
             }
 
             if (type.IsSerializable)

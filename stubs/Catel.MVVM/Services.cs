@@ -61,6 +61,8 @@ namespace Catel.Services
     public interface IDispatcherService
     {
         void Invoke(Action action, bool onlyInvokeWhenNoAccess);
+
+        void BeginInvoke(Action action);
     }
 
     /// <summary>
@@ -79,6 +81,18 @@ namespace Catel.Services
             }
 
             dispatcher.Invoke(action);
+        }
+
+        public void BeginInvoke(Action action)
+        {
+            var dispatcher = Application.Current != null ? Application.Current.Dispatcher : null;
+            if (dispatcher == null)
+            {
+                action();
+                return;
+            }
+
+            dispatcher.BeginInvoke(action);
         }
     }
 

@@ -5,6 +5,7 @@ namespace ElveDex.Camera.ValneRa.Settings
     using System.Windows.Media;
     using Interfaces;
     using CCI;
+    using DS;
     
     /// <summary>
     /// Every setting is kept as a string keyed by name, so it serializes as plain text; each typed
