@@ -8,6 +8,7 @@ namespace ElveDex.Camera.Basler
     using System.Reactive.Linq;
     using System.Reactive.Subjects;
     using System.Runtime.CompilerServices;
+    using System.Threading.Tasks;
     using System.Timers;
     using System.Windows;
     using System.Windows.Input;
@@ -304,13 +305,13 @@ namespace ElveDex.Camera.Basler
                     this.AvailablePixelFormats,
                     () => this.PixelFormat,
                     x => this.PixelFormat = (PixelFormat)x,
-                    isChangeableObservable: this.pixelFormatSettingChangeableSubject),
+                    changeableFlagSource: this.pixelFormatSettingChangeableSubject),
                 new CameraSettingEnum(
                     CommonSettingsIdentities.Resolution,
                     this.AvailableResolutions,
                     () => this.Resolution,
                     x => this.Resolution = (IResolution)x,
-                    isChangeableObservable: this.resolutionSettingChangeableSubject),
+                    changeableFlagSource: this.resolutionSettingChangeableSubject),
                 new CameraSettingCommand(CommonSettingsIdentities.AdvancedSettings, this.advancedSettingsCommand),
                 this.settingIsAutoExposureContinuousModeActive
             };

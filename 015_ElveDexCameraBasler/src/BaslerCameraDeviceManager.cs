@@ -7,8 +7,8 @@ namespace ElveDex.Camera.Basler
     using System.Linq;
     using System.Runtime.CompilerServices;
 
-    using Basler.Pylon;
-    using Basler.Pylon.Controls.Common.Cameras;
+    using global::Basler.Pylon;
+    using global::Basler.Pylon.Controls.Common.Cameras;
 
     using Catel.Collections;
     using Catel.IoC;

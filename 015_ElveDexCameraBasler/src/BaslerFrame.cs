@@ -4,7 +4,7 @@ namespace ElveDex.Camera.Basler
     using System.Collections.Concurrent;
     using System.Windows.Media;
 
-    using Basler.Pylon;
+    using global::Basler.Pylon;
 
     using ElveDex.Camera.Interfaces;
 

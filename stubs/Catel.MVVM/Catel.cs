@@ -9,6 +9,14 @@ namespace Catel
 
     public delegate Task AsyncEventHandler<TEventArgs>(object sender, TEventArgs e);
 
+    public static class ObjectExtensions
+    {
+        public static bool IsNull(this object obj)
+        {
+            return obj == null;
+        }
+    }
+
     public static class EventHandlerExtensions
     {
         public static bool SafeInvoke(this EventHandler<EventArgs> handler, object sender)

@@ -52,6 +52,8 @@ namespace Catel.Services
     public interface IMessageService
     {
         Task<MessageResult> ShowErrorAsync(string message, string caption = "");
+
+        Task<MessageResult> ShowWarningAsync(string message, string caption = "");
     }
 
     /// <summary>
@@ -69,6 +71,12 @@ namespace Catel.Services
         public Task<MessageResult> ShowErrorAsync(string message, string caption = "")
         {
             this.dispatcherService.Invoke(() => MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Error), true);
+            return Task.FromResult(MessageResult.OK);
+        }
+
+        public Task<MessageResult> ShowWarningAsync(string message, string caption = "")
+        {
+            this.dispatcherService.Invoke(() => MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Warning), true);
             return Task.FromResult(MessageResult.OK);
         }
     }

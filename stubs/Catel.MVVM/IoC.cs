@@ -365,6 +365,22 @@ namespace Catel.IoC
             return (T)serviceLocator.ResolveType(typeof(T));
         }
 
+        /// <summary>
+        /// Registers TServiceImplementation as the singleton for TService and creates it at once.
+        /// </summary>
+        public static TService RegisterTypeAndInstantiate<TService, TServiceImplementation>(this IServiceLocator serviceLocator)
+            where TServiceImplementation : TService
+        {
+            serviceLocator.RegisterType(typeof(TService), typeof(TServiceImplementation));
+            return (TService)serviceLocator.ResolveType(typeof(TService));
+        }
+
+        public static void RegisterType<TService>(this IServiceLocator serviceLocator,
+            RegistrationType registrationType = RegistrationType.Singleton, bool registerIfAlreadyRegistered = true)
+        {
+            serviceLocator.RegisterType(typeof(TService), typeof(TService), null, registrationType, registerIfAlreadyRegistered);
+        }
+
         public static IEnumerable<T> ResolveTypes<T>(this IServiceLocator serviceLocator)
         {
             return serviceLocator.ResolveTypes(typeof(T)).Cast<T>();

@@ -9,6 +9,7 @@ namespace Catel.MVVM
     using System.Threading.Tasks;
     using System.Windows.Input;
     using Catel.Data;
+    using Catel.IoC;
 
     public interface IViewModel : INotifyPropertyChanged
     {
@@ -47,6 +48,16 @@ namespace Catel.MVVM
     {
         private string title;
         private bool isInitialized;
+
+        protected ViewModelBase()
+        {
+            ViewModelManager.Add(this);
+        }
+
+        protected IDependencyResolver DependencyResolver
+        {
+            get { return this.GetDependencyResolver(); }
+        }
 
         public virtual string Title
         {
@@ -93,7 +104,9 @@ namespace Catel.MVVM
             }
 
             await OnClosingAsync();
+            await CloseAsync();
             IsClosed = true;
+            ViewModelManager.Remove(this);
             await OnClosedAsync(result);
             await ClosedAsync.SafeInvokeAsync(this, new ViewModelClosedEventArgs(this, result));
         }
@@ -141,9 +154,49 @@ namespace Catel.MVVM
             return Task.FromResult(0);
         }
 
+        protected virtual Task CloseAsync()
+        {
+            return Task.FromResult(0);
+        }
+
         protected virtual Task OnClosedAsync(bool? result)
         {
             return Task.FromResult(0);
+        }
+    }
+
+    /// <summary>
+    /// Knows every view model that was created and is not closed yet.
+    /// </summary>
+    public class ViewModelManager
+    {
+        private static readonly List<IViewModel> activeViewModels = new List<IViewModel>();
+
+        public static IEnumerable<IViewModel> ActiveViewModels
+        {
+            get
+            {
+                lock (activeViewModels)
+                {
+                    return activeViewModels.ToArray();
+                }
+            }
+        }
+
+        internal static void Add(IViewModel viewModel)
+        {
+            lock (activeViewModels)
+            {
+                activeViewModels.Add(viewModel);
+            }
+        }
+
+        internal static void Remove(IViewModel viewModel)
+        {
+            lock (activeViewModels)
+            {
+                activeViewModels.Remove(viewModel);
+            }
         }
     }
 
@@ -180,8 +233,11 @@ namespace Catel.MVVM
             if (CanExecute(parameter))
             {
                 execute(Convert(parameter));
+                Executed?.Invoke(this, new CommandExecutedEventArgs(this, parameter));
             }
         }
+
+        public event EventHandler<CommandExecutedEventArgs> Executed;
 
         public void RaiseCanExecuteChanged()
         {
@@ -196,6 +252,18 @@ namespace Catel.MVVM
         {
             return parameter is TExecuteParameter ? (TExecuteParameter)parameter : default(TExecuteParameter);
         }
+    }
+
+    public class CommandExecutedEventArgs : EventArgs
+    {
+        public CommandExecutedEventArgs(ICatelCommand command, object commandParameter)
+        {
+            Command = command;
+            CommandParameter = commandParameter;
+        }
+
+        public ICatelCommand Command { get; private set; }
+        public object CommandParameter { get; private set; }
     }
 
     public class Command : Command<object>

@@ -154,6 +154,7 @@ namespace Catel.IoC
             serviceLocator.RegisterType<IUIVisualizerService, UIVisualizerService>();
             serviceLocator.RegisterType<IOpenFileService, OpenFileService>(RegistrationType.Transient);
             serviceLocator.RegisterType<IMessageService, MessageService>();
+            serviceLocator.RegisterType<ISelectDirectoryService, SelectDirectoryService>(RegistrationType.Transient);
         }
     }
 }

@@ -4,7 +4,7 @@ namespace ElveDex.Camera.Basler.ViewModels
     using System.Globalization;
     using System.Reflection;
 
-    using Basler.Pylon;
+    using global::Basler.Pylon;
 
     using Catel.MVVM;
     using Catel.Services;

@@ -3,7 +3,7 @@ namespace ElveDex.Camera.Basler.Views
     using System.Linq;
     using System.Windows.Data;
 
-    using Basler.Pylon.Controls.WPF;
+    using global::Basler.Pylon.Controls.WPF;
 
     using Catel.MVVM;
 
