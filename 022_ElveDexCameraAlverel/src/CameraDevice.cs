@@ -1170,7 +1170,7 @@ namespace ElveDex.Camera.Alverel
         {
             var settingsViewModel = TypeFactory.Default.CreateInstanceWithParametersAndAutoCompletion<SettingsWindowViewModel>(this);
             await ServiceLocator.Default.ResolveType<IUIVisualizerService>()
-                .ShowDialogAsync(settingsViewModel, null);
+                .ShowDialogAsync(settingsViewModel);
         }
 
         public void DoAdvancedSettings(IntPtr winHndlr)
@@ -1307,7 +1307,7 @@ namespace ElveDex.Camera.Alverel
 
         private bool AutoExposureCommandCanExecute(bool execute)
         {
-            return exposureSetting != null && ((exposureSetting.ControlMode & CameraSettingControlModes.AutomaticSettingControl) == CameraSettingControlModes.AutomaticSettingControl);
+            return exposureSetting != null && ((exposureSetting.ControlMode & CameraSettingControlMode.Auto) == CameraSettingControlMode.Auto);
         }
 
         async public void LevelRangeAutoExecute()
@@ -1572,7 +1572,7 @@ namespace ElveDex.Camera.Alverel
                     camSettings.Default.Exposure = camSettings.Last.Exposure = exposureSetting.DefaultValue;
                     // The default auto-exposure value is derived from the control mode: if manual
                     // control is not allowed, auto exposure is on by default.
-                    camSettings.Default.AutoExposure = camSettings.Last.AutoExposure = (exposureSetting.ControlMode & CameraSettingControlModes.ManualSettingControl) != CameraSettingControlModes.ManualSettingControl;
+                    camSettings.Default.AutoExposure = camSettings.Last.AutoExposure = (exposureSetting.ControlMode & CameraSettingControlMode.Manual) != CameraSettingControlMode.Manual;
                     camSettings.Default.Gain = camSettings.Last.Gain = gainSetting.DefaultValue;
                     camSettings.Default.AutoExposureTarget = camSettings.Last.AutoExposureTarget = autoExposureTargetSetting.DefaultValue;
                     camSettings.Default.Brightness = camSettings.Last.Brightness = brightnessSetting.DefaultValue;

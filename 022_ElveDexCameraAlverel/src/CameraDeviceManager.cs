@@ -12,7 +12,6 @@ using ElveDex.Camera.Alverel.CCI;
 using ElveDex.Camera.Interfaces;
 using ElveDex.Camera.Interfaces.CameraInfo;
 using ElveDex.Camera.Alverel.Resources;
-using ElveDex.Camera.Alverel.Views;
 using ElveDex.Common;
 using ElveDex.Common.Services.Settings;
 using ElveDex.DeviceWatcher;

@@ -2,6 +2,7 @@ using System;
 using ElveDex.Camera.Interfaces;
 using System.Windows.Media;
 using ElveDex.Camera.Alverel.CCI;
+using ElveDex.Camera.DS;
 
 namespace ElveDex.Camera.Alverel.Settings
 {
