@@ -162,7 +162,7 @@ namespace ElveDex.Imaging
             {
                 Point = measurement.Position,
                 Size = measurement.Size,
-                Type = measurement.Direction
+                Type = (ArrowModel.ArrowType)measurement.Direction
             };
 
             InitializeGraphicPrimitiveModelBase(measurementModel, measurement);
@@ -226,7 +226,7 @@ namespace ElveDex.Imaging
             {
                 Point = measurement.Position,
                 Size = measurement.Size,
-                Type = measurement.CounterType,
+                Type = (CounterModel.CounterType)measurement.CounterType,
                 Index = measurement.Value
             };
 
@@ -448,7 +448,7 @@ namespace ElveDex.Imaging
             {
                 Position = measurement.Point,
                 Size = measurement.Size,
-                Direction = measurement.Type
+                Direction = (ArrowDirection)measurement.Type
             };
 
             InitializeGraphicPrimitiveElementFromGraphicPrimitiveModelBase(
@@ -518,7 +518,7 @@ namespace ElveDex.Imaging
             {
                 Position = measurement.Point,
                 Size = measurement.Size,
-                CounterType = measurement.Type,
+                CounterType = (CounterType)measurement.Type,
                 Value = measurement.Index
             };
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using ElveDex.Imaging.Controls;
 using ElveDex.Imaging.Services;
 using ElveDex.Imaging.Tools;
 

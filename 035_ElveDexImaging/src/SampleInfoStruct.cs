@@ -1,4 +1,3 @@
-using ElveDex.Imaging.LibTiff;
 using System.Linq;
 
 namespace ElveDex.Imaging

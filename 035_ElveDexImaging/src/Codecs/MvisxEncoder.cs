@@ -191,13 +191,13 @@ namespace ElveDex.Imaging.Codecs
                 vectorLayer.Document.GraphicPrimitives = new GraphicPrimitivesElement(measurementsElements);
 
                 // Calibration
-                if (image.Calibration != null && image.Calibration.Unit != LengthUnit.Unset)
+                if (image.Calibration != null && image.Calibration.Unit != Common.Models.LengthUnit.Pixel)
                 {
                     // Calibration is written only when it exists and has a unit set.
                     var calibration = main.AddNewCalibrationPart();
                     calibration.AddVersionRelationship(version);
 
-                    calibration.Document = new CalibrationElement
+                    calibration.Document = new FileFormats.OpenXml.Calibration.CalibrationElement
                                                {
                                                    Id = image.Calibration.Id,
                                                    CalibrationName = image.Calibration.Name,
@@ -245,8 +245,8 @@ namespace ElveDex.Imaging.Codecs
                 var extendedPropertiesPart = mvisxPackageOut.AddExtendedPropertiesPart();
                 extendedPropertiesPart.Document = new ExtendedPropertiesElement
                                                       {
-                                                          FileVersioning = new FileVersioningElement(FileVersioning.Save),
-                                                          FormatVersion = new FormatVersionElement(FormatVersion.CurrentVersion)
+                                                          FileVersioning = new FileVersioningElement(FileVersioning.None),
+                                                          FormatVersion = new FormatVersionElement(FormatVersion.Version_1_0)
                                                       };
             }
 

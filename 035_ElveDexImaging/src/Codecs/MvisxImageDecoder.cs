@@ -17,7 +17,7 @@ namespace ElveDex.Imaging.Codecs
             {
                 var model = new ImageModel();
 
-                if (package.PackageType == MvisxPackageType.Vector)
+                if (package.PackageType == MvisxPackageType.Standalone)
                 {
                     var bitmapLayer = package.MainPart.GetCurrentVersion().Document.Layers.BitmapLayers.Layers().FirstOrDefault();
                     var image = await package.MainPart.GetBitmapLayerParts()
@@ -66,8 +66,8 @@ namespace ElveDex.Imaging.Codecs
                     model.Calibration = new CalibrationModel
                     {
                         Name = calibration.Document.CalibrationName,
-                        Coefficient = calibration.Document.Scale.Scale,
-                        Unit = CommonLengthUnitToFileFormatLengthUnit.ConverterFromFileFormatLengthUnit(calibration.Document.Scale.Unit)
+                        Coefficient = ((FileFormats.OpenXml.Calibration.IsotropicScaleElement)calibration.Document.Scale).Scale,
+                        Unit = CommonLengthUnitToFileFormatLengthUnit.ConverterFromFileFormatLengthUnit(((FileFormats.OpenXml.Calibration.IsotropicScaleElement)calibration.Document.Scale).Unit)
                     };
 
                     if (calibration.Document.Id.HasValue)

@@ -1,5 +1,4 @@
 using Catel;
-using Catel.Reflection;
 using Microsoft.Win32;
 using System;
 using System.IO;

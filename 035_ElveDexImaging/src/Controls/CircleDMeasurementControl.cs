@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using ElveDex.Common.Items.Services;
 using ElveDex.Imaging.Tools;
 
 #pragma warning disable 67
@@ -70,7 +69,7 @@ namespace ElveDex.Imaging.Controls
 						var pathGeometry = new PathGeometry {Figures = pathFigureCollection};
 
 						adorner.Data = pathGeometry;
-						context.AdornerService.AddAdorner(adorner);
+						context.AdornerService.AddAdorner(adorner, 0, 0);
 					});
 
 				var addItemSubscription = GetFinalPoints(context, Complete).Subscribe(async x =>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -378,6 +379,55 @@ namespace ElveDex.Imaging.Controls
                     ++buf;
                 }
                 buf += reminder;
+            }
+        }
+        private unsafe void FillHistogramGray16(ushort* buf, int imageHeight, int imageWidth, int reminder, int maxValue)
+        {
+            var valueScale = (float)_actualWidthHistogram / (maxValue + 1);
+            for (var y = 0; y < imageHeight; y++)
+            {
+                for (var x = 0; x < imageWidth; x++)
+                {
+                    var index = GetValue(buf, valueScale);
+                    ++_histogram[0, index];
+                    ++buf;
+                }
+                // The padding is counted in bytes.
+                buf = (ushort*)((byte*)buf + reminder);
+            }
+        }
+        private unsafe void FillHistogramRgb48(ushort* buf, int imageHeight, int imageWidth, int reminder, int maxValue)
+        {
+            var valueScale = (float)(_actualWidthHistogram - 1) / (maxValue + 1);
+            for (var y = 0; y < imageHeight; y++)
+            {
+                for (var x = 0; x < imageWidth; x++)
+                {
+                    for (var channel = 0; channel < 3; channel++)
+                    {
+                        ++_histogram[channel, GetValue(buf, valueScale)];
+                        ++buf;
+                    }
+                }
+                buf = (ushort*)((byte*)buf + reminder);
+            }
+        }
+        private unsafe void FillHistogramRgba64(ushort* buf, int imageHeight, int imageWidth, int reminder, int maxValue)
+        {
+            var valueScale = (float)(_actualWidthHistogram - 1) / (maxValue + 1);
+            for (var y = 0; y < imageHeight; y++)
+            {
+                for (var x = 0; x < imageWidth; x++)
+                {
+                    for (var channel = 0; channel < 3; channel++)
+                    {
+                        ++_histogram[channel, GetValue(buf, valueScale)];
+                        ++buf;
+                    }
+                    // Alpha is not counted.
+                    ++buf;
+                }
+                buf = (ushort*)((byte*)buf + reminder);
             }
         }
         private unsafe void FillHistogramRgb24(byte* buf, int imageHeight, int imageWidth, int reminder, int maxValue)

@@ -21,7 +21,6 @@ namespace ElveDex.Imaging.Controls
     using Catel;
     using Catel.IoC;
     using Catel.MVVM;
-    using Catel.Runtime.Serialization.Xml;
     using Catel.Services;
 	using Common;
 	using Common.Commands;

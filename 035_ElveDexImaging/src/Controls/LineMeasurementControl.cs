@@ -256,7 +256,7 @@ namespace ElveDex.Imaging.Controls
                                           };
                         var geometry = new PathGeometry { Figures = figures };
                         adorner.Data = geometry;
-                        context.AdornerService.AddAdorner(adorner);
+                        context.AdornerService.AddAdorner(adorner, 0, 0);
                     });
 
                 var addItemSubscription = GetFinalPoints(context, Complete).Subscribe(async x =>

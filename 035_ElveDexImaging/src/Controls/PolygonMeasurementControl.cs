@@ -8,13 +8,10 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using ElveDex.Common.Adorners;
 using ElveDex.Common.Functional;
 using ElveDex.Common.Messages;
-using ElveDex.Common.Messaging;
 using ElveDex.Imaging.Models;
 using ElveDex.Imaging.Tools;
-using ElveDex.Imaging.Utilities;
 
 namespace ElveDex.Imaging.Controls
 {

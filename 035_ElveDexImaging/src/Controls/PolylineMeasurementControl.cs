@@ -70,7 +70,7 @@ namespace ElveDex.Imaging.Controls
                 this,
                 e => e.Model.Center)
                                     {
-                                        Cursor = GetCustomCursor(
+                                        Cursor = ImageEditorToolBase.GetCustomCursor(
                                             "pack://application:,,,/ElveDex.Resources;component/Cursors/MouseOver.cur"),
                                         GetGeometry = (p, d) =>
                                             {

@@ -163,7 +163,7 @@ namespace ElveDex.Imaging.Controls
         {
             var centerAdorner = new MoveAdorner<RectangleMeasurementControl>(ImageEditorServices, this, e => e.Model.Center)
             {
-                Cursor = GetCustomCursor("pack://application:,,,/ElveDex.Resources;component/Cursors/MouseOver.cur"),
+                Cursor = ImageEditorToolBase.GetCustomCursor("pack://application:,,,/ElveDex.Resources;component/Cursors/MouseOver.cur"),
                 GetGeometry = (p, distance) => new Tuple<Geometry, GuidelineSet>(
                     new RectangleGeometry(new Rect(new Point(Model.Point1.X * ScaleX, Model.Point1.Y * ScaleY), new Point(Model.Point2.X * ScaleX, Model.Point2.Y * ScaleY))),
                     new GuidelineSet()),

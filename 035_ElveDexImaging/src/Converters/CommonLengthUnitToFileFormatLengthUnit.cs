@@ -4,7 +4,7 @@ namespace ElveDex.Imaging.Converters
 {
     /// <summary>
     /// Maps length units between the program's settings and the calibration file format, one to one
-    /// by member name.
+    /// by unit.
     /// </summary>
     public class CommonLengthUnitToFileFormatLengthUnit
     {
@@ -12,21 +12,21 @@ namespace ElveDex.Imaging.Converters
         {
             switch (source)
             {
-                case Common.Models.LengthUnit.MicrometerMicrometer:
-                    return LengthUnit.MicrometerMicrometer;
-                case Common.Models.LengthUnit.MicrometerMillimeter:
-                    return LengthUnit.MicrometerMillimeter;
-                case Common.Models.LengthUnit.MicrometerInch:
-                    return LengthUnit.MicrometerInch;
-                case Common.Models.LengthUnit.MillimeterMicrometer:
-                    return LengthUnit.MillimeterMicrometer;
-                case Common.Models.LengthUnit.MillimeterMillimeter:
-                    return LengthUnit.MillimeterMillimeter;
-                case Common.Models.LengthUnit.MillimeterInch:
-                    return LengthUnit.MillimeterInch;
-                // Any value without a matching member, including None, becomes None.
+                case Common.Models.LengthUnit.Micrometer:
+                    return LengthUnit.Micrometer;
+                case Common.Models.LengthUnit.Millimeter:
+                    return LengthUnit.Millimeter;
+                case Common.Models.LengthUnit.Centimeter:
+                    return LengthUnit.Centimeter;
+                case Common.Models.LengthUnit.Inch:
+                    return LengthUnit.Inch;
+                case Common.Models.LengthUnit.Mil:
+                    return LengthUnit.Mil;
+                case Common.Models.LengthUnit.Uinc:
+                    return LengthUnit.Microinch;
+                // Any value without a matching member, including Pixel, becomes Unknown.
                 default:
-                    return LengthUnit.None;
+                    return LengthUnit.Unknown;
             }
         }
 
@@ -34,21 +34,21 @@ namespace ElveDex.Imaging.Converters
         {
             switch (source)
             {
-                case LengthUnit.MicrometerMicrometer:
-                    return Common.Models.LengthUnit.MicrometerMicrometer;
-                case LengthUnit.MicrometerMillimeter:
-                    return Common.Models.LengthUnit.MicrometerMillimeter;
-                case LengthUnit.MicrometerInch:
-                    return Common.Models.LengthUnit.MicrometerInch;
-                case LengthUnit.MillimeterMicrometer:
-                    return Common.Models.LengthUnit.MillimeterMicrometer;
-                case LengthUnit.MillimeterMillimeter:
-                    return Common.Models.LengthUnit.MillimeterMillimeter;
-                case LengthUnit.MillimeterInch:
-                    return Common.Models.LengthUnit.MillimeterInch;
-                // Any unmatched file value maps to None and is not rejected.
+                case LengthUnit.Micrometer:
+                    return Common.Models.LengthUnit.Micrometer;
+                case LengthUnit.Millimeter:
+                    return Common.Models.LengthUnit.Millimeter;
+                case LengthUnit.Centimeter:
+                    return Common.Models.LengthUnit.Centimeter;
+                case LengthUnit.Inch:
+                    return Common.Models.LengthUnit.Inch;
+                case LengthUnit.Mil:
+                    return Common.Models.LengthUnit.Mil;
+                case LengthUnit.Microinch:
+                    return Common.Models.LengthUnit.Uinc;
+                // Any unmatched file value, including Unknown, maps to Pixel and is not rejected.
                 default:
-                    return Common.Models.LengthUnit.None;
+                    return Common.Models.LengthUnit.Pixel;
             }
         }
     }

@@ -15,7 +15,7 @@ namespace ElveDex.Imaging.Models
         /// <summary>
         /// calibration unit
         /// </summary>
-        public static readonly PropertyData CalibrationUnitProperty = RegisterProperty("CalibrationUnit", typeof(LengthUnit), LengthUnit.pixels);
+        public static readonly PropertyData CalibrationUnitProperty = RegisterProperty("CalibrationUnit", typeof(LengthUnit), LengthUnit.Pixel);
           
         /// <summary>
         /// calibration unit multiplier

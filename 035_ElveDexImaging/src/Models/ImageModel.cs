@@ -55,7 +55,7 @@ namespace ElveDex.Imaging.Models
 		/// <summary>
 		/// Collection of extra info items that are displayed above the image.
 		/// </summary>
-		public static readonly PropertyData ExtraInfoItemsProperty = RegisterProperty("ExtraInfoLayer", typeof(ObservableCollection<IImageExtraInfoUIElement>), () => new ObservableCollection<IImageExtraInfoUIElement>());
+		public static readonly PropertyData ExtraInfoItemsProperty = RegisterProperty("ExtraInfoItems", typeof(ObservableCollection<IImageExtraInfoUIElement>), () => new ObservableCollection<IImageExtraInfoUIElement>());
 
 		public ObservableCollection<IImageExtraInfoUIElement> ExtraInfoItems
 		{

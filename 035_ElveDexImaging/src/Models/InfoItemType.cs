@@ -2,7 +2,6 @@ using System.Windows;
 using Catel.Collections;
 using Catel.Data;
 using Catel.IoC;
-using Catel.Runtime.Serialization;
 using Catel.Services;
 using ElveDex.Common.Models;
 using ElveDex.Imaging.Resources;

@@ -218,7 +218,7 @@ namespace ElveDex.Imaging.Models
             RegisterProperty("ScaleBarLengthRestriction", typeof(double), 100d);
 
         public static readonly PropertyData ScaleBarLengthRestrictionTypeProperty =
-            RegisterProperty("ScaleBarLengthRestrictionType", typeof(LengthRestrictionType), LengthRestrictionType.Percentages);
+            RegisterProperty("ScaleBarLengthRestrictionType", typeof(LengthRestrictionType), LengthRestrictionType.Maximum);
 
         public static readonly PropertyData TickWidthProperty =
             RegisterProperty("TickWidth", typeof(float), 1f);

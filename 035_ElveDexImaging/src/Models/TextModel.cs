@@ -103,6 +103,11 @@ namespace ElveDex.Imaging.Models
             RaisePropertyChanged(this, String.Empty);
         }
 
+        public void RaiseAllPropertiesChanged()
+        {
+            RaisePropertyChanged(this, String.Empty);
+        }
+
         public override void MoveTo(Point p)
         {
             Point1 = p;

@@ -17,7 +17,6 @@ using ElveDex.Imaging.Resources;
 using System.Reactive.Linq;
 using ElveDex.Common.Services.Undo;
 using System.Windows.Controls;
-using ElveDex.Common.SystemFonts;
 using ElveDex.Common.Tools;
 
 

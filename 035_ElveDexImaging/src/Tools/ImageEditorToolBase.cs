@@ -14,15 +14,12 @@ using System.Windows;
 using System.Windows.Input;
 using Catel.IoC;
 using Catel.Logging;
-using Catel.Reflection;
 using Catel.Services;
 using ElveDex.Common;
-using ElveDex.Common.Configuration;
 using ElveDex.Common.Functional;
 using ElveDex.Common.Services.Undo;
 using ElveDex.Common.Tools;
 using ElveDex.Imaging.FileFormats;
-using ElveDex.Imaging.Graph;
 using ElveDex.Imaging.Models;
 using Application = System.Windows.Application;
 

@@ -91,8 +91,8 @@ namespace ElveDex.Imaging.ViewModels
         {
             get
             {
-                // None is left out so it cannot be chosen as a unit.
-                return Enum.GetValues(typeof(LengthUnit)).OfType<LengthUnit>().Where(x => x != LengthUnit.None).ToArray();
+                // Pixel is left out so it cannot be chosen as a unit.
+                return Enum.GetValues(typeof(LengthUnit)).OfType<LengthUnit>().Where(x => x != LengthUnit.Pixel).ToArray();
             }
         }
 

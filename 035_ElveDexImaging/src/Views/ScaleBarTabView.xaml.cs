@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Catel.Windows.Controls;
 using Fluent;
 
 namespace ElveDex.Imaging.Views

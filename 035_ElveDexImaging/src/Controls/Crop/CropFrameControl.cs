@@ -69,12 +69,12 @@ namespace ElveDex.Imaging.Controls.Crop
             var modelLocation = cfc.adornerGeometryProvider.GetModelCurrentPointsLocation(p1, p2);
             switch (modelLocation)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthWest:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var2:
                     corretion = newX - p1.X;
                     break;
-                case AdornerGeometryProvider.PointsLocation.P1NorthEast:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var3:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     corretion = newX - p2.X;
                     break;
             }
@@ -147,12 +147,12 @@ namespace ElveDex.Imaging.Controls.Crop
             var location = cfc.adornerGeometryProvider.GetModelCurrentPointsLocation(p1, p2);
             switch (location)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1NorthEast:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var3:
                     corretion = newY - p1.Y;
                     break;
-                case AdornerGeometryProvider.PointsLocation.P1SouthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var2:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     corretion = newY - p2.Y;
                     break;
             }
@@ -221,14 +221,14 @@ namespace ElveDex.Imaging.Controls.Crop
             var location = cfc.adornerGeometryProvider.GetModelCurrentPointsLocation(p1, p2);
             switch (location)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthWest:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var2:
                     // Example: Point1 is at 20 on the left and Point2 is at 50, so the width is
                     // 30. A new width of 45 moves Point2 by 15.
                     p2Offset = newWidth - (p2.X - p1.X);
                     break;
-                case AdornerGeometryProvider.PointsLocation.P1NorthEast:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var3:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     p1Offset = newWidth - (p1.X - p2.X);
                     break;
             }
@@ -298,14 +298,14 @@ namespace ElveDex.Imaging.Controls.Crop
             var location = cfc.adornerGeometryProvider.GetModelCurrentPointsLocation(p1, p2);
             switch (location)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1NorthEast:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var3:
                     // Example: the top is at 10 and the bottom at 50. A new height of 30 moves the
                     // lower corner by -20.
                     p2Offset = newHeight - (p2.Y - p1.Y);
                     break;
-                case AdornerGeometryProvider.PointsLocation.P1SouthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var2:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     p1Offset = newHeight - (p1.Y - p2.Y);
                     break;
             }
@@ -654,7 +654,7 @@ namespace ElveDex.Imaging.Controls.Crop
                 GetGeometry = (p, halfPenWidth) =>
                     adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, (int)Math.Abs((Point1.Y - Point2.Y) * ScaleY),
                                                  (int)Math.Abs((Point1.X - Point2.X) * ScaleX), p, halfPenWidth,
-                                                 AdornerGeometryProvider.AdornerLocation.Center)
+                                                 AdornerGeometryProvider.AdornerLocation.Inner)
             };
             // West
             var westAd = new Adorner(() => new Point(Point1.X, (Point1.Y + Point2.Y) / 2))
@@ -679,7 +679,7 @@ namespace ElveDex.Imaging.Controls.Crop
                     },
                 GetGeometry = (p, halfPenWidth) =>
                     adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                                 AdornerGeometryProvider.AdornerLocation.West)
+                                                 AdornerGeometryProvider.AdornerLocation.Left)
             };
             // North
             var northAd = new Adorner(() => new Point((Point1.X + Point2.X) / 2, Point1.Y))
@@ -701,7 +701,7 @@ namespace ElveDex.Imaging.Controls.Crop
                     },
                 GetGeometry = (p, halfPenWidth) =>
                     adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                                 AdornerGeometryProvider.AdornerLocation.North)
+                                                 AdornerGeometryProvider.AdornerLocation.Top)
             };
             // East
             var eastAd = new Adorner(() => new Point(Point2.X, (Point1.Y + Point2.Y) / 2))
@@ -722,7 +722,7 @@ namespace ElveDex.Imaging.Controls.Crop
                     },
                 GetGeometry = (p, halfPenWidth) =>
                     adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                                 AdornerGeometryProvider.AdornerLocation.East)
+                                                 AdornerGeometryProvider.AdornerLocation.Right)
             };
             // South
             var southAd = new Adorner(() => new Point((Point1.X + Point2.X) / 2, Point2.Y))
@@ -743,7 +743,7 @@ namespace ElveDex.Imaging.Controls.Crop
                     },
                 GetGeometry = (p, halfPenWidth) =>
                     adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                                 AdornerGeometryProvider.AdornerLocation.South)
+                                                 AdornerGeometryProvider.AdornerLocation.Bottom)
             };
             // NorthWest
             var nwAd = new Adorner(() => Point1)
@@ -753,12 +753,12 @@ namespace ElveDex.Imaging.Controls.Crop
                 Width2 = s.Width,
                 Height2 = s.Height
             };
-            // Cursor for the Point1 corner. P1NorthWest and P1SouthEast both place the corners on
+            // Cursor for the Point1 corner. Var1 (Point1 north-west) and Var4 (Point1 south-east) place the corners on
             // the falling diagonal, so that diagonal's resize cursor is used.
             switch (locate)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     nwAd.Cursor = Cursors.SizeNWSE;
                     break;
                 default:
@@ -775,7 +775,7 @@ namespace ElveDex.Imaging.Controls.Crop
                 };
             nwAd.GetGeometry = (p, halfPenWidth) =>
                 adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                             AdornerGeometryProvider.AdornerLocation.NorthWest);
+                                             AdornerGeometryProvider.AdornerLocation.LeftTop);
             // NorthEast
             var neAd = new Adorner(() => new Point(Point2.X, Point1.Y))
             {
@@ -788,8 +788,8 @@ namespace ElveDex.Imaging.Controls.Crop
             // reverse of the Point1 corner's.
             switch (locate)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     neAd.Cursor = Cursors.SizeNESW;
                     break;
                 default:
@@ -808,7 +808,7 @@ namespace ElveDex.Imaging.Controls.Crop
                 };
             neAd.GetGeometry = (p, halfPenWidth) =>
                 adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                             AdornerGeometryProvider.AdornerLocation.NorthEast);
+                                             AdornerGeometryProvider.AdornerLocation.RightTop);
             // SouthEast
             var seAd = new Adorner(() => Point2)
             {
@@ -820,8 +820,8 @@ namespace ElveDex.Imaging.Controls.Crop
             // Same diagonal as the Point1 corner, so the same cursor choice applies.
             switch (locate)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     seAd.Cursor = Cursors.SizeNWSE;
                     break;
                 default:
@@ -837,7 +837,7 @@ namespace ElveDex.Imaging.Controls.Crop
                 };
             seAd.GetGeometry = (p, halfPenWidth) =>
                 adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                             AdornerGeometryProvider.AdornerLocation.SouthEast);
+                                             AdornerGeometryProvider.AdornerLocation.RightBottom);
             // SouthWest
             var swAd = new Adorner(() => new Point(Point1.X, Point2.Y))
             {
@@ -849,8 +849,8 @@ namespace ElveDex.Imaging.Controls.Crop
             // Opposite diagonal to the Point1 corner.
             switch (locate)
             {
-                case AdornerGeometryProvider.PointsLocation.P1NorthWest:
-                case AdornerGeometryProvider.PointsLocation.P1SouthEast:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var4:
                     swAd.Cursor = Cursors.SizeNESW;
                     break;
                 default:
@@ -868,7 +868,7 @@ namespace ElveDex.Imaging.Controls.Crop
                 };
             swAd.GetGeometry = (p, halfPenWidth) =>
                 adornerGeometryProvider.GetGeometryAndGuilines(Point1, Point2, 10, 2, p, halfPenWidth,
-                                             AdornerGeometryProvider.AdornerLocation.SouthWest);
+                                             AdornerGeometryProvider.AdornerLocation.LeftBottom);
 
             // The order of this list is also the order in which the handles are added to the
             // canvas, so later entries draw on top of the centre handle.
