@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using SharpShell.Interop;
 using SharpShell.Helpers;
 using System.IO;
-using ElveDex.Imaging.FileFormats;
 using ElveDex.Imaging.FileFormats.OpenXml.Packaging;
 
 namespace ElveDex.ShellExtensions
