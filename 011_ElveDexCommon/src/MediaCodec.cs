@@ -9,9 +9,9 @@ namespace ElveDex.Common
     public static class MediaCodec
     {
         /// <summary>
-        /// The Microsoft codec used by default for AVI recordings: Microsoft MPEG-4 v2, which the
-        /// AVI container accepts and Windows plays without extra codecs.
+        /// The codec used by default for AVI recordings: uncompressed (raw) video, which the AVI
+        /// container accepts and every writer and player handles.
         /// </summary>
-        public const int VideoCodecMicrosoftVideo1 = (int)VideoCodec.Msmpeg4V2;
+        public const int VideoCodecMicrosoftVideo1 = (int)VideoCodec.Raw;
     }
 }

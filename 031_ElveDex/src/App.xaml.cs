@@ -24,7 +24,6 @@ using ElveDex.Common.Messages;
 namespace ElveDex
 {
     using System.IO;
-    using Catel.Windows.Threading;
     using ElveDex.Common;
     using ElveDex.Common.Extensions;
     using ElveDex.Common.IoC;

@@ -15,3 +15,7 @@ using ElveDex.Common.Reflection;
 #endif
 [assembly: AssemblyDescription("ElveDex shell")]
 [assembly: SpecificationVersion("2.16.198/2.16.14.1")]
+[assembly: AssemblyCopyright("Copyright © ElveDex")]
+[assembly: AssemblyVersion("2.16.198.0")]
+[assembly: AssemblyFileVersion("2.16.198.0")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("ElveDex.Tests")]

@@ -44,14 +44,13 @@ namespace ElveDex
             Parser parser = new Parser(settings =>
             {
                 settings.CaseSensitive = false;
-                settings.MutuallyExclusive = true;
             });
 
-            // When parsing fails, all options are replaced by defaults and startup goes on; this
+            // When parsing fails, all options stay at their defaults and startup goes on; this
             // does not exit with InvalidCommandLineArguments.
-            if (!parser.ParseArguments(args, options))
+            if (parser.ParseArguments<Options>(args) is Parsed<Options> parsed)
             {
-                options = new Options();
+                options = parsed.Value;
             }
 
             // The reset runs before LoadCultures so that a stored UI culture is cleared first and

@@ -49,8 +49,57 @@ namespace Catel.Services
         }
     }
 
+    public interface ISaveFileService : IFileSupport
+    {
+        string FileName { get; set; }
+
+        bool AddExtension { get; set; }
+
+        bool CheckPathExists { get; set; }
+
+        bool ValidateNames { get; set; }
+
+        /// <summary>
+        /// Shows the dialog; false when the user cancels it.
+        /// </summary>
+        bool DetermineFile();
+    }
+
+    public class SaveFileService : ISaveFileService
+    {
+        public string Filter { get; set; }
+
+        public string InitialDirectory { get; set; }
+
+        public string FileName { get; set; }
+
+        public bool AddExtension { get; set; }
+
+        public bool CheckPathExists { get; set; }
+
+        public bool ValidateNames { get; set; }
+
+        public bool DetermineFile()
+        {
+            var dialog = new SaveFileDialog
+            {
+                Filter = this.Filter, InitialDirectory = this.InitialDirectory, FileName = this.FileName,
+                AddExtension = this.AddExtension, CheckPathExists = this.CheckPathExists, ValidateNames = this.ValidateNames
+            };
+            if (dialog.ShowDialog() != true)
+            {
+                return false;
+            }
+
+            this.FileName = dialog.FileName;
+            return true;
+        }
+    }
+
     public interface IMessageService
     {
+        Task<MessageResult> ShowAsync(string message, string caption, MessageButton button, MessageImage icon);
+
         Task<MessageResult> ShowErrorAsync(string message, string caption = "");
 
         Task<MessageResult> ShowWarningAsync(string message, string caption = "");
@@ -66,6 +115,15 @@ namespace Catel.Services
         public MessageService(IDispatcherService dispatcherService)
         {
             this.dispatcherService = dispatcherService;
+        }
+
+        public Task<MessageResult> ShowAsync(string message, string caption, MessageButton button, MessageImage icon)
+        {
+            var result = MessageBoxResult.None;
+            this.dispatcherService.Invoke(() => result = MessageBox.Show(message, caption,
+                button == MessageButton.YesNo ? MessageBoxButton.YesNo : MessageBoxButton.OK,
+                icon == MessageImage.Question ? MessageBoxImage.Question : MessageBoxImage.None), true);
+            return Task.FromResult(result == MessageBoxResult.Yes ? MessageResult.Yes : result == MessageBoxResult.No ? MessageResult.No : MessageResult.OK);
         }
 
         public Task<MessageResult> ShowErrorAsync(string message, string caption = "")

@@ -57,7 +57,7 @@ namespace Catel.IoC
         object CreateInstanceWithParametersAndAutoCompletion(Type typeToConstruct, params object[] parameters);
     }
 
-    public class ServiceLocator : IServiceLocator
+    public class ServiceLocator : IServiceLocator, IDisposable
     {
         private static readonly Lazy<ServiceLocator> DefaultLocator = new Lazy<ServiceLocator>(() => new ServiceLocator());
 
@@ -80,6 +80,23 @@ namespace Catel.IoC
         public static IServiceLocator Default
         {
             get { return DefaultLocator.Value; }
+        }
+
+        /// <summary>
+        /// Disposes the disposable singletons created so far, each once, the locator itself aside.
+        /// </summary>
+        public void Dispose()
+        {
+            List<object> instances;
+            lock (syncRoot)
+            {
+                instances = registrations.Select(x => x.Instance).Where(x => x != null && !ReferenceEquals(x, this)).Distinct().ToList();
+            }
+
+            foreach (var instance in instances.OfType<IDisposable>())
+            {
+                instance.Dispose();
+            }
         }
 
         public bool CanResolve(Type type, object tag = null)

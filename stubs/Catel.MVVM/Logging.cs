@@ -26,6 +26,11 @@ namespace Catel.Logging
             return new Log(type.FullName);
         }
 
+        public static void FlushAll()
+        {
+            Trace.Flush();
+        }
+
         /// <summary>
         /// The logger is named after the class that calls this method.
         /// </summary>
@@ -45,27 +50,33 @@ namespace Catel.Logging
 
             public void Debug(string messageFormat, params object[] args)
             {
-                Write("DEBUG", string.Format(messageFormat, args));
+                Write("DEBUG", Format(messageFormat, args));
             }
 
             public void Info(string messageFormat, params object[] args)
             {
-                Write("INFO", string.Format(messageFormat, args));
+                Write("INFO", Format(messageFormat, args));
             }
 
             public void Warning(string messageFormat, params object[] args)
             {
-                Write("WARNING", string.Format(messageFormat, args));
+                Write("WARNING", Format(messageFormat, args));
             }
 
             public void Error(Exception exception, string messageFormat = null, params object[] args)
             {
-                Write("ERROR", (messageFormat == null ? string.Empty : string.Format(messageFormat, args) + ": ") + exception);
+                Write("ERROR", (messageFormat == null ? string.Empty : Format(messageFormat, args) + ": ") + exception);
             }
 
             public void Error(string messageFormat, params object[] args)
             {
-                Write("ERROR", string.Format(messageFormat, args));
+                Write("ERROR", Format(messageFormat, args));
+            }
+
+            // A message without arguments is taken as it is, braces and all.
+            private static string Format(string messageFormat, object[] args)
+            {
+                return args == null || args.Length == 0 ? messageFormat : string.Format(messageFormat, args);
             }
 
             private void Write(string level, string message)
@@ -80,6 +91,16 @@ namespace Catel.Logging
         public static void ErrorWithData(this ILog log, Exception exception, string message)
         {
             log.Error(exception, "{0}", message);
+        }
+
+        public static void Warning(this ILog log, Exception exception, string messageFormat, params object[] args)
+        {
+            log.Warning("{0}: {1}", string.Format(messageFormat, args), exception);
+        }
+
+        public static void WarningWithData(this ILog log, Exception exception, string message)
+        {
+            log.Warning(exception, "{0}", message);
         }
     }
 }

@@ -139,6 +139,14 @@ namespace Catel.MVVM
             return true;
         }
 
+        /// <summary>
+        /// True when the fields hold no errors.
+        /// </summary>
+        protected bool ValidateViewModel(bool force = false)
+        {
+            return !HasErrors;
+        }
+
         protected virtual Task<bool> SaveAsync()
         {
             return Task.FromResult(true);
@@ -162,6 +170,14 @@ namespace Catel.MVVM
         protected virtual Task OnClosedAsync(bool? result)
         {
             return Task.FromResult(0);
+        }
+
+        /// <summary>
+        /// Whether the view model may close; true unless a derived view model says otherwise.
+        /// </summary>
+        protected virtual Task<bool> CanCloseViewModelAsync()
+        {
+            return Task.FromResult(true);
         }
     }
 
@@ -276,7 +292,41 @@ namespace Catel.MVVM
 
     public interface IViewLocator
     {
+        /// <summary>
+        /// Extra conventions such as "[AS].Views.Sub.[VM]View": [AS] is the view model's assembly
+        /// name and [VM] its name without "ViewModel".
+        /// </summary>
+        List<string> NamingConventions { get; }
+
         Type ResolveView(Type viewModelType);
+    }
+
+    public interface IViewModelLocator
+    {
+        /// <summary>
+        /// Extra conventions such as "[AS].ViewModels.Sub.[VW]ViewModel": [AS] is the view's
+        /// assembly name and [VW] its name without "View".
+        /// </summary>
+        List<string> NamingConventions { get; }
+
+        Type ResolveViewModel(Type viewType);
+    }
+
+    /// <summary>
+    /// Finds a view model for a view by the conventions added to it, in the view's assembly or
+    /// any loaded one.
+    /// </summary>
+    public class ViewModelLocator : IViewModelLocator
+    {
+        public List<string> NamingConventions { get; } = new List<string>();
+
+        public Type ResolveViewModel(Type viewType)
+        {
+            var name = viewType.Name.EndsWith("View") ? viewType.Name.Substring(0, viewType.Name.Length - "View".Length) : viewType.Name;
+            var assemblies = new[] { viewType.Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies()).Distinct();
+            return NamingConventions.Select(x => x.Replace("[AS]", viewType.Assembly.GetName().Name).Replace("[VW]", name))
+                .SelectMany(x => assemblies.Select(a => a.GetType(x, false))).FirstOrDefault(x => x != null);
+        }
     }
 
     /// <summary>
@@ -290,6 +340,8 @@ namespace Catel.MVVM
 
         private readonly Dictionary<Type, Type> views = new Dictionary<Type, Type>();
 
+        public List<string> NamingConventions { get; } = new List<string>();
+
         public Type ResolveView(Type viewModelType)
         {
             lock (views)
@@ -300,7 +352,7 @@ namespace Catel.MVVM
                     return viewType;
                 }
 
-                viewType = FindByConvention(viewModelType);
+                viewType = FindByConvention(viewModelType) ?? FindByNamingConventions(viewModelType);
                 if (viewType != null)
                 {
                     views[viewModelType] = viewType;
@@ -308,6 +360,14 @@ namespace Catel.MVVM
 
                 return viewType;
             }
+        }
+
+        private Type FindByNamingConventions(Type viewModelType)
+        {
+            var name = viewModelType.Name.EndsWith("ViewModel") ? viewModelType.Name.Substring(0, viewModelType.Name.Length - "ViewModel".Length) : viewModelType.Name;
+            var assemblies = new[] { viewModelType.Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies()).Distinct();
+            return NamingConventions.Select(x => x.Replace("[AS]", viewModelType.Assembly.GetName().Name).Replace("[VM]", name))
+                .SelectMany(x => assemblies.Select(a => a.GetType(x, false))).FirstOrDefault(x => x != null);
         }
 
         private static Type FindByConvention(Type viewModelType)

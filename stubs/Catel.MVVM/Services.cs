@@ -19,6 +19,18 @@ namespace Catel.Services
         No
     }
 
+    public enum MessageButton
+    {
+        OK,
+        YesNo
+    }
+
+    public enum MessageImage
+    {
+        None,
+        Question
+    }
+
     public interface ILanguageService
     {
         string GetString(string resourceName);
@@ -99,6 +111,8 @@ namespace Catel.Services
     public interface IUIVisualizerService
     {
         Task<bool?> ShowDialogAsync(IViewModel viewModel);
+
+        bool Show(IViewModel viewModel);
     }
 
     /// <summary>
@@ -115,7 +129,43 @@ namespace Catel.Services
             this.viewLocator = viewLocator;
         }
 
+        /// <summary>
+        /// A view model that closes its window (OK or Cancel) gives the result it closed with;
+        /// else the window's own dialog result counts.
+        /// </summary>
         public Task<bool?> ShowDialogAsync(IViewModel viewModel)
+        {
+            bool? closedResult = null;
+            viewModel.ClosedAsync += (sender, e) =>
+            {
+                closedResult = e.Result;
+                return Task.FromResult(0);
+            };
+
+            var shown = CreateWindow(viewModel).ShowDialog();
+            return Task.FromResult(viewModel.IsClosed ? closedResult : shown);
+        }
+
+        /// <summary>
+        /// Shows the window without waiting for it; the view model is initialized when the window
+        /// loads and closed when it closes.
+        /// </summary>
+        public bool Show(IViewModel viewModel)
+        {
+            var window = CreateWindow(viewModel);
+            window.Loaded += async (sender, e) => await viewModel.InitializeViewModelAsync();
+            window.Closed += async (sender, e) =>
+            {
+                if (!viewModel.IsClosed)
+                {
+                    await viewModel.CloseViewModelAsync(null);
+                }
+            };
+            window.Show();
+            return true;
+        }
+
+        private Window CreateWindow(IViewModel viewModel)
         {
             var viewType = viewLocator.ResolveView(viewModel.GetType());
             if (viewType == null)
@@ -131,7 +181,7 @@ namespace Catel.Services
                 window.DataContext = viewModel;
             }
 
-            return Task.FromResult(window.ShowDialog());
+            return window;
         }
     }
 }
@@ -149,11 +199,14 @@ namespace Catel.IoC
         {
             serviceLocator.RegisterType<IMessageMediator, MessageMediator>();
             serviceLocator.RegisterType<IViewLocator, ViewLocator>();
+            serviceLocator.RegisterType<IViewModelLocator, ViewModelLocator>();
             serviceLocator.RegisterType<ILanguageService, LanguageService>();
             serviceLocator.RegisterType<IDispatcherService, DispatcherService>();
             serviceLocator.RegisterType<IUIVisualizerService, UIVisualizerService>();
             serviceLocator.RegisterType<IOpenFileService, OpenFileService>(RegistrationType.Transient);
+            serviceLocator.RegisterType<ISaveFileService, SaveFileService>(RegistrationType.Transient);
             serviceLocator.RegisterType<IMessageService, MessageService>();
+            serviceLocator.RegisterType<ICommandManager, KeyGestureCommandManager>();
             serviceLocator.RegisterType<ISelectDirectoryService, SelectDirectoryService>(RegistrationType.Transient);
         }
     }

@@ -6,6 +6,11 @@ namespace Catel.Windows.Controls
 
     public class UserControl : System.Windows.Controls.UserControl
     {
+        /// <summary>
+        /// Whether new controls skip looking for an info bar to show their messages in; held only.
+        /// </summary>
+        public static bool DefaultSkipSearchingForInfoBarMessageControlValue { get; set; }
+
         public UserControl()
         {
             Loaded += async (sender, e) =>
@@ -16,6 +21,18 @@ namespace Catel.Windows.Controls
                     await viewModel.InitializeViewModelAsync();
                 }
             };
+        }
+
+        /// <summary>
+        /// A null view model leaves the data context to the parent.
+        /// </summary>
+        public UserControl(IViewModel viewModel)
+            : this()
+        {
+            if (viewModel != null)
+            {
+                DataContext = viewModel;
+            }
         }
     }
 }

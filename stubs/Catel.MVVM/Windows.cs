@@ -24,6 +24,13 @@ namespace Catel.MVVM.Views
         event EventHandler<DataContextChangedEventArgs> DataContextChanged;
     }
 
+    public interface IViewModelContainer : INotifyPropertyChanged
+    {
+        IViewModel ViewModel { get; }
+
+        event EventHandler<EventArgs> ViewModelChanged;
+    }
+
     public class DataContextChangedEventArgs : EventArgs
     {
         public DataContextChangedEventArgs(object oldContext, object newContext)
@@ -91,13 +98,15 @@ namespace Catel.Windows.Data
 namespace Catel.MVVM.Providers
 {
     using System;
+    using System.Linq;
     using System.Windows;
     using Catel.Data;
+    using Catel.IoC;
     using Catel.MVVM.Views;
 
     /// <summary>
-    /// Shows the view model as the window's data context, initializes it when the window loads and
-    /// closes it when the window closes.
+    /// Shows the view model as the window's data context (one made by naming convention when the
+    /// window has none), initializes it when the window loads and closes it when the window closes.
     /// </summary>
     public class WindowLogic : ObservableObject
     {
@@ -110,6 +119,15 @@ namespace Catel.MVVM.Providers
             targetView.DataContextChanged += (sender, e) => SetViewModel(e.NewContext as IViewModel);
             targetView.Loaded += async (sender, e) =>
             {
+                if (ViewModel == null && !PreventViewModelCreation)
+                {
+                    var type = viewModelType ?? ResolveViewModelType(targetView.GetType());
+                    if (type != null)
+                    {
+                        targetView.DataContext = TypeFactory.Default.CreateInstance(type);
+                    }
+                }
+
                 if (ViewModel != null)
                 {
                     await ViewModel.InitializeViewModelAsync();
@@ -140,7 +158,23 @@ namespace Catel.MVVM.Providers
             get { return viewModel; }
         }
 
+        /// <summary>
+        /// When false, a window loaded without a view model gets one of the type named after it.
+        /// </summary>
+        public bool PreventViewModelCreation { get; set; }
+
         public event EventHandler<EventArgs> ViewModelChanged;
+
+        /// <summary>
+        /// The view model type by convention: the "Views" namespace part becoming "ViewModels" and
+        /// "ViewModel" appended to the view's name, in the view's assembly or any loaded one.
+        /// </summary>
+        private static Type ResolveViewModelType(Type viewType)
+        {
+            var fullName = (viewType.Namespace ?? string.Empty).Replace("Views", "ViewModels") + "." + viewType.Name + "ViewModel";
+            return new[] { viewType.Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies())
+                .Select(x => x.GetType(fullName, false)).FirstOrDefault(x => x != null);
+        }
 
         private void SetViewModel(IViewModel value)
         {

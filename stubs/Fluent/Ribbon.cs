@@ -19,6 +19,8 @@ namespace Fluent
     [ContentProperty("Tabs")]
     public class Ribbon : TabControl
     {
+        private UIElement menu;
+
         public Ribbon()
         {
             this.ItemsSource = this.Tabs;
@@ -27,6 +29,20 @@ namespace Fluent
         public ObservableCollection<RibbonTabItem> Tabs { get; } = new ObservableCollection<RibbonTabItem>();
 
         public ObservableCollection<RibbonContextualTabGroup> ContextualGroups { get; } = new ObservableCollection<RibbonContextualTabGroup>();
+
+        /// <summary>
+        /// The application menu (the backstage); only held, as a logical child.
+        /// </summary>
+        public UIElement Menu
+        {
+            get { return this.menu; }
+            set
+            {
+                this.RemoveLogicalChild(this.menu);
+                this.menu = value;
+                this.AddLogicalChild(value);
+            }
+        }
 
         public RibbonTabItem SelectedTabItem
         {

@@ -1,5 +1,5 @@
-// Stands in for Xceed.Wpf.AvalonDock's DockingManager: a plain Control that holds the layout model,
-// the documents source and the closing events; it draws no panes and opens no floating windows.
+// Stands in for Xceed.Wpf.AvalonDock's DockingManager: a plain Control that holds the layout model, its item sources,
+// the active content and the closing events; it draws no panes and opens no floating windows.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +25,18 @@ namespace Xceed.Wpf.AvalonDock
         public static readonly DependencyProperty DocumentsSourceProperty = DependencyProperty.Register(
             "DocumentsSource", typeof(IEnumerable), typeof(DockingManager));
 
+        public static readonly DependencyProperty AnchorablesSourceProperty = DependencyProperty.Register(
+            "AnchorablesSource", typeof(IEnumerable), typeof(DockingManager));
+
+        public static readonly DependencyProperty ActiveContentProperty = DependencyProperty.Register(
+            "ActiveContent", typeof(object), typeof(DockingManager), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public static readonly DependencyProperty LayoutItemTemplateSelectorProperty = DependencyProperty.Register(
+            "LayoutItemTemplateSelector", typeof(DataTemplateSelector), typeof(DockingManager));
+
+        public static readonly DependencyProperty LayoutUpdateStrategyProperty = DependencyProperty.Register(
+            "LayoutUpdateStrategy", typeof(ILayoutUpdateStrategy), typeof(DockingManager));
+
         private readonly List<LayoutFloatingWindowControl> floatingWindows = new List<LayoutFloatingWindowControl>();
 
         public DockingManager()
@@ -46,6 +58,30 @@ namespace Xceed.Wpf.AvalonDock
         {
             get { return (IEnumerable)this.GetValue(DocumentsSourceProperty); }
             set { this.SetValue(DocumentsSourceProperty, value); }
+        }
+
+        public IEnumerable AnchorablesSource
+        {
+            get { return (IEnumerable)this.GetValue(AnchorablesSourceProperty); }
+            set { this.SetValue(AnchorablesSourceProperty, value); }
+        }
+
+        public object ActiveContent
+        {
+            get { return this.GetValue(ActiveContentProperty); }
+            set { this.SetValue(ActiveContentProperty, value); }
+        }
+
+        public DataTemplateSelector LayoutItemTemplateSelector
+        {
+            get { return (DataTemplateSelector)this.GetValue(LayoutItemTemplateSelectorProperty); }
+            set { this.SetValue(LayoutItemTemplateSelectorProperty, value); }
+        }
+
+        public ILayoutUpdateStrategy LayoutUpdateStrategy
+        {
+            get { return (ILayoutUpdateStrategy)this.GetValue(LayoutUpdateStrategyProperty); }
+            set { this.SetValue(LayoutUpdateStrategyProperty, value); }
         }
 
         public LayoutPanelControl LayoutRootPanel { get; private set; }

@@ -6,7 +6,7 @@ namespace ElveDex.Common.Models
     public enum ExportType
     {
         Other,
-        ToWord,
-        ToExcel
+        Word,
+        Excel
     }
 }

@@ -6,6 +6,8 @@ namespace ElveDex.Common.Tools
   public enum ToolCompletionBehavior
   {
     Preserve,
-    ResetToDefault
+    ResetToDefault,
+    ShouldBeUnchecked = ResetToDefault,
+    MustBeUnchecked = ResetToDefault
   }
 }

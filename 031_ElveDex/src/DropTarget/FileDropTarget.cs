@@ -1,3 +1,4 @@
+using Catel.IoC;
 using ElveDex.CommandLine;
 using System;
 using System.Linq;

@@ -5,7 +5,6 @@ namespace ElveDex.ViewModels
     using System.Reflection;
     using System.Windows.Input;
     using Catel.MVVM;
-    using Common.Reflection;
 
     /// <summary>
     /// About window view model.

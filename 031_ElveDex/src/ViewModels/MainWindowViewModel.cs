@@ -64,31 +64,31 @@ namespace ElveDex.ViewModels
 
         private readonly ICameraManager cameraManager;
         private readonly ICommandManager commandManager;
-        private WrapperCommand copyCommand;
+        private WrapperCommand copyCommand = new WrapperCommand();
         private IDisposable copyCommandSubscription;
 
-        private WrapperCommand cutCommand;
+        private WrapperCommand cutCommand = new WrapperCommand();
         private IDisposable cutCommandSubscription;
         private Command exitCommand;
         private Command helpCommand;
         private readonly IHelpService helpService;
-        private WrapperCommand hideMeasurementsCommand;
+        private WrapperCommand hideMeasurementsCommand = new WrapperCommand();
         private IDisposable hideMeasurementsCommandSubscription;
         private bool isBackstageOpen;
         private readonly MeasurementsViewsConnector measurementsViewsConnector;
         private readonly IMessageService messageService;
-        private WrapperCommand pasteCommand;
+        private WrapperCommand pasteCommand = new WrapperCommand();
         private IDisposable pasteCommandSubscription;
 
-        private WrapperCommand redoCommand;
+        private WrapperCommand redoCommand = new WrapperCommand();
         private IDisposable redoCommandSubscription;
 
-        private WrapperCommand saveCommand;
+        private WrapperCommand saveCommand = new WrapperCommand();
         private IDisposable saveCommandSubscription;
         private readonly ISharedCommandService sharedCommandService;
         private readonly IShellService shellService;
         private readonly IUIVisualizerService uiVisualizerService;
-        private WrapperCommand undoCommand;
+        private WrapperCommand undoCommand = new WrapperCommand();
         private IDisposable undoCommandSubscription;
         private readonly IUserInteractionService userInteractionService;
         private readonly IUriProvider videoPreviewUriProvider;
@@ -487,7 +487,7 @@ namespace ElveDex.ViewModels
         private void CreateGlobalCommands(ICommandManager commandManager)
         {
             // The diagnostics window is reached with Ctrl+Alt+Shift+D.
-            var gesture = new InputGesture(Key.D, ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Shift);
+            var gesture = new Catel.Windows.Input.InputGesture(Key.D, ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Shift);
             commandManager.CreateCommand("Diagnostics", gesture);
         }
 

@@ -1,3 +1,4 @@
+using Catel.Data;
 using Catel.IoC;
 using Catel.Logging;
 using Catel.MVVM;
@@ -21,7 +22,6 @@ namespace ElveDex.ViewModels
     using ElveDex.Common.Services.Ribbon;
     using ElveDex.Common.Services.Settings;
     using ElveDex.Common.Services.Shell;
-    using Catel.Reflection;
 
     /// <summary>
     /// Openfile view model.
@@ -198,16 +198,16 @@ namespace ElveDex.ViewModels
         {
             get
             {
-                yield return RecentType.RecentImages;
-                yield return RecentType.LocalFiles;
+                yield return RecentType.File;
+                yield return RecentType.Folder;
             }
         }
 
-        private RecentType selectedRecentType = RecentType.RecentImages;
+        private RecentType selectedRecentType = RecentType.File;
 
         /// <summary>
-        /// Switching back to RecentImages also raises a change for RecentImages so bindings re-read
-        /// it. LocalFiles raises nothing extra.
+        /// Switching back to File also raises a change for RecentImages so bindings re-read
+        /// it. Folder raises nothing extra.
         /// </summary>
         public RecentType SelectedRecentType
         {
@@ -221,10 +221,10 @@ namespace ElveDex.ViewModels
                 this.RaisePropertyChanged(() => this.SelectedRecentType);
                 switch (selectedRecentType)
                 {
-                    case RecentType.RecentImages:
+                    case RecentType.File:
                         this.RaisePropertyChanged(() => this.RecentImages);
                         break;
-                    case RecentType.LocalFiles:
+                    case RecentType.Folder:
                         break;
                 }
             }
@@ -321,7 +321,7 @@ namespace ElveDex.ViewModels
             {
                 switch (fileInfo.RecentType)
                 {
-                    case RecentType.RecentImages:
+                    case RecentType.File:
                         {
                             this.PinnedRecentImages.Refresh();
                             this.UnPinnedRecentImages.Refresh();
@@ -329,7 +329,7 @@ namespace ElveDex.ViewModels
                             isImagesChanged = true;
                         }
                         break;
-                    case RecentType.LocalFiles:
+                    case RecentType.Folder:
                         {
                             this.PinnedRecentFolders.Refresh();
                             this.UnPinnedRecentFolders.Refresh();
@@ -348,7 +348,7 @@ namespace ElveDex.ViewModels
 
             switch (fileInfo.RecentType)
             {
-                case RecentType.RecentImages:
+                case RecentType.File:
                     {
                         // The list is saved before the document opens, so the update is stored
                         // even when opening fails.
@@ -366,7 +366,7 @@ namespace ElveDex.ViewModels
                         break;
                     }
 
-                case RecentType.LocalFiles:
+                case RecentType.Folder:
                     {
                         // A folder entry does not open anything itself. It starts the file dialog
                         // in that folder and goes through the normal browse path.
@@ -414,7 +414,7 @@ namespace ElveDex.ViewModels
                 if (!RecentImages.Any(x => StringComparer.OrdinalIgnoreCase.Equals(x.Path, fileName)))
                 {
                     isImagesChanged = true;
-                    var fileModel = new FileModel() { Name = Path.GetFileName(fileName), Path = fileName, RecentType = RecentType.RecentImages };
+                    var fileModel = new FileModel() { Name = Path.GetFileName(fileName), Path = fileName, RecentType = RecentType.File };
                     fileService.UpdateRecentImagesList(fileModel, true);
 
                     // The folder and its display name come from the file path. "C:\img\a.tif"
@@ -434,7 +434,7 @@ namespace ElveDex.ViewModels
                                 displayName = folder.Replace(":\\", string.Empty);
                             }
 
-                            var folderModel = new FileModel() { Name = displayName, Path = folder, RecentType = RecentType.LocalFiles };
+                            var folderModel = new FileModel() { Name = displayName, Path = folder, RecentType = RecentType.Folder };
                             fileService.UpdateRecentFoldersList(folderModel, true);
                         }
                     }
@@ -458,12 +458,12 @@ namespace ElveDex.ViewModels
 
         private void OnLocalFilesOpen()
         {
-            SelectedRecentType = RecentType.LocalFiles;
+            SelectedRecentType = RecentType.Folder;
         }
 
         private void OnRecentImagesOpen()
         {
-            SelectedRecentType = RecentType.RecentImages;
+            SelectedRecentType = RecentType.File;
         }
 
 

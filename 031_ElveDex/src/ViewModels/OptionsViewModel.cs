@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using Catel.Collections;
+using Catel.Data;
 using Catel.Logging;
 using Catel.MVVM;
 using Catel.Services;

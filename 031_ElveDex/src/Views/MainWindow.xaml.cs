@@ -15,7 +15,7 @@ namespace ElveDex.Views
     /// <summary>
     /// Interaction logic for MainWindow.
     /// </summary>
-    public class MainWindow : RibbonWindow, IView, IViewModelContainer, INotifyPropertyChanged
+    public partial class MainWindow : RibbonWindow, IView, IViewModelContainer, INotifyPropertyChanged
     {
         #region Fields
         /// <summary>
@@ -33,6 +33,8 @@ namespace ElveDex.Views
 
         public MainWindow(IViewModel viewModel)
         {
+            this.InitializeComponent();
+
             this.logic = new WindowLogic(this, null, viewModel);
             // Re-raised with this window as sender so subscribers see the view, not the logic
             // object.

@@ -1,0 +1,58 @@
+using System.Configuration;
+
+namespace ElveDex.Properties
+{
+    /// <summary>
+    /// The program's settings, kept for the user across runs. Settings of other types are added
+    /// at run time by the settings service, under their keys.
+    /// </summary>
+    internal sealed class Settings : ApplicationSettingsBase
+    {
+        private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
+
+        public static Settings Default
+        {
+            get { return defaultInstance; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string UICulture
+        {
+            get { return (string)this["UICulture"]; }
+            set { this["UICulture"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string Layout
+        {
+            get { return (string)this["Layout"]; }
+            set { this["Layout"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue(@"ElveDex\Images")]
+        public string ImageDirectoryPath
+        {
+            get { return (string)this["ImageDirectoryPath"]; }
+            set { this["ImageDirectoryPath"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue(@"ElveDex\Videos")]
+        public string VideoDirectoryPath
+        {
+            get { return (string)this["VideoDirectoryPath"]; }
+            set { this["VideoDirectoryPath"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue(@"ElveDex\Documents")]
+        public string DocumentsDirectoryPath
+        {
+            get { return (string)this["DocumentsDirectoryPath"]; }
+            set { this["DocumentsDirectoryPath"] = value; }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElveDex.Views
+{
+    public partial class AboutView
+    {
+        public AboutView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

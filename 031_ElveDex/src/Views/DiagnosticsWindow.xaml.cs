@@ -1,0 +1,10 @@
+namespace ElveDex.Views
+{
+    public partial class DiagnosticsWindow
+    {
+        public DiagnosticsWindow()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElveDex.Views
+{
+    public partial class HelpRibbonTabView
+    {
+        public HelpRibbonTabView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

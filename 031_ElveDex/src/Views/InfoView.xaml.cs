@@ -1,0 +1,10 @@
+namespace ElveDex.Views
+{
+    public partial class InfoView
+    {
+        public InfoView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElveDex.Views
+{
+    public partial class OpenFileView
+    {
+        public OpenFileView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElveDex.Views
+{
+    public partial class OptionsView
+    {
+        public OptionsView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
