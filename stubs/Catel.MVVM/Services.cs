@@ -77,6 +77,25 @@ namespace Catel.Services
         void BeginInvoke(Action action);
     }
 
+    public static class DispatcherServiceExtensions
+    {
+        /// <summary>
+        /// Runs the action at once where the caller has access to the application's dispatcher,
+        /// else posts it there.
+        /// </summary>
+        public static void BeginInvokeIfRequired(this IDispatcherService dispatcherService, Action action)
+        {
+            var dispatcher = Application.Current != null ? Application.Current.Dispatcher : null;
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                action();
+                return;
+            }
+
+            dispatcherService.BeginInvoke(action);
+        }
+    }
+
     /// <summary>
     /// Runs actions on the application's dispatcher; where there is no application, or the
     /// caller already has access and asks for that, the action runs at once.

@@ -2,8 +2,6 @@ using System.Linq;
 using AForge;
 using AForge.Imaging;
 using Catel.Collections;
-using ElveDex.Common.Helpers;
-using ElveDex.Common.Measures;
 using ElveDex.Common.Serialization;
 using ElveDex.Imaging.Filtering.UI;
 using ElveDex.Imaging.Models;

@@ -6,7 +6,6 @@ using System.Reactive.Subjects;
 using System.Windows.Media.Imaging;
 using ElveDex.Imaging.Models;
 using ElveDex.Imaging.Filtering.UI;
-using ElveDex.Imaging.Filtering.Core;
 using ElveDex.Imaging.Filtering.Wrappers.Factories;
 using Catel.MVVM;
 using Catel.Data;

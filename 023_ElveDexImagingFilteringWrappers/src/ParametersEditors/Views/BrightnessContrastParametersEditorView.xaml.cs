@@ -1,0 +1,13 @@
+namespace ElveDex.Imaging.Filtering.Wrappers.ParametersEditors.Views
+{
+    /// <summary>
+    /// Interaction logic for BrightnessContrastParametersEditorView.xaml
+    /// </summary>
+    public partial class BrightnessContrastParametersEditorView
+    {
+        public BrightnessContrastParametersEditorView()
+        {
+            InitializeComponent();
+        }
+    }
+}
