@@ -27,7 +27,7 @@ namespace ElveDex.Services
         public string GetFilter()
         {
             return string.Join("|", this.options.OrderBy(x => x.Order).Select(x =>
-                this.languageService.GetString(x.ResourceKey) + "|" + string.Join(";", x.FileTypes.Select(t => "*." + t))));
+                this.languageService.GetString(x.ResourceKey) + "|" + string.Join(";", x.FileTypes.Select(t => "*." + t.TrimStart('.')))));
         }
 
         private class FilterOption
