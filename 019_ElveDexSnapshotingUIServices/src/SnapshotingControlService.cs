@@ -236,7 +236,7 @@ namespace ElveDex.Snapshoting.UI.Services
 
       switch (e.Button)
       {
-        case CameraButtons.CaptureImage:
+        case CameraButtons.Snapshot:
           this.GetSnapshotFromStream(this._snapshotingParams);
           break;
         // Only the capture button is handled. Any other button throws on the dispatcher.
@@ -293,7 +293,7 @@ namespace ElveDex.Snapshoting.UI.Services
       {
         var imageUrl = this.uriResolver
           .GetUriProviderByPerceivedType(PerceivedType.Image)
-          .GenerateUri(filePathOrUrl: imagePath,
+          .GenerateUri(path: imagePath,
             parameters: new Dictionary<string, object>
             {
               ["scale"] = parameters.Scale
@@ -313,7 +313,7 @@ namespace ElveDex.Snapshoting.UI.Services
         Name = Path.GetFileName(imagePath),
         Path = imagePath,
         Pin = false,
-        RecentType = RecentType.Image,
+        RecentType = RecentType.File,
       }, true);
 
       return imagePath;
@@ -341,7 +341,7 @@ namespace ElveDex.Snapshoting.UI.Services
       if (renderer == null) return null;
 
       BitmapSource image = null;
-      renderer.Render(renderingFrame, ref image);
+      renderer.Render(renderingFrame, out image);
 
       if (!settings.OriginalSize)
       {
@@ -363,7 +363,7 @@ namespace ElveDex.Snapshoting.UI.Services
       // Parallel saves, including those from other instances, then cannot get the same file name.
       lock (GenerateSnapshotFileNameLock)
       {
-        snapshotFile = settings.GetSnapshotFile(ref updateNextSnapshotIndex);
+        snapshotFile = settings.GetSnapshotFile(out updateNextSnapshotIndex);
 
         if (updateNextSnapshotIndex)
         {
@@ -387,7 +387,7 @@ namespace ElveDex.Snapshoting.UI.Services
 
       var options = this.GetOptions(settings);
 
-      await this.imageService.WriteImageAsync(snapshotImage, snapshotFile, parameters: options);
+      await this.imageService.WriteImageAsync(snapshotImage, snapshotFile, options: options);
 
       return snapshotFile;
     }
@@ -400,14 +400,14 @@ namespace ElveDex.Snapshoting.UI.Services
 
       switch (settings.FileType)
       {
-        case SnapshotImageTypes.mvisx:
+        case SnapshotImageTypes.Mvisx:
           options["Mvisx.Compression"] = settings.MvisxCompression;
           options["Revision"] = 1;
           break;
-        case SnapshotImageTypes.jpeg:
+        case SnapshotImageTypes.Jpeg:
           options["Jpeg.Quality"] = settings.JpegCompression;
           break;
-        case SnapshotImageTypes.tif:
+        case SnapshotImageTypes.Tiff:
           options["Tiff.Compression"] = settings.TiffCompression;
           break;
       }
@@ -422,13 +422,13 @@ namespace ElveDex.Snapshoting.UI.Services
     {
       switch (unit)
       {
-        case SnapshotTimeIntervalUnit.Milliseconds:
+        case SnapshotTimeIntervalUnit.Msec:
           return TimeSpan.FromMilliseconds(value);
-        case SnapshotTimeIntervalUnit.Seconds:
+        case SnapshotTimeIntervalUnit.Sec:
           return TimeSpan.FromSeconds(value);
-        case SnapshotTimeIntervalUnit.Minutes:
+        case SnapshotTimeIntervalUnit.Min:
           return TimeSpan.FromMinutes(value);
-        case SnapshotTimeIntervalUnit.Hours:
+        case SnapshotTimeIntervalUnit.Hour:
           return TimeSpan.FromHours(value);
         default:
           throw new NotImplementedException();
@@ -532,7 +532,7 @@ namespace ElveDex.Snapshoting.UI.Services
       // Take(count) ends the sequence after the planned number of snapshots. TakeWhile stops it
       // early once DoSequenceSnapshots is cleared or preview stops for this camera, and that also
       // runs OnCompletedSnapshot.
-      _ = snapshotObs.ObserveOnDispatcher()
+      snapshotObs.ObserveOnDispatcher()
         .Take(count)
         .TakeWhile(x => currentSnapshotingState.DoSequenceSnapshots && this.cameraControlService.GetIsPreviewActive(camera))
         .Subscribe(async x =>

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using Catel.IoC;
+using Catel.MVVM;
+using ElveDex.Camera.Interfaces;
+using ElveDex.Common.Models;
 
 namespace ElveDex.VideoRecording.Control
 {
@@ -25,5 +29,13 @@ namespace ElveDex.VideoRecording.Control
         event EventHandler<RecordingEventArgs> RecordingStarted;
         event EventHandler<RecordingEventArgs> RecordingCompleted;
         event EventHandler<RecordingEventArgs> RecordingPause;
+
+        Command StartRecordingCommand { get; }
+        Command StopRecordingCommand { get; }
+        Command PauseRecordingCommand { get; }
+
+        VideoRecordingState GetRecordingState(ICamera camera);
+        IDictionary<ICamera, IVideoRecorder> GetRecordedCameraList();
+        RecordingSettings GetRecordingSettings(ICamera camera);
     }
 }

@@ -117,14 +117,14 @@ namespace ElveDex.VideoRecording
 
             writer.Open( OutputFileName, Width, Height, rate, VideoCodec, BitRate );
 
-            // Subscribing before State becomes Active is harmless, since OnNext drops frames until
+            // Subscribing before State becomes Recording is harmless, since OnNext drops frames until
             // then.
             subcription = frameSource.Subscribe( OnNext );
 
             stopWatch = new Stopwatch();
             stopWatch.Start();
 
-            State = VideoRecordingState.Active;
+            State = VideoRecordingState.Recording;
 
             // Frames stamped before this moment give negative offsets.
             recordStartTime = DateTime.Now;
@@ -169,7 +169,7 @@ namespace ElveDex.VideoRecording
 
         public void Pause()
         {
-            if ( State != VideoRecordingState.Active ) {
+            if ( State != VideoRecordingState.Recording ) {
                 throw new InvalidOperationException( "Can't pause record while it's not active." );
             }
 
@@ -184,7 +184,7 @@ namespace ElveDex.VideoRecording
             }
 
             stopWatch.Start();
-            State = VideoRecordingState.Active;
+            State = VideoRecordingState.Recording;
         }
 
         protected virtual void OnPropertyChanged( string propertyName )
@@ -196,7 +196,7 @@ namespace ElveDex.VideoRecording
         {
             // Frames that arrive while paused are dropped; their time stamps still advance, so the
             // pause shows up as a gap in the video.
-            if ( State != VideoRecordingState.Active ) {
+            if ( State != VideoRecordingState.Recording ) {
                 return;
             }
 

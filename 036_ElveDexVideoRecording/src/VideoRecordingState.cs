@@ -6,7 +6,7 @@ namespace ElveDex.VideoRecording
     public enum VideoRecordingState
     {
         Stopped,
-        Active,
+        Recording,
         Paused
     }
 }

@@ -18,5 +18,10 @@ namespace Nito.AsyncEx
         {
             return this.source.TrySetResult(null);
         }
+
+        public bool TrySetException(Exception exception)
+        {
+            return this.source.TrySetException(exception);
+        }
     }
 }

@@ -19,6 +19,7 @@ using ElveDex.Camera.Interfaces;
 using ElveDex.Camera.UI.Tools;
 using System.Reactive.Linq;
 using ElveDex.Common.Commands;
+using Size = System.Windows.Size;
 
 
 namespace ElveDex.Camera.UI.Controls
@@ -30,7 +31,7 @@ namespace ElveDex.Camera.UI.Controls
     /// Fit-to-view, the adorner service and the tool input events all use them, so those calls
     /// expect the template to be applied first.
     /// </summary>
-    public class VideoPreviewEditor : Control, INotifyPropertyChanged, IDisposable
+    public class VideoPreviewEditor : System.Windows.Controls.Control, INotifyPropertyChanged, IDisposable
     {
         public const string PartScrollViewer = "PART_ScrollViewer";
         public const string PartAdornerLayer = "PART_AdornerLayer";

@@ -12,7 +12,6 @@ namespace ElveDex.Camera.UI.ViewModels
 
     using ElveDex.Camera.Control;
     using ElveDex.Camera.Interfaces;
-    using ElveDex.Camera.Interfaces.Rendering;
     using ElveDex.Camera.UI.Services;
     using ElveDex.Common.Commands;
     using ElveDex.Common.Constants;
@@ -151,7 +150,7 @@ namespace ElveDex.Camera.UI.ViewModels
 
         /// <summary>
         /// Nothing changes when no camera is current. Resolution and pixel format are blocked in
-        /// every recording state other than Ready, such as recording or paused; a null setting is
+        /// every recording state other than Stopped, such as recording or paused; a null setting is
         /// skipped.
         /// </summary>
         private void UpdateSettingEnabled()
@@ -160,7 +159,7 @@ namespace ElveDex.Camera.UI.ViewModels
             if (camera == null)
                 return;
 
-            bool ready = RecordingControlService.GetRecordingState(camera) == VideoRecordingState.Ready;
+            bool ready = RecordingControlService.GetRecordingState(camera) == VideoRecordingState.Stopped;
             if (CameraControlService.ResolutionSetting != null)
                 CameraControlService.ResolutionSetting.Blocked = !ready;
             if (CameraControlService.PixelFormatSetting != null)

@@ -1,12 +1,13 @@
 namespace ElveDex.Camera.UI.ViewModels
 {
-    using Camera.Control;
-    using Camera.Interfaces;
+    using ElveDex.Camera.Control;
+    using ElveDex.Camera.Interfaces;
     using Catel.Collections;
     using Catel.Data;
     using Catel.IoC;
     using Catel.MVVM;
-    using Catel.Windows.Threading;
+    using Catel.Services;
+    using ElveDex.Camera.Rendering;
     using Common.Commands;
     using Common.Constants;
     using Common.Messages;
@@ -21,6 +22,7 @@ namespace ElveDex.Camera.UI.ViewModels
     using System.Collections;
     using System.Collections.Specialized;
     using System.ComponentModel;
+    using System.Globalization;
     using System.Linq;
     using System.Reactive.Linq;
     using System.Threading.Tasks;
@@ -73,6 +75,54 @@ namespace ElveDex.Camera.UI.ViewModels
         private readonly IRecordingControlService recordingControlService;
         private readonly System.Windows.Threading.DispatcherTimer timerRefreshTitle;
         private string limitedTime;
+
+        #endregion
+
+        #region Constructors
+
+        public VideoPreviewPanelViewModel(ICamera camera, ILanguageService languageService, ICameraManager cameraManager,
+            ICameraControlService cameraControlService, ICameraRenderingService cameraRenderingService,
+            IRecordingControlService recordingControlService, ISharedCommandService sharedCommandService,
+            IUndoService undoService, IUriResolver uriResolver)
+            : base(languageService)
+        {
+            Camera = camera;
+            this.cameraManager = cameraManager;
+            this.cameraControlService = cameraControlService;
+            this.cameraRenderingService = cameraRenderingService;
+            this.recordingControlService = recordingControlService;
+            this.sharedCommandService = sharedCommandService;
+
+            // The shell finds an open preview document by its ContentId, the camera's
+            // videopreview URI.
+            videoPreviewUriProvider = uriResolver.GetUriProviderByScheme(UriSchemes.VideoPreview);
+            ContentId = videoPreviewUriProvider.GenerateUri(camera.SerialNumber).ToString();
+            streamingTitle = " [" + languageService.GetString(GetType(), "StreamingTitle", CultureInfo.CurrentUICulture) + "]";
+
+            // The camera's renderer from the rendering service, so a recording renders through the
+            // same viewport as the preview.
+            Renderer = cameraRenderingService.GetRenderer(camera) ?? new WriteableBitmapRenderer { IsVisible = true };
+            Renderer.PropertyChanged += OnVideoStreamRendererPropertyChanged;
+
+            UndoManager = undoService.CreateUndoManager();
+            aoiTool = new AoiTool();
+            ToolManager = RegisterTools();
+            toggleAoiModeCommand = new ToggleCommand(ToggleAoiModeCommandExecute, ToggleAoiModeCommandCanExecute);
+            FullScreenCommand = new ToggleCommand(FullScreen);
+
+            timerRefreshTitle = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+            timerRefreshTitle.Tick += TimerTick;
+
+            Camera.ResolutionChanged += CameraOnResolutionChanged;
+            ((INotifyCollectionChanged)cameraManager.Cameras).CollectionChanged += OnCamerasCollectionChanged;
+            cameraManager.CurrentCameraChanged += CameraManagerOnCurrentCameraChanged;
+            cameraControlService.PreviewStateChanged += CameraControlService_PreviewStateChanged;
+            recordingControlService.RecordingStarted += OnRecordingStarte;
+            recordingControlService.RecordingCompleted += OnRecordingComplete;
+            recordingControlService.RecordingPause += OnRecordingPause;
+
+            UpdateTitle();
+        }
 
         #endregion
 
@@ -145,7 +195,7 @@ namespace ElveDex.Camera.UI.ViewModels
         public override string Title
         {
             get { return title; }
-            protected set
+            set
             {
                 title = value;
                 RaisePropertyChanged(nameof(Title));
@@ -276,7 +326,7 @@ namespace ElveDex.Camera.UI.ViewModels
             var cameras = cameraManager?.Cameras;
             if (cameras != null)
             {
-                cameras.CollectionChanged -= OnCamerasCollectionChanged;
+                ((INotifyCollectionChanged)cameras).CollectionChanged -= OnCamerasCollectionChanged;
             }
 
             if (cameraControlService != null)
@@ -647,7 +697,7 @@ namespace ElveDex.Camera.UI.ViewModels
         private void OnRecordingComplete(object sender, RecordingEventArgs e)
         {
             var state = ((IRecordingControlService) sender).GetRecordingState(Camera);
-            if (state != VideoRecordingState.None)
+            if (state != VideoRecordingState.Stopped)
             {
                 return;
             }

@@ -143,7 +143,7 @@ namespace ElveDex.Common.Extensions
             }
         }
 
-        public static string GetSnapshotName(string format, string prefix, int initialCounterValue)
+        public static string GetSnapshotName(this string format, string prefix, int initialCounterValue)
         {
             // The timestamp is taken on each call, so two names built a second apart can differ in
             // the DateTime part even when the counter is the same.

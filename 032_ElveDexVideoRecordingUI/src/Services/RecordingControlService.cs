@@ -81,7 +81,7 @@ namespace ElveDex.VideoRecording.UI.Services
 		{
 			if (!this.activeVideoRecordings.ContainsKey(camera))
 			{
-				return VideoRecordingState.NotRecording;
+				return VideoRecordingState.Stopped;
 			}
 
 			return this.activeVideoRecordings[camera].State;
@@ -477,7 +477,7 @@ namespace ElveDex.VideoRecording.UI.Services
 			}
 
 			return !this.activeVideoRecordings.ContainsKey(camera) ||
-					this.activeVideoRecordings[camera].State == VideoRecordingState.Pause;
+					this.activeVideoRecordings[camera].State == VideoRecordingState.Paused;
 		}
 
 		private void StopRecordingCommandExecute()
@@ -524,7 +524,7 @@ namespace ElveDex.VideoRecording.UI.Services
 				return false;
 			}
 
-			return this.activeVideoRecordings[camera].State == VideoRecordingState.Work;
+			return this.activeVideoRecordings[camera].State == VideoRecordingState.Recording;
 		}
 
 		private async void OpenRecordingSettingsCommandExecute()

@@ -202,7 +202,7 @@ namespace ElveDex.VideoRecording.UI.ViewModels
         {
             // Only two units are offered: MB and the enum value immediately after it. The same
             // range is used for the warn and stop thresholds below.
-            get { return Enumerable.Range((int)FileSizeUnits.MB, 2).Select(x => (FileSizeUnits)x).ToArray(); }
+            get { return Enumerable.Range((int)FileSizeUnits.Megabyte, 2).Select(x => (FileSizeUnits)x).ToArray(); }
         }
 
         public FileSizeUnits SplitSizeUnits
@@ -219,7 +219,7 @@ namespace ElveDex.VideoRecording.UI.ViewModels
 
         public Array AvailableWarnFreeSpaceUnits
         {
-            get { return Enumerable.Range((int)FileSizeUnits.MB, 2).Select(x => (FileSizeUnits)x).ToArray(); }
+            get { return Enumerable.Range((int)FileSizeUnits.Megabyte, 2).Select(x => (FileSizeUnits)x).ToArray(); }
         }
 
         public FileSizeUnits WarnFreeSpaceUnits
@@ -236,7 +236,7 @@ namespace ElveDex.VideoRecording.UI.ViewModels
 
         public Array AvailableStopRecordFreeSpaceUnits
         {
-            get { return Enumerable.Range((int)FileSizeUnits.MB, 2).Select(x => (FileSizeUnits)x).ToArray(); }
+            get { return Enumerable.Range((int)FileSizeUnits.Megabyte, 2).Select(x => (FileSizeUnits)x).ToArray(); }
         }
 
         public FileSizeUnits StopRecordFreeSpaceUnits

@@ -17,6 +17,7 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
 	using Microsoft.VisualBasic.FileIO;
 	using Microsoft.WindowsAPICodePack.Shell;
 	using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
+	using Size = System.Windows.Size;
 
 	/// <summary>
 	/// A data structure displayed in the info pane that describes a video file (or a container of one or many video streams).

@@ -7,7 +7,7 @@ namespace ElveDex.VideoPlayer.UI.Views
 	{
 		public VideoListView()
 		{
-			// Loads the XAML tree, which holds only an empty root grid.
+			// Loads the XAML tree: the list of videos in the root grid.
 			InitializeComponent();
 		}
 	}

@@ -54,7 +54,7 @@ namespace ElveDex.Imaging.Codecs
 
         #region Constructors and Destructors
 
-        public MvisxEncoder(MvisxPackageType type)
+        public MvisxEncoder(MvisxPackageType type = MvisxPackageType.Standalone)
         {
             this.type = type;
         }

@@ -16,6 +16,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
     using ElveDex.Common;
     using ElveDex.Common.Services;
     using ElveDex.Common.Tools;
+    using Size = System.Windows.Size;
 
     /// <summary>
     /// AOI of camera matrix work mode control logic.
@@ -47,15 +48,15 @@ namespace ElveDex.Camera.UI.Controls.Aoi
 
             switch (location)
             {
-                case AdornerGeometryProvider.PointsLocation.Debug:
-                case AdornerGeometryProvider.PointsLocation.RightToLeft:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var2:
                     // Which point supplies the current X depends on how Point1 and Point2 are
                     // arranged, so the offset is taken from that point. Both points then move by
                     // the same amount and the size is kept.
                     shift = val - p1.X;
                     break;
-                case AdornerGeometryProvider.PointsLocation.LeftToRight:
-                case AdornerGeometryProvider.PointsLocation.BottomLeftToTopRight:
+                case AdornerGeometryProvider.PointsLocation.Var4:
+                case AdornerGeometryProvider.PointsLocation.Var3:
                     shift = val - p2.X;
                     break;
             }
@@ -116,14 +117,14 @@ namespace ElveDex.Camera.UI.Controls.Aoi
 
             switch (location)
             {
-                case AdornerGeometryProvider.PointsLocation.Debug:
-                case AdornerGeometryProvider.PointsLocation.BottomLeftToTopRight:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var3:
                     // Same scheme as LocationX, except that the point giving the current Y is
                     // chosen from a different grouping of the location cases.
                     shift = val - p1.Y;
                     break;
-                case AdornerGeometryProvider.PointsLocation.LeftToRight:
-                case AdornerGeometryProvider.PointsLocation.RightToLeft:
+                case AdornerGeometryProvider.PointsLocation.Var4:
+                case AdornerGeometryProvider.PointsLocation.Var2:
                     shift = val - p2.Y;
                     break;
             }
@@ -178,15 +179,15 @@ namespace ElveDex.Camera.UI.Controls.Aoi
 
             switch (location)
             {
-                case AdornerGeometryProvider.PointsLocation.Debug:
-                case AdornerGeometryProvider.PointsLocation.RightToLeft:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var2:
                     // Width is changed by moving only one of the two points, so the other corner
                     // stays fixed. For example, p1.X=100, p2.X=300 and a new width of 250 give
                     // shift2=50, which moves p2.X to 350.
                     shift2 = val - (p2.X - p1.X);
                     break;
-                case AdornerGeometryProvider.PointsLocation.LeftToRight:
-                case AdornerGeometryProvider.PointsLocation.BottomLeftToTopRight:
+                case AdornerGeometryProvider.PointsLocation.Var4:
+                case AdornerGeometryProvider.PointsLocation.Var3:
                     shift1 = val - (p1.X - p2.X);
                     break;
             }
@@ -244,14 +245,14 @@ namespace ElveDex.Camera.UI.Controls.Aoi
 
             switch (location)
             {
-                case AdornerGeometryProvider.PointsLocation.Debug:
-                case AdornerGeometryProvider.PointsLocation.BottomLeftToTopRight:
+                case AdornerGeometryProvider.PointsLocation.Var1:
+                case AdornerGeometryProvider.PointsLocation.Var3:
                     // Height follows the width scheme, with a single point moving vertically.
                     // Which point moves depends on the location case.
                     shift2 = val - (p2.Y - p1.Y);
                     break;
-                case AdornerGeometryProvider.PointsLocation.LeftToRight:
-                case AdornerGeometryProvider.PointsLocation.RightToLeft:
+                case AdornerGeometryProvider.PointsLocation.Var4:
+                case AdornerGeometryProvider.PointsLocation.Var2:
                     shift1 = val - (p1.Y - p2.Y);
                     break;
             }
@@ -468,9 +469,9 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                     this.Point2,
                     (int)Math.Abs((this.Point1.Y - this.Point2.Y) * this.ScaleY),
                     (int)Math.Abs((this.Point1.X - this.Point2.X) * this.ScaleX),
-                    p: p,
+                    adornerCenterPoint: p,
                     halfPenWidth: halfPenWidth,
-                    adornerType: AdornerGeometryProvider.AdornerLocation.Move)
+                    adornerLocation: AdornerGeometryProvider.AdornerLocation.Inner)
             };
 
             var heightDecresserUp = new Adorner(() => new Point(this.Point1.X, (this.Point1.Y + this.Point2.Y) / 2))
@@ -479,7 +480,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                MoveDirections = Adorner.MoveDirection.HorizontalOnly,
+                MoveDirections = Adorner.MoveDirection.Horizontal,
                 Cursor = Cursors.SizeWE,
                 ActionMove = p =>
                 {
@@ -500,7 +501,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                MoveDirections = Adorner.MoveDirection.VerticalOnly,
+                MoveDirections = Adorner.MoveDirection.Vertical,
                 Cursor = Cursors.SizeNS,
                 ActionMove = p =>
                 {
@@ -517,7 +518,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                MoveDirections = Adorner.MoveDirection.HorizontalOnly,
+                MoveDirections = Adorner.MoveDirection.Horizontal,
                 Cursor = Cursors.SizeWE,
                 ActionMove = p =>
                 {
@@ -534,7 +535,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                MoveDirections = Adorner.MoveDirection.VerticalOnly,
+                MoveDirections = Adorner.MoveDirection.Vertical,
                 Cursor = Cursors.SizeNS,
                 ActionMove = p =>
                 {
@@ -551,7 +552,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                Cursor = location == AdornerGeometryProvider.PointsLocation.Debug || location == AdornerGeometryProvider.PointsLocation.LeftToRight ? Cursors.SizeNWSE : Cursors.SizeNESW,
+                Cursor = location == AdornerGeometryProvider.PointsLocation.Var1 || location == AdornerGeometryProvider.PointsLocation.Var4 ? Cursors.SizeNWSE : Cursors.SizeNESW,
                 ActionMove = p =>
                 {
                     p = MathHelper.GetInnerPoint(this.canvasRect, p);
@@ -567,7 +568,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                Cursor = location == AdornerGeometryProvider.PointsLocation.Debug || location == AdornerGeometryProvider.PointsLocation.LeftToRight ? Cursors.SizeNESW : Cursors.SizeNWSE,
+                Cursor = location == AdornerGeometryProvider.PointsLocation.Var1 || location == AdornerGeometryProvider.PointsLocation.Var4 ? Cursors.SizeNESW : Cursors.SizeNWSE,
                 ActionMove = p =>
                 {
                     p = MathHelper.GetInnerPoint(this.canvasRect, p);
@@ -586,7 +587,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                Cursor = location == AdornerGeometryProvider.PointsLocation.Debug || location == AdornerGeometryProvider.PointsLocation.LeftToRight ? Cursors.SizeNWSE : Cursors.SizeNESW,
+                Cursor = location == AdornerGeometryProvider.PointsLocation.Var1 || location == AdornerGeometryProvider.PointsLocation.Var4 ? Cursors.SizeNWSE : Cursors.SizeNESW,
                 ActionMove = p =>
                 {
                     p = MathHelper.GetInnerPoint(this.canvasRect, p);
@@ -602,7 +603,7 @@ namespace ElveDex.Camera.UI.Controls.Aoi
                 BorderColor = borderColor,
                 Width2 = size.Width,
                 Height2 = size.Height,
-                Cursor = location == AdornerGeometryProvider.PointsLocation.Debug || location == AdornerGeometryProvider.PointsLocation.LeftToRight ? Cursors.SizeNESW : Cursors.SizeNWSE,
+                Cursor = location == AdornerGeometryProvider.PointsLocation.Var1 || location == AdornerGeometryProvider.PointsLocation.Var4 ? Cursors.SizeNESW : Cursors.SizeNWSE,
                 ActionMove = p =>
                 {
                     p = MathHelper.GetInnerPoint(this.canvasRect, p);
