@@ -17,9 +17,9 @@ namespace ElveDex.Imaging.UI.Selectors
                 // A non-null item that is not a RecentType throws an invalid cast exception here.
                 switch ((RecentType) item)
                 {
-                    case RecentType.Images:
+                    case RecentType.File:
                         return RecentImagesTemplate;
-                    case RecentType.Folders:
+                    case RecentType.Folder:
                         return RecentFoldersTemplate;
                 }
             }

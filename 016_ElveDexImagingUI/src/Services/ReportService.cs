@@ -123,14 +123,14 @@ namespace ElveDex.Imaging.UI.Services
                         {
                             new TableColumn(){ Caption = languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Type"), DataSource = "Tool", ColumnType = CellValueType.String},
                             new TableColumn(){ Caption = languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Name"), DataSource = "Id", ColumnType = CellValueType.String},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Width")} {units}", DataSource = "Width", ColumnType = CellValueType.Double},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Height")} {units}", DataSource = "Height", ColumnType = CellValueType.Double},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Area")} {units}*{units}", DataSource = "Area", ColumnType = CellValueType.Double},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Perimeter")} {units}", DataSource = "Perimeter", ColumnType = CellValueType.Double},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Angle")}", DataSource = "Angle", ColumnType = CellValueType.Double},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Radius")} {units}", DataSource = "Radius", ColumnType = CellValueType.Double},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Length")} {units}", DataSource = "Length", ColumnType = CellValueType.Double},
-                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Distance")} {units}", DataSource = "Distance", ColumnType = CellValueType.Double},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Width")} {units}", DataSource = "Width", ColumnType = CellValueType.Number},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Height")} {units}", DataSource = "Height", ColumnType = CellValueType.Number},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Area")} {units}*{units}", DataSource = "Area", ColumnType = CellValueType.Number},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Perimeter")} {units}", DataSource = "Perimeter", ColumnType = CellValueType.Number},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Angle")}", DataSource = "Angle", ColumnType = CellValueType.Number},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Radius")} {units}", DataSource = "Radius", ColumnType = CellValueType.Number},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Length")} {units}", DataSource = "Length", ColumnType = CellValueType.Number},
+                            new TableColumn(){ Caption = $"{languageService.GetString("ElveDex.Imaging.UI:MeasurementResults:Distance")} {units}", DataSource = "Distance", ColumnType = CellValueType.Number},
                         }
                     }
                 }

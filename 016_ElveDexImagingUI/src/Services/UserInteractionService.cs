@@ -1,5 +1,4 @@
 using Catel.IoC;
-using Catel.IoC.Annotations;
 using Catel.Services;
 using ElveDex.Imaging.UI.ViewModels;
 using System;

@@ -8,18 +8,14 @@ using Catel.Data;
 using Catel.MVVM;
 using Catel.Services;
 using ElveDex.Common.Messages;
-using ElveDex.Common.Messaging;
 using ElveDex.Common.Services;
 using ElveDex.Common.Services.Interfaces;
 using ElveDex.Common.Services.Settings;
-using ElveDex.Common.Utils;
 using ElveDex.Common.ViewModels;
 using ElveDex.Imaging.Models;
 using Xceed.Wpf.DataGrid;
 using ElveDex.Imaging.FileFormats;
-using ElveDex.Imaging.FileFormats.Microscope;
 using ElveDex.Imaging.UI.Interfaces;
-using ElveDex.Imaging.Filtering.UI.Interfaces;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
 using ElveDex.Imaging.Enums;
@@ -128,17 +124,17 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             Image = bmp;
 
-            // Grey images offer only the Gray channel; any other format offers All plus red, green
+            // Grey images offer only the Grayscale channel; any other format offers RGB plus red, green
             // and blue, and the selection resets to the first item.
             if (Image.Format == PixelFormats.Gray8 || Image.Format == PixelFormats.Gray16)
             {
-                Channels = new[] { ChannelsEnum.Gray };
-                this.SelectedChannel = ChannelsEnum.Gray;
+                Channels = new[] { ChannelsEnum.Grayscale };
+                this.SelectedChannel = ChannelsEnum.Grayscale;
             }
             else
             {
-                Channels = new[] { ChannelsEnum.All, ChannelsEnum.Red, ChannelsEnum.Green, ChannelsEnum.Blue };
-                this.SelectedChannel = ChannelsEnum.All;
+                Channels = new[] { ChannelsEnum.RGB, ChannelsEnum.Red, ChannelsEnum.Green, ChannelsEnum.Blue };
+                this.SelectedChannel = ChannelsEnum.RGB;
             }
         }
 

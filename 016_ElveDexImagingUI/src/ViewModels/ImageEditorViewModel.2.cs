@@ -9,32 +9,23 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ElveDex.Common.Behaviors;
 using ElveDex.Common.Commands;
-using ElveDex.Common.Ioc;
 using ElveDex.Common.Models;
 using ElveDex.Common.Reflection;
 using ElveDex.Common.Services;
 using ElveDex.Common.Services.Interfaces;
-using ElveDex.Common.Services.Messaging;
 using ElveDex.Common.Services.Priniting;
 using ElveDex.Common.Services.Ribbon;
 using ElveDex.Common.Services.Undo;
-using ElveDex.Common.Utils;
 using ElveDex.Common.ViewModels;
-using ElveDex.Imaging.Filtering.Services;
 using ElveDex.Imaging.Models;
-using ElveDex.Imaging.UI.Modules;
 using ElveDex.Imaging.UI.Services;
-using ElveDex.Common.Logging;
-using ElveDex.Imaging.UI.Helpers;
-using ElveDex.Common.Reports;
 using Catel.MVVM;
-using ElveDex.Common.Gui.Services;
 using Catel.IoC;
 using Catel.Messaging;
 using ElveDex.Imaging.UI.Interfaces;
-using ElveDex.Imaging.UI.Services.Settings;
 using Catel.Services;
 using ElveDex.Imaging.FileFormats;
+using Size = System.Windows.Size;
 
 namespace ElveDex.Imaging.UI.ViewModels
 {

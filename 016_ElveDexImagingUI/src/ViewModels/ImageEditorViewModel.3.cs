@@ -13,9 +13,7 @@ using System.Windows.Media.Imaging;
 using Catel;
 using Catel.Collections;
 using Catel.Data;
-using Catel.Exceptions;
 using Catel.MVVM;
-using Catel.Reflection;
 using Catel.Services;
 using ElveDex.Common;
 using ElveDex.Common.Behaviors;
@@ -29,19 +27,13 @@ using ElveDex.Common.Services.Priniting;
 using ElveDex.Common.Services.Ribbon;
 using ElveDex.Common.Services.Undo;
 using ElveDex.Common.ViewModels;
-using ElveDex.Imaging.Expressions;
-using ElveDex.Imaging.FilteringCore;
 using ElveDex.Imaging.Models;
 using ElveDex.Imaging.Services;
 using ElveDex.Imaging.Tools;
 using ElveDex.Imaging.UI.Interfaces;
 using ElveDex.Imaging.UI.Services;
 using ElveDex.Reports;
-using ImageFilterManager = ElveDex.Imaging.FilteringCore.ImageFilterManager;
 using Catel.Windows.Controls;
-using ElveDex.Common.FileFormats;
-using ElveDex.Common.Services.Ribbon.Commands;
-using ElveDex.Common.Services.Ribbon.Enums;                
 
 namespace ElveDex.Imaging.UI.ViewModels
 {
@@ -120,7 +112,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             // behaviour decides.
             if (HasChanges)
             {
-                return userInteractionService.ShowConfirmSaveDialogAsync(ImagePath);
+                return userInteractionService.ShowConfirmSaveDialogAsync(new[] { ImagePath });
             }
             return base.ConfirmSaveAndCloseViewModel();
         }
@@ -133,96 +125,6 @@ namespace ElveDex.Imaging.UI.ViewModels
                 return null;
             }
             return Image.ImageLayer;
-        }
-
-        /// <summary>
-        /// Method to invoke when initializing the view model. If using the <see cref="T:Catel.MVVM.IViewModelFactory" />, this
-        /// method will be called in any case. It is recommended to use this method instead of the constructor
-        /// to initialize a view model because it also supports dependency injection.
-        /// </summary>
-        protected override async Task InitializeAsync()
-        {
-            // The file is checked for existence and then opened once and released, so an
-            // unreadable or locked file is reported before any loader runs.
-            bool isExistAndReadable = true;
-            if (!File.Exists(ImagePath))
-            {
-                // ShowErrorAndClose requests the close, but the method goes on, so the flag is
-                // what stops loading.
-                await ShowErrorAndClose(LanguageResources.ImageFileNotExistMessage);
-                isExistAndReadable = false;
-            }
-            else
-            {
-                try
-                {
-                    System.IO.FileStream stream = File.OpenRead(ImagePath);
-                    stream.Close();
-                    stream.Dispose();
-                }
-                catch (Exception ex)
-                {
-                    await ShowErrorAndClose(LanguageResources.ImageFileCheckFailedMessage);
-                    isExistAndReadable = false;
-                }
-            }
-
-            if (isExistAndReadable)
-            {
-                // An image that is already set is kept, and the file is only loaded when Image is
-                // empty.
-                if (Image == null)
-                {
-                    ImageFormat imageFromat;
-                    // The extension is upper-cased so the switch and the format lists match
-                    // regardless of case.
-                    var extension = PathHelper.GetFileExtension(ImagePath).ToUpper();
-                    switch (extension)
-                    {
-                        // Only BMP and GIF are mapped here, and every other extension falls back
-                        // to Bmp for the generic loader.
-                        case ".BMP":
-                            imageFromat = ImageFormat.Bmp;
-                            break;
-                        case ".GIF":
-                            imageFromat = ImageFormat.Gif;
-                            break;
-                        default:
-                            imageFromat = ImageFormat.Bmp;
-                            break;
-                    }
-
-                    bool isFifFormats = FifFileFormatsSupportHelper.FifFormats.Contains(extension);
-                    bool isGif = extension.ToUpper() == ".GIF";
-
-                    // The order matters: GIF has its own loader, then the Fif formats, and only
-                    // the rest go through the calibrated generic loader.
-                    if (isGif)
-                    {
-                        Image = await ModelLoader.LoadImageModelFromGif(ImagePath);
-                    }
-                    else if (isFifFormats)
-                    {
-                        Image = MakeFifMask.ImportImageModelFromFifFormats(ImagePath);
-                    }
-                    else
-                    {
-                        // The generic loader needs the calibration units so that measurements keep
-                        // their physical scale.
-                        var calibration = GetCalibrationModel();
-                        Task<ImageModel> imgTask = ModelLoader.LoadImageModelAsync(ImagePath,calibration.HorizontalUnitsSi,calibration.VerticalUnitsSi, imageFromat,
-                            ImageModelDefaultParams.ContrastDefault,
-                            ImageModelDefaultParams.BrightnessDefault);
-                        Image = await imgTask;
-                    }
-                    // A loader that returns null closes the editor with a load-failure message
-                    // instead of leaving an empty document open.
-                    if (Image == null)
-                    {
-                        await ShowErrorAndClose(LanguageResources.ImageFileLoadFailedMessage);
-                    }
-                }
-            }
         }
 
         /// <summary>
@@ -433,20 +335,13 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             try
             {
-                // HasChanges is read once before the save moves to a worker thread, so the file
-                // manager gets the value as it was when the save began.
-                bool hasChanges = HasChanges;
-
-                await
-                    TaskEx.Run(
-                        () =>
-                            ElveDex.Common.FileFormats.FileFormatManager.SaveImage(undoManager, Image, ImagePath, hasChanges));
+                await Save();
             }
             catch (Exception ex)
             {
                 // Any save exception is shown to the user with its message and reported as false,
                 // so the close sequence can react to the failed save.
-                userInteractionService.ShowError(LanguageResources.ImageSaveFailedMessage + Environment.NewLine + ex.Message);
+                await messageService.ShowErrorAsync(ex);
                 return false;
             }
             return true;
@@ -496,16 +391,6 @@ namespace ElveDex.Imaging.UI.ViewModels
         private static void OnSavedModificationIdChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
             ((ImageEditorViewModel)sender).OnSavedModificationIdChanged(e);
-        }
-
-        /// <summary>
-        /// The message is awaited before Close, so the user sees the error before the editor goes
-        /// away.
-        /// </summary>
-        private async Task ShowErrorAndClose(string errorMessageKey)
-        {
-            await userInteractionService.ShowMessageAsync(errorMessageKey);
-            Close();
         }
 
         private void OnFormatPainterCommandPropertyChanged(AdvancedPropertyChangedEventArgs e)

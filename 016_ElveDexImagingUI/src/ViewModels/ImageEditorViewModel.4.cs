@@ -7,11 +7,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using Catel.Data;
 using Catel.IoC;
+using Catel.Logging;
 using Catel.Messaging;
 using Catel.MVVM;
-using Emgu.CV;
-using Emgu.CV.CvEnum;
-using Emgu.CV.Structure;
 using ElveDex.Common.Constants;
 using ElveDex.Common.Extensions;
 using ElveDex.Common.Messages;
@@ -36,6 +34,8 @@ namespace ElveDex.Imaging.UI.ViewModels
         Imaging.UI.Interfaces.ICurrentImage, IImageOperationsProvider, IImageEditorAccessoriesConfiguration,
         ElveDex.Common.Services.Ribbon.IMeasurementApperanceSettings
     {
+        private static readonly ILog Log = LogManager.GetCurrentClassLogger();
+
         private IToolManager<IImageEditorToolContext> RegisterTools()
         {
             // Calibration and Crop use MustBeUnchecked, while every other tool uses
@@ -92,35 +92,8 @@ namespace ElveDex.Imaging.UI.ViewModels
 
         private void RegisterToDocumentReload(IMessageMediator messageMediator, string tag)
         {
-            messageMediator.Register<ReloadDocumentMessage>(this, OnReloadDocument, tag);
+            messageMediator.Register<ReloadDocumentMessage>(this, OnReloadDocumentMessageMessageReceived, tag);
         }
-        private async void OnReloadDocument(ReloadDocumentMessage message)
-        {
-            await LoadImageAsync();
-        }
-
-        private async Task LoadImageAsync()
-        {
-            // Calibration is set before loading starts, so it is already in place even if the
-            // image fails to load.
-            this.Calibration = LoadImageCalibration();
-
-            try
-            {
-                var imageModel = await imageService.LoadImageModelAsync(path);
-                InitializeImage(imageModel);
-                // The path is updated only after a successful load, using the path that the
-                // service reports back.
-                path = imageModel.Path;
-            }
-            catch (Exception ex)
-            {
-                // Load failures are logged and swallowed. The tab keeps whatever image it had
-                // before.
-                Log.TryToLogError(ex);
-            }
-        }
-
 
         private CalibrationModel LoadImageCalibration()
         {
@@ -175,19 +148,19 @@ namespace ElveDex.Imaging.UI.ViewModels
 
         private void UndoManager_ActionPerformed(object sender, UndoManagerEventArgs e)
         {
-            // CurrentModificationId tracks the action that the visible image now reflects. Done or
-            // Redone moves it to that action's id. Undone moves it back to the previous action's
-            // id, so undoing back to the saved state makes it equal to SavedModificationId again
-            // and clears HasChanges.
+            // CurrentModificationId tracks the action that the visible image now reflects. Execute
+            // or Redo moves it to that action's id. Undo or Reset moves it back to the previous
+            // action's id, so undoing back to the saved state makes it equal to SavedModificationId
+            // again and clears HasChanges.
             switch (e.ActionType)
             {
-                case UndoManagerActionType.Done:
-                case UndoManagerActionType.Redone:
+                case UndoManagerActionType.Execute:
+                case UndoManagerActionType.Redo:
                     CurrentModificationId = e.Id;
                     break;
 
-                case UndoManagerActionType.Undone:
-                case UndoManagerActionType.UndoBeyondOrigin:
+                case UndoManagerActionType.Undo:
+                case UndoManagerActionType.Reset:
                     CurrentModificationId = e.PrevActionId;
                     break;
             }
@@ -265,9 +238,7 @@ namespace ElveDex.Imaging.UI.ViewModels
                 ToolManager.ActiveTool = null;
             }
 
-            await DialogService.ShowAsync<DeleteFileDialogViewModel>(this,
-                new DeleteImageFileDialogSettings(Path.GetDirectoryName(path),
-                                           Path.GetFileName(path), Image));
+            await DeleteFileCallback();
         }
 
         private void FullScreen()
@@ -282,7 +253,7 @@ namespace ElveDex.Imaging.UI.ViewModels
 
         private Task Resize()
         {
-            return ApplyFilter(new ResizeFactory(), Image, false);
+            return FilterImage(new ResizeFactory(), Image, false);
         }
         private Task RotateRight90CommandExcecute()
         {
@@ -304,65 +275,13 @@ namespace ElveDex.Imaging.UI.ViewModels
             {
                 if (Application.Current.Dispatcher == null) return;
                 // The rotation is queued on the dispatcher because layers and bitmaps belong to
-                // the UI thread. Errors from the inner async lambda are logged inside
-                // RotateRight90 itself.
+                // the UI thread.
                 await Application.Current.Dispatcher.InvokeAsync(
-                    async () => await RotateRight90());
+                    async () => await RotateRight90Callback());
             }
             catch (Exception ex)
             {
-                Log.TryToLogError(ex);
-            }
-        }
-
-        private async Task RotateRight90()
-        {
-            try
-            {
-                // These checks are repeated here because the image can change between queuing the
-                // call and running it on the dispatcher.
-                if (Image == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheImageIsNull));
-                    return;
-                }
-
-                if (Image.ImageLayer == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheLayerIsNull));
-                    return;
-                }
-
-                for (var i = 0; i < LayerManager.Layers.Count; i++)
-                {
-                   // Layers are rotated one at a time and in order. Each layer's callback rotates
-                   // only its own image.
-                   await LayerManager.Layers[i].RotateRight90((ref Image<Gray, byte> image) =>
-                    {
-                        // Layers 0..i-1 have already been turned right. They are turned back to
-                        // the orientation layer i still has, so every layer shares one frame while
-                        // layer i's bitmap is rotated.
-                        for (var j = 0; j < i; j++)
-                        {
-                            LayerManager.Layers[j].RotateLeft90();
-                        }
-
-                        // Rotates by 90 degrees. Any uncovered area is filled with white (255).
-                        // The third argument tells Emgu whether to keep the original canvas size.
-                        image = image.Rotate(90, new Gray(255), true);
-
-                        // The earlier layers are turned forward again, so after the loop every
-                        // layer has been rotated exactly once.
-                        for (var j = 0; j < i; j++)
-                        {
-                            LayerManager.Layers[j].RotateRight90();
-                        }
-                    });
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.TryToLogError(ex);
+                Log.Error(ex);
             }
         }
 
@@ -383,56 +302,11 @@ namespace ElveDex.Imaging.UI.ViewModels
             {
                 if (Application.Current.Dispatcher == null) return;
                 await Application.Current.Dispatcher.InvokeAsync(
-                    async () => await RotateLeft90());
+                    async () => await RotateLeft90Callback());
             }
             catch (Exception ex)
             {
-                Log.TryToLogError(ex);
-            }
-        }
-
-        private async Task RotateLeft90()
-        {
-            try
-            {
-                if (Image == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheImageIsNull));
-                    return;
-                }
-
-                if (Image.ImageLayer == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheLayerIsNull));
-                    return;
-                }
-
-                for (var i = 0; i < LayerManager.Layers.Count; i++)
-                {
-                    await LayerManager.Layers[i].RotateLeft90((ref Image<Gray, byte> image) =>
-                    {
-                        // Same bracketing as in RotateRight90. The earlier layers are turned back
-                        // with RotateLeft90 and restored with RotateRight90, even though this is a
-                        // left turn.
-                        for (var j = 0; j < i; j++)
-                        {
-                            LayerManager.Layers[j].RotateLeft90();
-                        }
-
-                        // A left turn of 90 degrees is done as a 270 degree rotation. Uncovered
-                        // area is again filled with white.
-                        image = image.Rotate(270, new Gray(255), true);
-
-                        for (var j = 0; j < i; j++)
-                        {
-                            LayerManager.Layers[j].RotateRight90();
-                        }
-                    });
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.TryToLogError(ex);
+                Log.Error(ex);
             }
         }
 
@@ -452,45 +326,11 @@ namespace ElveDex.Imaging.UI.ViewModels
             {
                 if (Application.Current.Dispatcher == null) return;
                 await Application.Current.Dispatcher.InvokeAsync(
-                    async () => await Rotate180());
+                    async () => await Rotate180Callback());
             }
             catch (Exception ex)
             {
-                Log.TryToLogError(ex);
-            }
-        }
-
-        private async Task Rotate180()
-        {
-            try
-            {
-                if (Image == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheImageIsNull));
-                    return;
-                }
-
-                if (Image.ImageLayer == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheLayerIsNull));
-                    return;
-                }
-
-                for (var i = 0; i < LayerManager.Layers.Count; i++)
-                {
-                    await LayerManager.Layers[i].Rotate180((ref Image<Gray, byte> image) =>
-                    {
-                        // Flipping on both axes gives a 180 degree rotation, with no fill and no
-                        // change of size. So, unlike the 90 degree turns, no other layers need to
-                        // be reoriented.
-                        image = image.Flip(FlipType.Horizontal);
-                        image = image.Flip(FlipType.Vertical);
-                    });
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.TryToLogError(ex);
+                Log.Error(ex);
             }
         }
 
@@ -514,37 +354,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             }
             catch (Exception ex)
             {
-                Log.TryToLogError(ex);
-            }
-        }
-
-        private async Task FlipHorizontal()
-        {
-            try
-            {
-                if (Image == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheImageIsNull));
-                    return;
-                }
-
-                if (Image.ImageLayer == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheLayerIsNull));
-                    return;
-                }
-
-                for (var i = 0; i < LayerManager.Layers.Count; i++)
-                {
-                    await LayerManager.Layers[i].FlipHorizontal((ref Image<Gray, byte> image) =>
-                    {
-                        image = image.Flip(FlipType.Horizontal);
-                    });
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.TryToLogError(ex);
+                Log.Error(ex);
             }
         }
 
@@ -568,37 +378,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             }
             catch (Exception ex)
             {
-                Log.TryToLogError(ex);
-            }
-        }
-
-        private async Task FlipVertical()
-        {
-            try
-            {
-                if (Image == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheImageIsNull));
-                    return;
-                }
-
-                if (Image.ImageLayer == null)
-                {
-                    Log.TryToLogError(new Exception(ErrorMessages.TheLayerIsNull));
-                    return;
-                }
-
-                for (var i = 0; i < LayerManager.Layers.Count; i++)
-                {
-                    await LayerManager.Layers[i].FlipVertical((ref Image<Gray, byte> image) =>
-                    {
-                        image = image.Flip(FlipType.Vertical);
-                    });
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.TryToLogError(ex);
+                Log.Error(ex);
             }
         }
 
@@ -631,24 +411,12 @@ namespace ElveDex.Imaging.UI.ViewModels
                 await Application.Current.Dispatcher.InvokeAsync(
                 async () =>
                 {
-                    foreach (var item in Image.ImageExtraInfoItems)
-                    {
-                        // Each extra-info item is moved right by half of the difference between
-                        // the image width and its own width. For example, with an image 1000 wide
-                        // and an item 200 wide, Location increases by 400. The adjusted locations
-                        // are what gets written.
-                        item.Location = (Image.OriginSize.Width - item.OriginSize.Width) / 2 + item.Location;
-                    }
-
-                    await imageService.SaveImageAsync(path, Image);
-                    // The saved marker is set only after SaveImageAsync completes. A failed save
-                    // throws into the catch block and leaves HasChanges true.
-                    SavedModificationId = CurrentModificationId;
+                    await Save();
                 });
             }
             catch (Exception ex)
             {
-                Log.TryToLogError(ex);
+                Log.Error(ex);
             }
         }
 
@@ -812,9 +580,9 @@ namespace ElveDex.Imaging.UI.ViewModels
 
         private Task ApplyBitmapFilter(IGraphicFilterFactory filterFactory)
         {
-            // Bitmap filters pass true and Resize passes false to ApplyFilter. That flag is the
+            // Bitmap filters pass true and Resize passes false to FilterImage. That flag is the
             // only thing that differs between the two paths.
-            return ApplyFilter(filterFactory, Image, true);
+            return FilterImage(filterFactory, Image, true);
         }
     }
 }

@@ -14,31 +14,20 @@ using Catel.IoC;
 using Catel.Logging;
 using Catel.Messaging;
 using Catel.MVVM;
-using Catel.Reflection;
 using Catel.Services;
 using ElveDex.Common.Messages;
 using ElveDex.Common.Services;
 using ElveDex.Common.Services.Interfaces;
-using ElveDex.Common.Services.Logging;
 using ElveDex.Common.Services.Priniting;
 using ElveDex.Common.Services.Ribbon;
 using ElveDex.Common.Services.Undo;
 using ElveDex.Common.ViewModels;
-using ElveDex.Imaging.Exceptions;
-using ElveDex.Imaging.Filtering.Enums;
 using ElveDex.Imaging.Filtering.Interfaces;
 using ElveDex.Imaging.Filtering.Wrappers;
 using ElveDex.Imaging.Models;
-using ElveDex.Imaging.Providers;
-using ElveDex.Imaging.RegularExpressions;
 using ElveDex.Imaging.Services;
-using ElveDex.Imaging.Services.Metadata;
-using ElveDex.Imaging.Services.Ribbon;
 using ElveDex.Imaging.UI.Interfaces;
 using Nito.AsyncEx;
-using ElveDex.Reports.Interfaces;
-using ElveDex.Reports.Approximation;
-using ElveDex.Reports.Data;
 
 using Point = System.Windows.Point;
 
@@ -118,9 +107,8 @@ namespace ElveDex.Imaging.UI.ViewModels
             shellService.CloseDocument(this);
         }
 
-        private async void OnReloadDocumentMessageMessageReceived(object sender, MessageReceivedEventArgs<ReloadDocumentMessage> e)
+        private async void OnReloadDocumentMessageMessageReceived(ReloadDocumentMessage message)
         {
-            var message = e.Message;
             path = message.Data.LocalPath;
             var imageModel = await imageService.ReadImageAsync(path);
             Image = imageModel;
@@ -184,8 +172,8 @@ namespace ElveDex.Imaging.UI.ViewModels
             // Both delegates go to the undo manager. This method does not rotate the image itself;
             // the manager runs the rotation through the redo delegate.
             await
-                undoManager.ExecuteAsync(key, o => RotateRight90ImageUndoAction(),
-                    o => RotateRight90ImageRedoAction());
+                undoManager.ExecuteAsync(key, async o => { await RotateRight90ImageRedoAction(); return o; },
+                    o => RotateRight90ImageUndoAction());
         }
 
         private async Task RotateRight90ImageRedoAction()
@@ -211,7 +199,7 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             const string key = "RotateLeft90";
             await
-                undoManager.ExecuteAsync(key, o => RotateLeft90ImageUndoAction(), o => RotateLeft90ImageRedoAction());
+                undoManager.ExecuteAsync(key, async o => { await RotateLeft90ImageRedoAction(); return o; }, o => RotateLeft90ImageUndoAction());
         }
 
 
@@ -234,8 +222,28 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             const string key = "Rotate180";
             await
-                undoManager.ExecuteAsync(key, o => Rotate180ImageUndoAction(),
-                    o => Rotate180ImageRedoAction());
+                undoManager.ExecuteAsync(key, async o => { await Rotate180ImageRedoAction(); return o; },
+                    o => Rotate180ImageUndoAction());
+        }
+
+        private Task RotateRight90ImageUndoAction() => RotateLeft90ImageRedoAction();
+
+        private Task RotateLeft90ImageUndoAction() => RotateRight90ImageRedoAction();
+
+        private Task Rotate180ImageUndoAction() => Rotate180ImageRedoAction();
+
+        private async Task Rotate180ImageRedoAction()
+        {
+            var width = Image.ImageLayer.PixelWidth;
+            var height = Image.ImageLayer.PixelHeight;
+            var b = new TransformedBitmap(Image.ImageLayer.Clone(), new RotateTransform(180));
+            Image.ImageLayer = new WriteableBitmap(b);
+            // Maps (x, y) to (-x + width, -y + height), the same half turn as the bitmap.
+            var matrix = new Matrix(-1, 0, 0, -1, width, height);
+            foreach (var measurement in Image.Measurements)
+            {
+                measurement.Transform(matrix);
+            }
         }
 
         #endregion

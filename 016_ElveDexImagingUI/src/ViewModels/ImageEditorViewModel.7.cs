@@ -11,22 +11,18 @@ using Catel;
 using Catel.Collections;
 using Catel.Data;
 using Catel.MVVM;
-using Catel.MVVM.Services;
 using Catel.Services;
 using ElveDex.Common;
 using ElveDex.Common.Exceptions;
 using ElveDex.Common.Models;
 using ElveDex.Common.Services.Interfaces;
-using ElveDex.Common.Services.Measurement;
 using ElveDex.Common.Services.Priniting;
 using ElveDex.Common.Services.Ribbon;
 using ElveDex.Common.Services.Undo;
 using ElveDex.Common.ViewModels;
 using ElveDex.Imaging.FileFormats;
-using ElveDex.Imaging.FileFormats.Common;
 using ElveDex.Imaging.Filtering.Interfaces;
 using ElveDex.Imaging.Filtering.UI;
-using ElveDex.Imaging.Measurement;
 using ElveDex.Imaging.Models;
 using ElveDex.Imaging.Services;
 using ElveDex.Imaging.UI.Converters;
@@ -35,7 +31,6 @@ using ElveDex.Reports;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
 using ElveDex.Imaging.Filtering.Wrappers.ParametersEditors.ViewModels;
-using ElveDex.Imaging.ManualMeasurement.Interfaces;
 
 namespace ElveDex.Imaging.UI.ViewModels
 {

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using ElveDex.Imaging.FileFormats.Standalone;
 
 namespace ElveDex.Imaging.UI.ViewModels
 {

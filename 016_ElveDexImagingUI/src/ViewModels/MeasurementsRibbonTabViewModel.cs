@@ -29,16 +29,16 @@ namespace ElveDex.Imaging.UI.ViewModels
     public class MeasurementsRibbonTabViewModel : ViewModelBase
     {
         #region Fields
-        public static readonly PropertyData ImageEditorToolBoxProperty = RegisterProperty(nameof(ImageEditorToolBox), typeof(IToolManager<IImageEditorToolContext>), null, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData CalibrationProperty = RegisterProperty(nameof(Calibration), typeof(CalibrationModel), null, CalibrationChangedEventHandler, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData CalibrationsProperty = RegisterProperty(nameof(Calibrations), typeof(ObservableCollection<CalibrationModel>), null, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData MeasurementApperanceSettingsProperty = RegisterProperty(nameof(MeasurementApperanceSettings), typeof(IMeasurementApperanceSettings), null, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData LastStrokeColorProperty = RegisterProperty(nameof(LastStrokeColor), typeof(Color), DefaultAppearanceSettings.DefaultStrokeColor, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData DefaultOrSelectedFontProperty = RegisterProperty(nameof(DefaultOrSelectedFont), typeof(FontFamily), new FontFamily(SystemFonts.MessageFontFamily.Source), OnDefaultOrSelectedFontChanged, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData DefaultOrSelectedFontSizeProperty = RegisterProperty(nameof(DefaultOrSelectedFontSize), typeof(double), 12D, OnDefaultOrSelectedFontSizeChanged, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData SelectedStrokeColorProperty = RegisterProperty(nameof(SelectedStrokeColor), typeof(Color), DefaultAppearanceSettings.DefaultStrokeColor, OnSelectedStrokeColorChanged, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData ImageEditorAccessoriesConfigurationServiceProperty = RegisterProperty(nameof(ImageEditorAccessoriesConfigurationService), typeof(IImageEditorAccessoriesConfiguration), null, setParent: true, canBeSerialized: true, autoInitialize: true);
-        public static readonly PropertyData DefaultOrSelectedStrokeWidthProperty = RegisterProperty(nameof(DefaultOrSelectedStrokeWidth), typeof(double), 1D, OnDefaultOrSelectedStrokeWidthChanged, setParent: true, canBeSerialized: true, autoInitialize: true);
+        public static readonly PropertyData ImageEditorToolBoxProperty = RegisterProperty(nameof(ImageEditorToolBox), typeof(IToolManager<IImageEditorToolContext>), null, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData CalibrationProperty = RegisterProperty(nameof(Calibration), typeof(CalibrationModel), null, CalibrationChangedEventHandler, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData CalibrationsProperty = RegisterProperty(nameof(Calibrations), typeof(ObservableCollection<CalibrationModel>), null, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData MeasurementApperanceSettingsProperty = RegisterProperty(nameof(MeasurementApperanceSettings), typeof(IMeasurementApperanceSettings), null, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData LastStrokeColorProperty = RegisterProperty(nameof(LastStrokeColor), typeof(Color), DefaultAppearanceSettings.DefaultStrokeColor, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData DefaultOrSelectedFontProperty = RegisterProperty(nameof(DefaultOrSelectedFont), typeof(FontFamily), new FontFamily(SystemFonts.MessageFontFamily.Source), OnDefaultOrSelectedFontChanged, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData DefaultOrSelectedFontSizeProperty = RegisterProperty(nameof(DefaultOrSelectedFontSize), typeof(double), 12D, OnDefaultOrSelectedFontSizeChanged, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData SelectedStrokeColorProperty = RegisterProperty(nameof(SelectedStrokeColor), typeof(Color), DefaultAppearanceSettings.DefaultStrokeColor, OnSelectedStrokeColorChanged, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData ImageEditorAccessoriesConfigurationServiceProperty = RegisterProperty(nameof(ImageEditorAccessoriesConfigurationService), typeof(IImageEditorAccessoriesConfiguration), null, setParent: true, includeInSerialization: true);
+        public static readonly PropertyData DefaultOrSelectedStrokeWidthProperty = RegisterProperty(nameof(DefaultOrSelectedStrokeWidth), typeof(double), 1D, OnDefaultOrSelectedStrokeWidthChanged, setParent: true, includeInSerialization: true);
         /// <summary>
         /// Fixed option lists for the font size and stroke width pickers.
         /// </summary>
@@ -141,9 +141,8 @@ namespace ElveDex.Imaging.UI.ViewModels
             // reports a change. That subscription is not kept, so closing the tab does not end it.
             LoadCalibrations();
             _ = settingsService.GetSettingsObservable("Calibrations").Subscribe(_ => LoadCalibrations());
-            // The returned value is discarded. The recipient registration lets
-            // NewCalibrationMessage receive messages.
-            _ = MessageMediatorHelper.SubscribeRecipient(this, DependencyResolver.Resolve<IMessageMediator>());
+            // The recipient registration lets NewCalibrationMessage receive messages.
+            MessageMediatorHelper.SubscribeRecipient(this, DependencyResolver.Resolve<IMessageMediator>());
             // The wrapper commands are created lazily by their properties. The callbacks here
             // write into those fields, so a shared command must not arrive before CutCommand,
             // CopyCommand and PasteCommand have been read.

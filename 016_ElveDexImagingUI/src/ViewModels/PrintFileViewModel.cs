@@ -35,6 +35,7 @@ namespace ElveDex.Imaging.UI.ViewModels
     using ElveDex.Imaging.UI.Converters;
     using ElveDex.Imaging.UI.Resources;
     using PrintSystemException = System.Printing.PrintSystemException;
+    using Size = System.Windows.Size;
 
     /// <summary>
     ///     PrintFileViewModel view model.
@@ -58,7 +59,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             RegisterProperty(
                 "SelectedPrinter",
                 typeof(ImageAndValue<PrintQueue>),
-                firePropertyChangedAction: (sender, e) => ((PrintFileViewModel)sender).OnSelectedPrinterChanged());
+                propertyChangedEventHandler: (sender, e) => ((PrintFileViewModel)sender).OnSelectedPrinterChanged());
 
         public static readonly PropertyData ListOfPrintersProperty =
             RegisterProperty("ListOfPrinters", typeof(ObservableCollection<ImageAndValue<PrintQueue>>));
@@ -70,7 +71,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             RegisterProperty(
                 "SelectedPageOrientation",
                 typeof(ImageAndValue<PageOrientation>),
-                firePropertyChangedAction: (sender, e) => ((PrintFileViewModel)sender).OnSelectedPageOrientationChanged());
+                propertyChangedEventHandler: (sender, e) => ((PrintFileViewModel)sender).OnSelectedPageOrientationChanged());
 
         public static readonly PropertyData ListOfPageOrientationProperty =
             RegisterProperty("ListOfPageOrientation", typeof(IList<ImageAndValue<PageOrientation>>));
@@ -79,7 +80,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             RegisterProperty(
                 "SelectedScaling",
                 typeof(ImageAndValue<Scaling>),
-                firePropertyChangedAction: (sender, e) => ((PrintFileViewModel)sender).OnSelectedScalingChanged());
+                propertyChangedEventHandler: (sender, e) => ((PrintFileViewModel)sender).OnSelectedScalingChanged());
 
         public static readonly PropertyData ListOfScalingProperty =
             RegisterProperty("ListOfScaling", typeof(IList<ImageAndValue<Scaling>>));
@@ -88,7 +89,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             RegisterProperty(
                 "CopyCount",
                 typeof(int),
-                firePropertyChangedAction: (sender, e) => ((PrintFileViewModel)sender).OnCopyCountChanged());
+                propertyChangedEventHandler: (sender, e) => ((PrintFileViewModel)sender).OnCopyCountChanged());
 
         public static readonly PropertyData PrinterStatusTextProperty =
             RegisterProperty("PrinterStatusText", typeof(string));
@@ -100,7 +101,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             RegisterProperty(
                 "SelectedPageMediaSize",
                 typeof(ImageAndValue<PageMediaSizeName>),
-                firePropertyChangedAction: (sender, e) => ((PrintFileViewModel)sender).OnSelectedPageMediaSizeChanged());
+                propertyChangedEventHandler: (sender, e) => ((PrintFileViewModel)sender).OnSelectedPageMediaSizeChanged());
 
         public static readonly PropertyData IsShowEnabledProperty =
             RegisterProperty("IsShowEnabled", typeof(bool));
@@ -109,7 +110,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             RegisterProperty(
                 "IsPrintBackstageItemSelected",
                 typeof(bool),
-                firePropertyChangedAction: OnIsBackstageSelectedChanged);
+                propertyChangedEventHandler: OnIsBackstageSelectedChanged);
 
         public static readonly PropertyData BurnInRulerProperty =
             RegisterProperty(
@@ -389,11 +390,11 @@ namespace ElveDex.Imaging.UI.ViewModels
                                      {
                                          new ImageAndValue<Scaling>(
                                              "..\\Resources\\Images32\\NoFit_32.png",
-                                             Scaling.PrintImageAtActualSize,
+                                             Scaling.NoScaling,
                                              "Print image at there actual size"),
                                          new ImageAndValue<Scaling>(
                                              "..\\Resources\\Images32\\FitToPage_32.png",
-                                             Scaling.FitImageOnOnePage,
+                                             Scaling.FitOnPage,
                                              "Fit image on one page")
                                      };
 

@@ -105,11 +105,11 @@ namespace ElveDex.Imaging.UI.ViewModels
 
         public static readonly PropertyData RulerUnitsProperty = RegisterProperty("RulerUnits", typeof(Array), null, null, true, true, true);
 
-        public static readonly PropertyData SelectedHorizontalUnitProperty = RegisterProperty("SelectedHorizontalUnit", typeof(Units), Units.Pixel, OnSelectedHorizontalUnitChanged, true, true, true);
+        public static readonly PropertyData SelectedHorizontalUnitProperty = RegisterProperty("SelectedHorizontalUnit", typeof(Units), Units.Pixels, OnSelectedHorizontalUnitChanged, true, true, true);
 
-        public static readonly PropertyData SelectedVerticalUnitProperty = RegisterProperty("SelectedVerticalUnit", typeof(Units), Units.Pixel, OnSelectedVerticalUnitChanged, true, true, true);
+        public static readonly PropertyData SelectedVerticalUnitProperty = RegisterProperty("SelectedVerticalUnit", typeof(Units), Units.Pixels, OnSelectedVerticalUnitChanged, true, true, true);
 
-        public static readonly PropertyData SelectedGridLineUnitProperty = RegisterProperty("SelectedGridLineUnit", typeof(Units), Units.Pixel, OnSelectedGridLineUnitChanged, true, true, true);
+        public static readonly PropertyData SelectedGridLineUnitProperty = RegisterProperty("SelectedGridLineUnit", typeof(Units), Units.Pixels, OnSelectedGridLineUnitChanged, true, true, true);
 
         public static readonly PropertyData SelectedGridColorProperty = RegisterProperty("SelectedGridColor", typeof(Color?), DefaultColor, null, true, true, true);
 
@@ -327,24 +327,23 @@ namespace ElveDex.Imaging.UI.ViewModels
         }
 
         /// <summary>
-        /// Returns the factor from the selected unit to inches; pixel, point and percentage pass
+        /// Returns the factor from the selected unit to inches; pixel and percentage pass
         /// through unchanged. For example, 10 mm gives 10 × 0.03937 = 0.3937 in.
         /// </summary>
         private static double GetCorrectCoeff(Units unit)
         {
             switch(unit)
             {
-                case Units.Pixel:
-                case Units.Point:
-                case Units.Percentage:
+                case Units.Pixels:
+                case Units.Percents:
                     return 1.0;
-                case Units.Millimeter:
+                case Units.Millimeters:
                     return MillimeterToInch;
-                case Units.Micrometer:
+                case Units.Micrometers:
                     return MicrometerToInch;
-                case Units.Centimeter:
+                case Units.Centimeters:
                     return CentimeterToInch;
-                case Units.Microinch:
+                case Units.Microinches:
                     return MicroinchToInch;
                 case Units.Mils:
                     return MilsToInch;
@@ -379,7 +378,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             RulerUnits = isCalibrationApplied
                 ? Enum.GetValues(typeof(Units))
                 : Enum.GetValues(typeof(Units)).OfType<Units>()
-                                 .Where(x => !object.Equals(x, Units.Microinch) && !object.Equals(x, Units.Micrometer) && !object.Equals(x, Units.Mils)).ToArray();
+                                 .Where(x => !object.Equals(x, Units.Microinches) && !object.Equals(x, Units.Micrometers) && !object.Equals(x, Units.Mils)).ToArray();
         }
 
         private void ValidateHorizontalRulerFields()
@@ -404,14 +403,14 @@ namespace ElveDex.Imaging.UI.ViewModels
 
             // Percentage overrides the physical range, because the value is a share of the image
             // size.
-            if(SelectedHorizontalUnit == Units.Percentage)
+            if(SelectedHorizontalUnit == Units.Percents)
             {
                 minGridValue = 0.0;
                 maxGridValue = 100.0;
             }
             // Pixel limits are the inch limits times the DPI. At 96 DPI without calibration that
             // gives ±48000.
-            if(SelectedHorizontalUnit == Units.Pixel)
+            if(SelectedHorizontalUnit == Units.Pixels)
             {
                 minGridValue *= DpiX;
                 maxGridValue *= DpiX;
@@ -449,12 +448,12 @@ namespace ElveDex.Imaging.UI.ViewModels
                 maxGridValue = Math.Abs(VerticalCorrectCoeff) < CoeffTolerance ? 100.0 : 100 / VerticalCorrectCoeff;
             }           
 
-            if(SelectedVerticalUnit == Units.Percentage)
+            if(SelectedVerticalUnit == Units.Percents)
             {
                 minGridValue = 0.0;
                 maxGridValue = 100.0;
             }
-            if(SelectedVerticalUnit == Units.Pixel)
+            if(SelectedVerticalUnit == Units.Pixels)
             {
                 minGridValue *= DpiY;
                 maxGridValue *= DpiY;
@@ -542,32 +541,32 @@ namespace ElveDex.Imaging.UI.ViewModels
         private void CalculateOffsetWithoutCalibration()
         {
             HorizontalOffset = HorizontalRulerZero * HorizontalCorrectCoeff;
-            if(SelectedHorizontalUnit == Units.Percentage)
+            if(SelectedHorizontalUnit == Units.Percents)
             {
                 HorizontalOffset = HorizontalOffset * ImageWidth / 100.0;
             }
-            else if(SelectedHorizontalUnit != Units.Pixel)
+            else if(SelectedHorizontalUnit != Units.Pixels)
             {
                 HorizontalOffset *= DpiX;
             }
 
             VerticalOffset = VerticalRulerZero * VerticalCorrectCoeff;
-            if(SelectedVerticalUnit == Units.Percentage)
+            if(SelectedVerticalUnit == Units.Percents)
             {
                 VerticalOffset = VerticalOffset * ImageHeight / 100.0;
             }
-            else if(SelectedVerticalUnit != Units.Pixel)
+            else if(SelectedVerticalUnit != Units.Pixels)
             {
                 VerticalOffset *= DpiY;
             }
 
             GridLineStep = GridLineValue * GridLineCorrectCoeff;
-            if(SelectedGridLineUnit == Units.Percentage)
+            if(SelectedGridLineUnit == Units.Percents)
             {
                 // A percentage grid step is taken from the image width on both axes.
                 GridLineStep = GridLineStep * ImageWidth / 100.0;
             }
-            else if(SelectedGridLineUnit != Units.Pixel)
+            else if(SelectedGridLineUnit != Units.Pixels)
             {
                 // A physical grid step uses DpiX only.
                 GridLineStep *= DpiX;
@@ -604,9 +603,9 @@ namespace ElveDex.Imaging.UI.ViewModels
                     coeff = Calibration.Coefficient * MicrometerToInch;
                     break;
                 }
-                case LengthUnit.Mils:
+                case LengthUnit.Mil:
                 {
-                    coeff = Calibration.Coefficient * CentimeterToInch;
+                    coeff = Calibration.Coefficient * MilsToInch;
                     break;
                 }
                 case LengthUnit.Inch:
@@ -626,19 +625,19 @@ namespace ElveDex.Imaging.UI.ViewModels
             HorizontalOffset = HorizontalRulerZero * HorizontalCorrectCoeff;
             // Pixel and percentage values are not divided by the factor. With calibration, a
             // percentage is not scaled by the image size either.
-            if(SelectedHorizontalUnit != Units.Pixel && SelectedHorizontalUnit != Units.Percentage)
+            if(SelectedHorizontalUnit != Units.Pixels && SelectedHorizontalUnit != Units.Percents)
             {
                 HorizontalOffset /= coeff;
             }
 
             VerticalOffset = VerticalRulerZero * VerticalCorrectCoeff;
-            if(SelectedVerticalUnit != Units.Pixel && SelectedVerticalUnit != Units.Percentage)
+            if(SelectedVerticalUnit != Units.Pixels && SelectedVerticalUnit != Units.Percents)
             {
                 VerticalOffset /= coeff;
             }
 
             GridLineStep = GridLineValue * GridLineCorrectCoeff;
-            if(SelectedGridLineUnit != Units.Pixel && SelectedGridLineUnit != Units.Percentage)
+            if(SelectedGridLineUnit != Units.Pixels && SelectedGridLineUnit != Units.Percents)
             {
                 GridLineStep /= coeff;
             }
@@ -715,13 +714,13 @@ namespace ElveDex.Imaging.UI.ViewModels
             return new RulerAndGridPreferencesSettings
             {
                 HorizontalRulerZero = 0,
-                HorizontalUnit = Units.Pixel,
+                HorizontalUnit = Units.Pixels,
                 VerticalRulerZero = 0,
-                VerticalUnit = Units.Pixel,
+                VerticalUnit = Units.Pixels,
                 GridColor = DefaultColor,
                 GridStyle = LineStyle.Dashes,
                 GridLineValue = 20,
-                GridLineUnit = Units.Pixel,
+                GridLineUnit = Units.Pixels,
                 Subdivisions = 1
             };
         }

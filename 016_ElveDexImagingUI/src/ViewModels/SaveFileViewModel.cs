@@ -29,7 +29,7 @@ namespace ElveDex.Imaging.UI.ViewModels
     using Catel.MVVM;
     using Catel.Services;
 
-    using Microsoft.Windows.Shell;
+    using System.Windows.Shell;
 
     /// <summary>
     /// Save file view model.

@@ -1,0 +1,10 @@
+namespace ElveDex.Imaging.UI.Views
+{
+    public partial class MeasurementsRibbonTabView
+    {
+        public MeasurementsRibbonTabView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElveDex.Imaging.UI.Views
+{
+    public partial class ShowGroupView
+    {
+        public ShowGroupView()
+        {
+            InitializeComponent();
+        }
+    }
+}
