@@ -398,21 +398,16 @@ namespace ElveDex.Imaging.Controls
         }
         private unsafe void FillHistogramRgb48(ushort* buf, int imageHeight, int imageWidth, int reminder, int maxValue)
         {
-            var valueScale = (float)(_actualWidthHistogram - 1) / (maxValue + 1);
-            for (var y = 0; y < imageHeight; y++)
-            {
-                for (var x = 0; x < imageWidth; x++)
-                {
-                    for (var channel = 0; channel < 3; channel++)
-                    {
-                        ++_histogram[channel, GetValue(buf, valueScale)];
-                        ++buf;
-                    }
-                }
-                buf = (ushort*)((byte*)buf + reminder);
-            }
+            FillHistogramColour16(buf, imageHeight, imageWidth, reminder, maxValue, 3);
         }
         private unsafe void FillHistogramRgba64(ushort* buf, int imageHeight, int imageWidth, int reminder, int maxValue)
+        {
+            FillHistogramColour16(buf, imageHeight, imageWidth, reminder, maxValue, 4);
+        }
+        /// <summary>
+        /// Counts the three colour channels of each pixel; a fourth channel (alpha) is skipped.
+        /// </summary>
+        private unsafe void FillHistogramColour16(ushort* buf, int imageHeight, int imageWidth, int reminder, int maxValue, int channelsPerPixel)
         {
             var valueScale = (float)(_actualWidthHistogram - 1) / (maxValue + 1);
             for (var y = 0; y < imageHeight; y++)
@@ -421,12 +416,11 @@ namespace ElveDex.Imaging.Controls
                 {
                     for (var channel = 0; channel < 3; channel++)
                     {
-                        ++_histogram[channel, GetValue(buf, valueScale)];
-                        ++buf;
+                        ++_histogram[channel, GetValue(buf + channel, valueScale)];
                     }
-                    // Alpha is not counted.
-                    ++buf;
+                    buf += channelsPerPixel;
                 }
+                // The padding is counted in bytes.
                 buf = (ushort*)((byte*)buf + reminder);
             }
         }
