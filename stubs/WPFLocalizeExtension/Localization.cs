@@ -1,6 +1,11 @@
 // Stands in for WPFLocalizeExtension (assembly WPFLocalizeExtension): the dictionary that holds the
 // culture in use, and the lookup of a key "Assembly:Dictionary:Key" in the resources named
-// Dictionary of the assembly of that name.
+// Dictionary of the assembly of that name, in code and as the markup extension {lex:Loc Key}.
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://wpflocalizeextension.codeplex.com", "WPFLocalizeExtension.Extensions")]
+[assembly: XmlnsPrefix("http://wpflocalizeextension.codeplex.com", "lex")]
+
 namespace WPFLocalizeExtension.Engine
 {
     using System.Globalization;
@@ -24,8 +29,28 @@ namespace WPFLocalizeExtension.Extensions
     using System.Windows;
     using WPFLocalizeExtension.Engine;
 
-    public class LocExtension
+    /// <summary>
+    /// In XAML, {lex:Loc Assembly:Dictionary:Key} gives the value in the dictionary's culture when
+    /// the view is loaded.
+    /// </summary>
+    public class LocExtension : MarkupExtension
     {
+        public LocExtension()
+        {
+        }
+
+        public LocExtension(string key)
+        {
+            this.Key = key;
+        }
+
+        public string Key { get; set; }
+
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return GetLocalizedValue<object>(this.Key, null, null, null);
+        }
+
         /// <summary>
         /// Returns default(T) when the key is malformed, the assembly or resources are not found,
         /// or the resources hold no such key in the culture or its parents.
