@@ -54,5 +54,39 @@ namespace ElveDex.Properties
             get { return (string)this["DocumentsDirectoryPath"]; }
             set { this["DocumentsDirectoryPath"] = value; }
         }
+
+        // A snapshot sequence takes one snapshot a second for ten seconds until the user sets
+        // other values.
+        [UserScopedSetting]
+        [DefaultSettingValue("1")]
+        public int SequenceSnapshotsInterval
+        {
+            get { return (int)this["SequenceSnapshotsInterval"]; }
+            set { this["SequenceSnapshotsInterval"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("Sec")]
+        public Snapshoting.Control.SnapshotTimeIntervalUnit SequenceSnapshotIntervalTimeUnit
+        {
+            get { return (Snapshoting.Control.SnapshotTimeIntervalUnit)this["SequenceSnapshotIntervalTimeUnit"]; }
+            set { this["SequenceSnapshotIntervalTimeUnit"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("10")]
+        public int SequenceSnapshotsDuration
+        {
+            get { return (int)this["SequenceSnapshotsDuration"]; }
+            set { this["SequenceSnapshotsDuration"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("Sec")]
+        public Snapshoting.Control.SnapshotTimeIntervalUnit SequenceSnapshotDurationTimeUnit
+        {
+            get { return (Snapshoting.Control.SnapshotTimeIntervalUnit)this["SequenceSnapshotDurationTimeUnit"]; }
+            set { this["SequenceSnapshotDurationTimeUnit"] = value; }
+        }
     }
 }
