@@ -1,26 +1,28 @@
+using System;
 using System.Collections.Generic;
 using ElveDex.Common.Services.Settings;
 
 namespace ElveDex.Services
 {
     /// <summary>
-    /// Settings kept for this run only, by any key (a camera, for example); nothing is stored.
+    /// Settings kept for this run only, one per key (a camera, for example) and type; nothing is
+    /// stored.
     /// </summary>
     public class SessionSettingsService : ISessionSettingsService
     {
-        private readonly Dictionary<object, object> settings = new Dictionary<object, object>();
+        private readonly Dictionary<Tuple<object, Type>, object> settings = new Dictionary<Tuple<object, Type>, object>();
 
         public TSetting GetSetting<TSetting>(object key)
             where TSetting : class
         {
             object value;
-            return this.settings.TryGetValue(key, out value) ? value as TSetting : null;
+            return this.settings.TryGetValue(Tuple.Create(key, typeof(TSetting)), out value) ? value as TSetting : null;
         }
 
         public void SaveSetting<TSetting>(object key, TSetting value)
             where TSetting : class
         {
-            this.settings[key] = value;
+            this.settings[Tuple.Create(key, typeof(TSetting))] = value;
         }
     }
 }
