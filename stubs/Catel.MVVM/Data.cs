@@ -151,6 +151,15 @@ namespace Catel.Data
             return new PropertyData(name, type, defaultValue, propertyChangedEventHandler, includeInSerialization);
         }
 
+        /// <summary>
+        /// A change handler without a default value, so that a method group given third is taken
+        /// as the handler.
+        /// </summary>
+        protected static PropertyData RegisterProperty(string name, Type type, EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler)
+        {
+            return new PropertyData(name, type, null, propertyChangedEventHandler);
+        }
+
         protected static PropertyData RegisterProperty<TValue>(string name, Type type, TValue defaultValue,
             EventHandler<AdvancedPropertyChangedEventArgs> propertyChangedEventHandler = null, bool includeInSerialization = true,
             bool includeInBackup = true, bool setParent = true)
