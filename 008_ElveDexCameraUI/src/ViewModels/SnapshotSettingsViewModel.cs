@@ -241,22 +241,9 @@ namespace ElveDex.Camera.UI.ViewModels
 
         public static readonly PropertyData CompressionSettingVisibleProperty = RegisterProperty("CompressionSettingVisible", typeof(bool));
         public static readonly PropertyData AvailableMvisxCompressionsProperty = RegisterProperty("AvailableMvisxCompressions", typeof(Array));
-        /// <summary>
-        /// The registered name "VideoCodec" differs from the MvisxCompression property name; Catel
-        /// keys the value and change notifications by this string, so bindings and validation see
-        /// this name rather than the CLR property name.
-        /// </summary>
-        public static readonly PropertyData MvisxCompressionProperty = RegisterProperty("VideoCodec", typeof(CompressionOption));
-        /// <summary>
-        /// Registered as "Bitrate" while the CLR property is JpegCompression; notifications for
-        /// this value are raised under "Bitrate".
-        /// </summary>
-        public static readonly PropertyData JpegCompressionProperty = RegisterProperty("Bitrate", typeof(int));
-        /// <summary>
-        /// Registered as "FrameRate" while the CLR property is TiffCompression; notifications for
-        /// this value are raised under "FrameRate".
-        /// </summary>
-        public static readonly PropertyData TiffCompressionProperty = RegisterProperty("FrameRate", typeof(bool));
+        public static readonly PropertyData MvisxCompressionProperty = RegisterProperty("MvisxCompression", typeof(CompressionOption));
+        public static readonly PropertyData JpegCompressionProperty = RegisterProperty("JpegCompression", typeof(int));
+        public static readonly PropertyData TiffCompressionProperty = RegisterProperty("TiffCompression", typeof(bool));
 
         public static readonly PropertyData SaveSnapshotAsGrayscaleProperty = RegisterProperty("SaveSnapshotAsGrayscale", typeof(bool));
         public static readonly PropertyData CaptureAdditionalSnapshotInTheLastSecondProperty = RegisterProperty("CaptureAdditionalSnapshotInTheLastSecond", typeof(bool));
