@@ -240,7 +240,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
                 var fourccString = Encoding.ASCII.GetString(fourcc);
 
                 string codec;
-                if (!FourCCMap.Value.TryGetValue(fourccString, out codec)) { codec = this.languageService.GetString<VideoInfoViewModel>("Unknown"); }
+                // The table's codes are read trimmed, so a code padded with spaces ("DIB ") is
+                // looked up without them.
+                if (!FourCCMap.Value.TryGetValue(fourccString.TrimEnd(' '), out codec)) { codec = this.languageService.GetString<VideoInfoViewModel>("Unknown"); }
                 // The display form is "name (code / 0x########)", for example "Unknown (abcd /
                 // 0x64636261)".
                 codec += $" ({fourccString} / 0x{fourccValue.Value:X8})";

@@ -74,7 +74,7 @@ namespace ElveDex.Tests.VideoPlayer
         // The constructor takes the branch by OS version; each is run here on a fresh view model
         // whose own file does not exist, so that the constructor left everything unset.
         [Theory]
-        [InlineData("InitVistaOrLater", "ElveDex.VideoPlayer.UI:VideoInfo:Unknown (DIB  / 0x20424944)")]
+        [InlineData("InitVistaOrLater", "Uncompressed RGB (DIB) (DIB  / 0x20424944)")]
         [InlineData("InitWinXp", "DIB")] // MediaToolkit; the size comes from its "32x24"
         public void Both_OS_branches_read_duration_rate_bit_rate_size_and_codec(string branch, string codec)
         {
