@@ -1,4 +1,5 @@
-// Stand-in for Catel's logging (Catel.Logging): named loggers writing through System.Diagnostics.Trace.
+// Stand-in for Catel's logging (Catel.Logging): named loggers writing through System.Diagnostics.Trace
+// and handing each line to the LogMessage listeners (the diagnostics window's log viewer).
 namespace Catel.Logging
 {
     using System;
@@ -21,6 +22,11 @@ namespace Catel.Logging
 
     public static class LogManager
     {
+        /// <summary>
+        /// Raised with each line logged, on the thread that logs it.
+        /// </summary>
+        public static event Action<ILog, string> LogMessage;
+
         public static ILog GetLogger(Type type)
         {
             return new Log(type.FullName);
@@ -81,7 +87,9 @@ namespace Catel.Logging
 
             private void Write(string level, string message)
             {
-                Trace.WriteLine(string.Format("{0:O} [{1}] {2}: {3}", DateTime.Now, level, Name, message));
+                var line = string.Format("{0:O} [{1}] {2}: {3}", DateTime.Now, level, Name, message);
+                Trace.WriteLine(line);
+                LogMessage?.Invoke(this, line);
             }
         }
     }

@@ -6,6 +6,7 @@ namespace Catel.MVVM
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Linq;
+    using System.Reflection;
     using System.Threading.Tasks;
     using System.Windows.Input;
     using Catel.Data;
@@ -227,6 +228,12 @@ namespace Catel.MVVM
     {
         private readonly Action<TExecuteParameter> execute;
         private readonly Func<TExecuteParameter, bool> canExecute;
+        private EventHandler canExecuteChanged;
+
+        // WPF's CommandManager.RequerySuggested, found by name: PresentationCore is missing on Mono,
+        // where the tests run and nothing re-queries.
+        private static readonly EventInfo RequerySuggested = Type.GetType(
+            "System.Windows.Input.CommandManager, PresentationCore, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", false)?.GetEvent("RequerySuggested");
 
         public Command(Action<TExecuteParameter> execute, Func<TExecuteParameter, bool> canExecute = null, object tag = null)
         {
@@ -237,7 +244,23 @@ namespace Catel.MVVM
 
         public object Tag { get; private set; }
 
-        public event EventHandler CanExecuteChanged;
+        /// <summary>
+        /// Handlers are also re-queried whenever WPF's CommandManager suggests it.
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                canExecuteChanged += value;
+                RequerySuggested?.AddEventHandler(null, value);
+            }
+
+            remove
+            {
+                canExecuteChanged -= value;
+                RequerySuggested?.RemoveEventHandler(null, value);
+            }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -257,7 +280,7 @@ namespace Catel.MVVM
 
         public void RaiseCanExecuteChanged()
         {
-            var handler = CanExecuteChanged;
+            var handler = canExecuteChanged;
             if (handler != null)
             {
                 handler(this, EventArgs.Empty);

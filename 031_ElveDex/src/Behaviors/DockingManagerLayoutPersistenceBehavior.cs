@@ -27,13 +27,13 @@ namespace ElveDex.Behaviors
             }
 
             AssociatedObject.Loaded += OnLoaded;
-            AssociatedObject.Unloaded += OnUnloaded;
+            Application.Current.Exit += OnExit;
         }
 
         protected override void OnDetaching()
         {
             AssociatedObject.Loaded -= OnLoaded;
-            AssociatedObject.Unloaded -= OnUnloaded;
+            Application.Current.Exit -= OnExit;
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
@@ -84,7 +84,11 @@ namespace ElveDex.Behaviors
             }
         }
 
-        private void OnUnloaded(object sender, RoutedEventArgs e)
+        /// <summary>
+        /// Unloaded is not raised once the application shuts down, so the layout is kept when it
+        /// exits; the save writes every setting of the program with it.
+        /// </summary>
+        private void OnExit(object sender, ExitEventArgs e)
         {
             var serializer = new XmlLayoutSerializer(AssociatedObject);
             using (var writer = new System.IO.StringWriter())
