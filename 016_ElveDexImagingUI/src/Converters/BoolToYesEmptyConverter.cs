@@ -32,7 +32,7 @@ namespace ElveDex.Imaging.UI.Converters
 			ILanguageService LanguageService = ServiceLocator.Default.ResolveType<ILanguageService>();
 			// False maps to an empty string, so a false value shows as a blank cell rather than a
 			// "No" text.
-			LocalizedValues = new Dictionary<bool, string>() { { false, string.Empty }, { true, LanguageService.GetString("BoolTrueYes") } };		}
+			LocalizedValues = new Dictionary<bool, string>() { { false, string.Empty }, { true, LanguageService.GetString("ElveDex.Imaging.UI:ManageCalibrationView:BoolTrueYes") } };		}
 		#endregion
 		#region Methods
 		/// <summary>

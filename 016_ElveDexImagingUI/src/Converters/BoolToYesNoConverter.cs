@@ -31,7 +31,7 @@ namespace ElveDex.Imaging.UI.Converters
 			// of UI language is not reflected here.
 			ILanguageService LanguageService = ServiceLocator.Default.ResolveType<ILanguageService>();
 			// Both keys are filled, so Convert never misses a lookup for a boxed bool.
-			LocalizedValues = new Dictionary<bool, string>() { { false, LanguageService.GetString("BoolFalseNo") }, { true, LanguageService.GetString("BoolTrueYes") } };
+			LocalizedValues = new Dictionary<bool, string>() { { false, LanguageService.GetString("ElveDex.Imaging.UI:ManageCalibrationView:BoolFalseNo") }, { true, LanguageService.GetString("ElveDex.Imaging.UI:ManageCalibrationView:BoolTrueYes") } };
 		}
 		#endregion
 		#region Methods

@@ -102,7 +102,7 @@ namespace ElveDex.Imaging.UI.ViewModels
         private async Task ShowErrorAndClose(string errorMessageKey)
         {
             await messageService.ShowErrorAsync(
-                LanguageService.GetString(errorMessageKey),
+                LanguageService.GetString<ImageEditorViewModel>(errorMessageKey),
                 string.Empty);
             shellService.CloseDocument(this);
         }
@@ -150,8 +150,8 @@ namespace ElveDex.Imaging.UI.ViewModels
         private async Task DeleteFileCallback()
         {
             var messageResult =
-                await messageService.ShowAsync(LanguageService.GetString("DeleteFileMessageBoxMessage"),
-                    LanguageService.GetString("DeleteFileMessageBoxCaption"), MessageButton.YesNo, MessageImage.Question);
+                await messageService.ShowAsync(LanguageService.GetString<ImageEditorViewModel>("DeleteFileMessageBoxMessage"),
+                    LanguageService.GetString<ImageEditorViewModel>("DeleteFileMessageBoxCaption"), MessageButton.YesNo, MessageImage.Question);
             // Any answer other than Yes, including closing the dialog, leaves the file in place.
             if (messageResult != MessageResult.Yes)
             {

@@ -11,6 +11,7 @@ using Catel.MVVM;
 using Catel.Services;
 using ElveDex.Common.Enums;
 using ElveDex.Common.Models;
+using ElveDex.Common.Services;
 using ElveDex.Common.Services.Settings;
 
 namespace ElveDex.Imaging.UI.ViewModels
@@ -385,7 +386,7 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             var minGridValue = 0.0;
             var maxGridValue = 0.0;
-            var label = languageService.GetString("ValueHorizontalRuler", CultureInfo.CurrentUICulture);
+            var label = languageService.GetString<RulerAndGridPreferencesViewModel>("ValueHorizontalRuler", CultureInfo.CurrentUICulture);
             if(!IsAppliedCalibration)
             {
                 // Limits are ±500 in, converted into the selected unit. For millimetres, 500 /
@@ -434,7 +435,7 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             var minGridValue = 0.0;
             var maxGridValue = 0.0;
-            var label = languageService.GetString("ValueVerticalRuler", CultureInfo.CurrentUICulture);
+            var label = languageService.GetString<RulerAndGridPreferencesViewModel>("ValueVerticalRuler", CultureInfo.CurrentUICulture);
             if(!IsAppliedCalibration)
             {
                 // Mirrors the horizontal rules but uses the vertical coefficient, and DpiY for
@@ -476,8 +477,8 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             var minGridValue = 0.0;
             var maxGridValue = 0.0;  
-            var label = languageService.GetString("ValueGrid", CultureInfo.CurrentUICulture);
-            var separator = languageService.GetString("And", CultureInfo.CurrentUICulture);
+            var label = languageService.GetString<RulerAndGridPreferencesViewModel>("ValueGrid", CultureInfo.CurrentUICulture);
+            var separator = languageService.GetString<RulerAndGridPreferencesViewModel>("And", CultureInfo.CurrentUICulture);
 
             if(!IsAppliedCalibration)
             {
