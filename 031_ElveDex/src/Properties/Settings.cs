@@ -54,5 +54,31 @@ namespace ElveDex.Properties
             get { return (string)this["DocumentsDirectoryPath"]; }
             set { this["DocumentsDirectoryPath"] = value; }
         }
+
+        // The save dialog of the Word and Excel export takes its filter from these, and the print
+        // page re-reads the printers at this interval.
+        [UserScopedSetting]
+        [DefaultSettingValue("Word document (*.docx)|*.docx")]
+        public string MSWordFilter
+        {
+            get { return (string)this["MSWordFilter"]; }
+            set { this["MSWordFilter"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("Excel document (*.xlsx)|*.xlsx")]
+        public string MSExcelFilter
+        {
+            get { return (string)this["MSExcelFilter"]; }
+            set { this["MSExcelFilter"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("5000")]
+        public double RefreshListOfPrintersMilliseconds
+        {
+            get { return (double)this["RefreshListOfPrintersMilliseconds"]; }
+            set { this["RefreshListOfPrintersMilliseconds"] = value; }
+        }
     }
 }
