@@ -126,7 +126,17 @@ namespace Catel.Data
         {
             foreach (var entry in info)
             {
-                values[entry.Name] = entry.Value;
+                var value = ConvertedValue.Read(entry.Value);
+                var property = Array.Find(GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance),
+                    x => x.Name == entry.Name && x.IsDefined(typeof(Catel.Runtime.Serialization.IncludeInSerializationAttribute), true));
+                if (property != null)
+                {
+                    property.SetValue(this, value, null);
+                }
+                else
+                {
+                    values[entry.Name] = value;
+                }
             }
         }
 
@@ -238,14 +248,61 @@ namespace Catel.Data
         {
         }
 
+        /// <summary>
+        /// Writes what ModelSerializer writes: the stored values and the properties marked
+        /// IncludeInSerialization, which the deserializing constructor sets back.
+        /// </summary>
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             lock (values)
             {
                 foreach (var pair in values)
                 {
-                    info.AddValue(pair.Key, pair.Value);
+                    info.AddValue(pair.Key, ConvertedValue.Write(pair.Value));
                 }
+            }
+
+            foreach (var property in GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            {
+                if (property.CanRead && property.CanWrite && property.IsDefined(typeof(Catel.Runtime.Serialization.IncludeInSerializationAttribute), true))
+                {
+                    info.AddValue(property.Name, ConvertedValue.Write(property.GetValue(this, null)));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A value that the BinaryFormatter cannot write (Color, FontFamily, FontWeight) travels as
+        /// its type converter's text, as ModelSerializer writes it, and is read back through the
+        /// same converter. The type goes by name: a Type member is not yet resolved when the
+        /// deserializing constructor reads it.
+        /// </summary>
+        [Serializable]
+        private sealed class ConvertedValue
+        {
+            private string typeName;
+            private string text;
+
+            public static object Write(object value)
+            {
+                if (value == null || value.GetType().IsSerializable)
+                {
+                    return value;
+                }
+
+                var converter = TypeDescriptor.GetConverter(value);
+                if (!converter.CanConvertTo(typeof(string)) || !converter.CanConvertFrom(typeof(string)))
+                {
+                    return value;
+                }
+
+                return new ConvertedValue { typeName = value.GetType().AssemblyQualifiedName, text = converter.ConvertToInvariantString(value) };
+            }
+
+            public static object Read(object value)
+            {
+                var converted = value as ConvertedValue;
+                return converted == null ? value : TypeDescriptor.GetConverter(Type.GetType(converted.typeName, true)).ConvertFromInvariantString(converted.text);
             }
         }
 
