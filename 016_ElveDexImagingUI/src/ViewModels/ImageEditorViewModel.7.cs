@@ -167,8 +167,10 @@ namespace ElveDex.Imaging.UI.ViewModels
                                                            // Set the flag before assigning so the property
                                                            // change raised by this redo does not record a
                                                            // second undo step. The next change notification
-                                                           // clears it.
-                                                           calibrationIgnoreUndo = true;
+                                                           // clears it. On the first run Calibration already
+                                                           // holds newValue and no change is raised, so the
+                                                           // flag stays down for the next user change.
+                                                           calibrationIgnoreUndo = !Equals(Calibration, newValue);
                                                            Calibration = newValue;
                                                            return ctx;
                                                        },
