@@ -1,8 +1,12 @@
 // Stands in for Fluent.Ribbon (assembly Fluent): the ribbon, its tabs, groups and contextual tab
-// groups as plain WPF tab controls that hold their items and properties; no ribbon look or behaviour.
+// groups as plain WPF tab controls that hold their items and properties, and a File button before
+// the tabs that opens and closes the application menu (the backstage); no other ribbon look or
+// behaviour.
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("urn:fluent-ribbon", "Fluent")]
@@ -14,7 +18,8 @@ namespace Fluent
     }
 
     /// <summary>
-    /// Shows its Tabs as a TabControl; ContextualGroups are only held.
+    /// Shows its Tabs as a TabControl, with a File button before the tab headers and the Menu over
+    /// the selected tab's groups; ContextualGroups are only held.
     /// </summary>
     [ContentProperty("Tabs")]
     public class Ribbon : TabControl
@@ -24,6 +29,7 @@ namespace Fluent
         public Ribbon()
         {
             this.ItemsSource = this.Tabs;
+            this.Template = CreateTemplate();
         }
 
         public ObservableCollection<RibbonTabItem> Tabs { get; } = new ObservableCollection<RibbonTabItem>();
@@ -31,7 +37,8 @@ namespace Fluent
         public ObservableCollection<RibbonContextualTabGroup> ContextualGroups { get; } = new ObservableCollection<RibbonContextualTabGroup>();
 
         /// <summary>
-        /// The application menu (the backstage); only held, as a logical child.
+        /// The application menu (the backstage): a logical child, drawn over the selected tab's
+        /// groups; the File button opens and closes it through its IsOpen.
         /// </summary>
         public UIElement Menu
         {
@@ -48,6 +55,37 @@ namespace Fluent
         {
             get { return this.SelectedItem as RibbonTabItem; }
             set { this.SelectedItem = value; }
+        }
+
+        /// <summary>
+        /// The File toggle and the tab headers in a row; below them the selected tab's content
+        /// (PART_SelectedContentHost) with the Menu over it.
+        /// </summary>
+        private static ControlTemplate CreateTemplate()
+        {
+            var file = new FrameworkElementFactory(typeof(System.Windows.Controls.Primitives.ToggleButton));
+            file.SetValue(ContentControl.ContentProperty, "File");
+            file.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, new Binding("Menu.IsOpen") { RelativeSource = RelativeSource.TemplatedParent });
+            var headers = new FrameworkElementFactory(typeof(TabPanel));
+            headers.SetValue(Panel.IsItemsHostProperty, true);
+            var strip = new FrameworkElementFactory(typeof(StackPanel));
+            strip.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            strip.SetValue(DockPanel.DockProperty, Dock.Top);
+            strip.AppendChild(file);
+            strip.AppendChild(headers);
+
+            var groups = new FrameworkElementFactory(typeof(ContentPresenter), "PART_SelectedContentHost");
+            groups.SetValue(ContentPresenter.ContentSourceProperty, "SelectedContent");
+            var menu = new FrameworkElementFactory(typeof(ContentPresenter));
+            menu.SetBinding(ContentPresenter.ContentProperty, new Binding("Menu") { RelativeSource = RelativeSource.TemplatedParent });
+            var area = new FrameworkElementFactory(typeof(Grid));
+            area.AppendChild(groups);
+            area.AppendChild(menu);
+
+            var root = new FrameworkElementFactory(typeof(DockPanel));
+            root.AppendChild(strip);
+            root.AppendChild(area);
+            return new ControlTemplate(typeof(Ribbon)) { VisualTree = root };
         }
     }
 

@@ -1,6 +1,7 @@
 // Stands in for Xceed.Wpf.AvalonDock's XmlLayoutSerializer (Xceed.Wpf.AvalonDock.Layout.Serialization):
 // writes which contents the layout holds, by content id, and reads them back into a new layout,
-// asking the callback for each content.
+// asking the callback for each content; a content the callback leaves empty keeps the one the
+// manager's layout held under that id.
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -33,6 +34,7 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
         /// </summary>
         public void Deserialize(TextReader reader)
         {
+            var previous = this.manager.Layout.Descendents().OfType<LayoutContent>().ToList();
             var layout = new LayoutRoot();
             var documents = layout.RootPanel.Children.OfType<LayoutDocumentPane>().First();
             var anchorables = new LayoutAnchorablePane();
@@ -45,6 +47,11 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
                 if (args.Cancel)
                 {
                     continue;
+                }
+
+                if (content.Content == null)
+                {
+                    content.Content = previous.FirstOrDefault(x => x.ContentId == content.ContentId)?.Content;
                 }
 
                 if (content is LayoutDocument)
