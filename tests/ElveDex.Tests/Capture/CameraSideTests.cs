@@ -15,6 +15,7 @@ namespace ElveDex.Tests.Capture
     /// <summary>
     /// The camera side of the program: snapshot sequences, per-camera settings and the settings dialogs.
     /// </summary>
+    [Collection("Settings.Default")]
     public class CameraSideTests
     {
         [Fact]

@@ -18,6 +18,7 @@ namespace ElveDex.Tests.ImagingUI
     // cover the texts and settings they read, through the program's language and settings
     // services and the lookups the callers make. Recording the pane's edits in the undo manager
     // is not covered: the measurement models and the undo manager need WPF's dispatcher.
+    [Collection("Settings.Default")]
     public class EditorTextsAndSettingsTests
     {
         // Mono cannot read ElveDex.Common's resources through a ResourceManager (the assembly

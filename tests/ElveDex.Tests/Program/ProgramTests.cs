@@ -11,6 +11,8 @@ using Xunit;
 
 namespace ElveDex.Tests.Program
 {
+    // The classes that read or write Settings.Default share this collection, so they run one at a time.
+    [Collection("Settings.Default")]
     public class ProgramTests
     {
         // The parser as Program.Main sets it up.
