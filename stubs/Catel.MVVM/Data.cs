@@ -124,11 +124,11 @@ namespace Catel.Data
 
         protected ModelBase(SerializationInfo info, StreamingContext context)
         {
+            var included = ModelSerializer.GetIncludedProperties(GetType());
             foreach (var entry in info)
             {
                 var value = ConvertedValue.Read(entry.Value);
-                var property = Array.Find(GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance),
-                    x => x.Name == entry.Name && x.IsDefined(typeof(Catel.Runtime.Serialization.IncludeInSerializationAttribute), true));
+                var property = Array.Find(included, x => x.Name == entry.Name);
                 if (property != null)
                 {
                     property.SetValue(this, value, null);
@@ -271,12 +271,9 @@ namespace Catel.Data
                 }
             }
 
-            foreach (var property in GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            foreach (var property in ModelSerializer.GetIncludedProperties(GetType()))
             {
-                if (property.CanRead && property.CanWrite && property.IsDefined(typeof(Catel.Runtime.Serialization.IncludeInSerializationAttribute), true))
-                {
-                    info.AddValue(property.Name, ConvertedValue.Write(property.GetValue(this, null)));
-                }
+                info.AddValue(property.Name, ConvertedValue.Write(property.GetValue(this, null)));
             }
         }
 

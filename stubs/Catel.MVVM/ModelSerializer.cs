@@ -55,8 +55,7 @@ namespace Catel.Data
                     AddProperty(element, pair.Key, pair.Value);
                 }
 
-                foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(x => x.CanRead && x.CanWrite && x.IsDefined(typeof(IncludeInSerializationAttribute), true)))
+                foreach (var property in GetIncludedProperties(type))
                 {
                     AddProperty(element, property.Name, property.GetValue(model, null));
                 }
@@ -201,6 +200,16 @@ namespace Catel.Data
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The public properties of a model type marked IncludeInSerialization, which both the XML
+        /// and the binary form write and read back.
+        /// </summary>
+        internal static PropertyInfo[] GetIncludedProperties(Type type)
+        {
+            return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(x => x.CanRead && x.CanWrite && x.IsDefined(typeof(IncludeInSerializationAttribute), true)).ToArray();
         }
     }
 }
