@@ -1,8 +1,11 @@
 // Stands in for Fluent.Ribbon (assembly Fluent): the ribbon, its tabs, groups and contextual tab
 // groups as plain WPF tab controls that hold their items and properties, and a File button before
-// the tabs that opens and closes the application menu (the backstage); no other ribbon look or
+// the tabs that opens and closes the application menu (the backstage). Groups show their header
+// below their items, a tab shows its contextual group's header above its own, and a selected tab
+// that stops being visible hands the selection to the first visible tab; no other ribbon look or
 // behaviour.
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -19,7 +22,7 @@ namespace Fluent
 
     /// <summary>
     /// Shows its Tabs as a TabControl, with a File button before the tab headers and the Menu over
-    /// the selected tab's groups; ContextualGroups are only held.
+    /// the selected tab's groups; ContextualGroups are only held (their tabs show their headers).
     /// </summary>
     [ContentProperty("Tabs")]
     public class Ribbon : TabControl
@@ -90,7 +93,8 @@ namespace Fluent
     }
 
     /// <summary>
-    /// Shows its Groups side by side as the tab's content.
+    /// Shows its Groups side by side as the tab's content, and its Group's header, on the group's
+    /// Background, above its own Header.
     /// </summary>
     [ContentProperty("Groups")]
     public class RibbonTabItem : TabItem
@@ -98,11 +102,27 @@ namespace Fluent
         public static readonly DependencyProperty GroupProperty = DependencyProperty.Register(
             "Group", typeof(RibbonContextualTabGroup), typeof(RibbonTabItem));
 
+        static RibbonTabItem()
+        {
+            VisibilityProperty.OverrideMetadata(typeof(RibbonTabItem), new FrameworkPropertyMetadata(OnVisibilityChanged));
+        }
+
         public RibbonTabItem()
         {
             var panel = new FrameworkElementFactory(typeof(StackPanel));
             panel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
             this.Content = new ItemsControl { ItemsSource = this.Groups, ItemsPanel = new ItemsPanelTemplate(panel) };
+
+            var tab = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(RibbonTabItem), 1);
+            var group = new FrameworkElementFactory(typeof(TextBlock));
+            group.SetBinding(TextBlock.TextProperty, new Binding("Group.Header") { RelativeSource = tab });
+            group.SetBinding(TextBlock.BackgroundProperty, new Binding("Group.Background") { RelativeSource = tab });
+            var header = new FrameworkElementFactory(typeof(ContentPresenter));
+            header.SetBinding(ContentPresenter.ContentProperty, new Binding());
+            var headers = new FrameworkElementFactory(typeof(StackPanel));
+            headers.AppendChild(group);
+            headers.AppendChild(header);
+            this.HeaderTemplate = new DataTemplate { VisualTree = headers };
         }
 
         public ObservableCollection<RibbonGroupBox> Groups { get; } = new ObservableCollection<RibbonGroupBox>();
@@ -112,12 +132,43 @@ namespace Fluent
             get { return (RibbonContextualTabGroup)this.GetValue(GroupProperty); }
             set { this.SetValue(GroupProperty, value); }
         }
+
+        /// <summary>
+        /// A selected tab that stops being visible hands the selection to its ribbon's first
+        /// visible tab, as Fluent does.
+        /// </summary>
+        private static void OnVisibilityChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var tab = (RibbonTabItem)d;
+            var ribbon = ItemsControl.ItemsControlFromItemContainer(tab) as Ribbon;
+            if (tab.IsSelected && tab.Visibility != Visibility.Visible && ribbon != null)
+            {
+                ribbon.SelectedTabItem = ribbon.Tabs.FirstOrDefault(x => x.Visibility == Visibility.Visible);
+            }
+        }
     }
 
+    /// <summary>
+    /// Shows its items with its Header below them.
+    /// </summary>
     public class RibbonGroupBox : HeaderedItemsControl
     {
+        public RibbonGroupBox()
+        {
+            var header = new FrameworkElementFactory(typeof(ContentPresenter));
+            header.SetValue(ContentPresenter.ContentSourceProperty, "Header");
+            header.SetValue(DockPanel.DockProperty, Dock.Bottom);
+            header.SetValue(FrameworkElement.HorizontalAlignmentProperty, HorizontalAlignment.Center);
+            var root = new FrameworkElementFactory(typeof(DockPanel));
+            root.AppendChild(header);
+            root.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
+            this.Template = new ControlTemplate(typeof(RibbonGroupBox)) { VisualTree = root };
+        }
     }
 
+    /// <summary>
+    /// Holds a contextual group's Header and Background; the group's tabs draw them.
+    /// </summary>
     public class RibbonContextualTabGroup : Control
     {
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(
