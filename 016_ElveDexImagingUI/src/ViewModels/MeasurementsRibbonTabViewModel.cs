@@ -56,13 +56,13 @@ namespace ElveDex.Imaging.UI.ViewModels
         private readonly ISharedCommandService sharedCommandService;
         private readonly IUIVisualizerService uiVisualizerService;
         private Command<Color> colorApplyCommand;
-        private WrapperCommand copyCommand;
+        private WrapperCommand copyCommand = new WrapperCommand();
         private IDisposable copyCommandSubcription;
-        private WrapperCommand cutCommand;
+        private WrapperCommand cutCommand = new WrapperCommand();
         private IDisposable cutCommandSubcription;
         private FontFamily[] fontFamilies;
         private Command manageCalibrationCommand;
-        private WrapperCommand pasteCommand;
+        private WrapperCommand pasteCommand = new WrapperCommand();
         private IDisposable pasteCommandSubcription;
         private ICommand preferencesCommand;
         #endregion
@@ -143,9 +143,8 @@ namespace ElveDex.Imaging.UI.ViewModels
             _ = settingsService.GetSettingsObservable("Calibrations").Subscribe(_ => LoadCalibrations());
             // The recipient registration lets NewCalibrationMessage receive messages.
             MessageMediatorHelper.SubscribeRecipient(this, DependencyResolver.Resolve<IMessageMediator>());
-            // The wrapper commands are created lazily by their properties. The callbacks here
-            // write into those fields, so a shared command must not arrive before CutCommand,
-            // CopyCommand and PasteCommand have been read.
+            // The wrapper commands are created with their fields, so the callbacks here, which the
+            // shared command service calls at once, write into existing commands.
             SubscribeSharedCommands();
             imageEditorAccessoriesConfigurationDisposable = imageEditorAccessoriesConfigurationService.GetSharedDataSubcribtion().Subscribe(x => ImageEditorAccessoriesConfigurationService = x);
         }
