@@ -1,7 +1,7 @@
 // Stands in for Xceed.Wpf.AvalonDock's controls (Xceed.Wpf.AvalonDock.Controls): plain WPF
 // controls that point at their layout model (the root panel, its panes as tab controls and the
 // floating windows, which the docking manager makes and fills), the layout item that stands for
-// one content, and the visual-tree helper.
+// one content and keeps its view, the host that shows that view, and the visual-tree helper.
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -88,6 +88,29 @@ namespace Xceed.Wpf.AvalonDock.Controls
         }
     }
 
+    /// <summary>
+    /// Shows the view of the LayoutContent that is its DataContext (a tab's, through the tab's
+    /// content template, or a floating window's), taking it from the host that showed it before.
+    /// </summary>
+    public class LayoutContentHost : Decorator
+    {
+        public LayoutContentHost()
+        {
+            this.DataContextChanged += (s, e) =>
+            {
+                var content = e.NewValue as LayoutContent;
+                var view = content?.Root?.Manager?.GetView(content);
+                var previous = view?.Parent as Decorator;
+                if (previous != null)
+                {
+                    previous.Child = null;
+                }
+
+                this.Child = view;
+            };
+        }
+    }
+
     public class LayoutDocumentFloatingWindowControl : LayoutFloatingWindowControl
     {
         public LayoutItem RootDocumentLayoutItem { get; internal set; }
@@ -104,7 +127,7 @@ namespace Xceed.Wpf.AvalonDock.Controls
     /// and IsSelected (as current values, which two-way bindings carry to Model) as the content
     /// becomes active and its tab selected, and collapses its Visibility when the user closes the
     /// floating window of a tool window that can hide. ContentId goes on to the layout content;
-    /// the tab shows Title and IconSource.
+    /// the tab shows Title and IconSource. It keeps the content's view while the content is in the layout.
     /// </summary>
     public class LayoutItem : FrameworkElement
     {
@@ -176,6 +199,11 @@ namespace Xceed.Wpf.AvalonDock.Controls
         }
 
         public ICommand DockAsDocumentCommand { get; }
+
+        /// <summary>
+        /// The content's view, made by the manager when first shown.
+        /// </summary>
+        internal ContentPresenter View { get; set; }
 
         private class DelegateCommand : ICommand
         {

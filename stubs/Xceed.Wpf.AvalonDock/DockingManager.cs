@@ -1,6 +1,7 @@
 // Stands in for Xceed.Wpf.AvalonDock's DockingManager: a plain ContentControl that holds the layout model and
 // shows it: the items of DocumentsSource as tabs of the document pane, those of AnchorablesSource as tabs of a
-// pane beside it, each through LayoutItemTemplateSelector, and floated contents in floating windows. It keeps
+// pane beside it, each through LayoutItemTemplateSelector, and floated contents in floating windows; each
+// content's view is made once and kept with its layout item, across tab switches and floating. It keeps
 // the layout in step with both sources (inserting through LayoutUpdateStrategy) and ActiveContent with the
 // selected document (both ways), gives each content a layout item styled by LayoutItemContainerStyle, and
 // raises the closing events.
@@ -52,16 +53,12 @@ namespace Xceed.Wpf.AvalonDock
         private readonly Dictionary<LayoutContent, LayoutItem> layoutItems = new Dictionary<LayoutContent, LayoutItem>();
 
         /// <summary>
-        /// Shows a tab's LayoutContent as its Content (the view model) through LayoutItemTemplateSelector.
+        /// Shows a tab's LayoutContent through the view it keeps.
         /// </summary>
-        private readonly DataTemplate contentTemplate;
+        private readonly DataTemplate contentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(typeof(LayoutContentHost)) };
 
         public DockingManager()
         {
-            var presenter = new FrameworkElementFactory(typeof(ContentPresenter));
-            presenter.SetBinding(ContentPresenter.ContentProperty, new Binding("Content"));
-            presenter.SetBinding(ContentPresenter.ContentTemplateSelectorProperty, new Binding("LayoutItemTemplateSelector") { RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(DockingManager), 1) });
-            this.contentTemplate = new DataTemplate { VisualTree = presenter };
             this.Layout = new LayoutRoot();
         }
 
@@ -135,6 +132,24 @@ namespace Xceed.Wpf.AvalonDock
             }
 
             return item;
+        }
+
+        /// <summary>
+        /// The view of a content of the layout: its Content (the view model) shown through
+        /// LayoutItemTemplateSelector, made when first asked for and kept with its layout item. A
+        /// content given another view model since (LayoutUpdateStrategy does so) shows that one.
+        /// </summary>
+        internal ContentPresenter GetView(LayoutContent content)
+        {
+            var item = this.GetLayoutItem(content);
+            if (item.View == null)
+            {
+                item.View = new ContentPresenter();
+                item.View.SetBinding(ContentPresenter.ContentTemplateSelectorProperty, new Binding("LayoutItemTemplateSelector") { Source = this });
+            }
+
+            item.View.Content = content.Content;
+            return item.View;
         }
 
         /// <summary>
@@ -385,7 +400,7 @@ namespace Xceed.Wpf.AvalonDock
         /// <summary>
         /// The header shows the icon and title of the content's layout item and, for a document, a
         /// button that closes it through Close (so DocumentClosing and DocumentClosed are raised); the
-        /// tab's Content is the LayoutContent.
+        /// tab's Content is the LayoutContent, shown through its view.
         /// </summary>
         private TabItem CreateTab(LayoutContent content)
         {
@@ -473,7 +488,7 @@ namespace Xceed.Wpf.AvalonDock
                 control.Model = window;
                 control.Manager = this;
                 control.Owner = Window.GetWindow(this);
-                control.Content = new ContentPresenter { Content = content.Content, ContentTemplateSelector = this.LayoutItemTemplateSelector };
+                control.Content = new LayoutContentHost { DataContext = content };
                 control.SetBinding(Window.TitleProperty, new Binding("Title") { Source = item });
                 if (content.FloatingWidth > 0 && content.FloatingHeight > 0)
                 {
