@@ -1,6 +1,6 @@
 // Stands in for AForge.Video.FFMPEG's VideoFileWriter: writes the Raw codec into an .avi file
-// (RIFF AVI, one stream of uncompressed 24-bit DIB frames, idx1 index); any other codec or
-// container is refused with an ArgumentException.
+// (RIFF AVI, one stream of uncompressed 24-bit DIB frames, idx1 index), one frame per frame slot
+// by time stamp; any other codec or container is refused with an ArgumentException.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -39,8 +39,9 @@ namespace AForge.Video.FFMPEG
 
         public void WriteVideoFrame( Bitmap frame ) => WriteVideoFrame( frame, TimeSpan.MinValue );
 
-        // A frame stamped later than the next frame slot is preceded by empty (drop) chunks,
-        // so that the gap shows up in the video's timing.
+        // A frame goes into the frame slot of its time stamp (the next slot when unstamped): a later
+        // slot is preceded by empty (drop) chunks, so that the gap shows up in the video's timing,
+        // and a frame whose slot is already written is dropped.
         public void WriteVideoFrame( Bitmap frame, TimeSpan timestamp )
         {
             if ( file == null )
@@ -48,7 +49,9 @@ namespace AForge.Video.FFMPEG
             if ( frame.Width != width || frame.Height != height )
                 throw new ArgumentException( "Bitmap size must be of the same as video size." );
 
-            var slot = timestamp.TotalSeconds * frameRate;
+            var slot = timestamp == TimeSpan.MinValue ? index.Count : timestamp.TotalSeconds * frameRate;
+            if ( slot < index.Count - 0.5 )
+                return;
             while ( index.Count < slot - 0.5 ) {
                 WriteChunk( new byte[ 0 ] );
             }

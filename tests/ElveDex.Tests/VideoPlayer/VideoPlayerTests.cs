@@ -118,16 +118,17 @@ namespace ElveDex.Tests.VideoPlayer
             public string GetString(string resourceName, System.Globalization.CultureInfo cultureInfo) => resourceName;
         }
 
-        // Five 32x24 frames at 25 fps, stamped before the start so that none leaves a gap.
+        // Five 32x24 frames at 25 fps, one per frame slot.
         private string Record()
         {
             var file = Path.Combine(folder, "clip.avi");
             var frames = new Subject<Frame>();
             var recorder = new VideoRecorder(frames, file, 32, 24, 25, VideoCodec.Raw, 1000000);
             recorder.Start();
+            var start = (DateTime)typeof(VideoRecorder).GetField("recordStartTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(recorder);
             for (var i = 0; i < 5; i++)
             {
-                frames.OnNext(new Frame(new Bitmap(32, 24), DateTime.Now.AddSeconds(-1)));
+                frames.OnNext(new Frame(new Bitmap(32, 24), start.AddMilliseconds(i * 40)));
             }
 
             // Stop drops what is still queued.

@@ -20,12 +20,16 @@ namespace ElveDex.Tests.VideoRecording
         public void Dispose() => File.Delete( file );
 
         [Fact]
-        public void Start_writes_frames_in_order_at_even_size_and_Stop_closes_the_file()
+        public void Start_writes_one_frame_per_slot_in_order_at_even_size_and_Stop_closes_the_file()
         {
             var recorder = new VideoRecorder( frames, file, 33, 21, 25, VideoCodec.Raw, 1000000 );
             recorder.Start();
+            var time = ( DateTime )typeof( VideoRecorder ).GetField( "recordStartTime", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( recorder );
             foreach ( var color in new[] { Color.Red, Color.Lime, Color.Blue } ) {
-                Push( Solid( 33, 21, color ), DateTime.Now );
+                // A second frame within the 40 ms slot, as from a camera faster than the recording.
+                Push( Solid( 33, 21, color ), time );
+                Push( Solid( 33, 21, Color.Black ), time.AddMilliseconds( 10 ) );
+                time = time.AddMilliseconds( 40 );
             }
             Drain( recorder );
             recorder.Stop();
@@ -33,6 +37,7 @@ namespace ElveDex.Tests.VideoRecording
             using ( File.Open( file, FileMode.Open, FileAccess.ReadWrite, FileShare.None ) ) { }
             var avi = Avi.Read( file );
             Assert.Equal( new Size( 34, 22 ), avi.Size );
+            Assert.Equal( 3, avi.TotalFrames );
             Assert.Equal( new[] { Color.Red.ToArgb(), Color.Lime.ToArgb(), Color.Blue.ToArgb() },
                           avi.Pictures.ConvertAll( p => avi.CenterPixel( p ).ToArgb() ) );
         }
