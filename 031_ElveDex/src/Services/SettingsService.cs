@@ -3,6 +3,7 @@ using System.Configuration;
 using System.ComponentModel;
 using System.Reactive;
 using System.Reactive.Linq;
+using ElveDex.Common.Services;
 using ElveDex.Common.Services.Settings;
 using ElveDex.Properties;
 
@@ -17,10 +18,15 @@ namespace ElveDex.Services
     {
         private readonly Settings settings = Settings.Default;
 
+        /// <summary>
+        /// Hands out a copy, read back from XML as the stored settings are, so that only
+        /// SaveSetting changes them.
+        /// </summary>
         public T GetSetting<T>(string key)
         {
             this.AddSetting(key, default(T));
-            return (T)this.settings[key];
+            var value = (T)this.settings[key];
+            return value == null ? value : XmlSerializerHelper.Deserialize<T>(XmlSerializerHelper.Serialize(value));
         }
 
         /// <summary>

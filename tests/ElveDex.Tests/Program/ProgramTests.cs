@@ -71,7 +71,7 @@ namespace ElveDex.Tests.Program
         }
 
         [Fact]
-        public void Settings_of_any_type_are_kept_by_key()
+        public void Settings_of_any_type_are_kept_by_key_and_read_as_copies()
         {
             var service = new SettingsService();
             var key = "ProgramTests." + Guid.NewGuid();
@@ -81,8 +81,8 @@ namespace ElveDex.Tests.Program
             Assert.Equal(7, service.GetSettingOrDefault(key + ".Count", 7));
 
             service.SaveSetting(key, recent);
-            Assert.Same(recent, new SettingsService().GetSetting<RecentFilesList>(key));
-            Assert.Same(recent, service.GetSettingOrDefault<RecentFilesList>(key, null));
+            new SettingsService().GetSetting<RecentFilesList>(key).Clear();
+            Assert.Equal("a.png", service.GetSettingOrDefault<RecentFilesList>(key, null).Single().Name);
         }
 
         [Theory]
