@@ -1,6 +1,7 @@
 namespace ElveDex.Behaviors
 {
     using System;
+    using System.Linq;
     using System.Windows;
     using System.Windows.Input;
     using System.ComponentModel;
@@ -70,7 +71,9 @@ namespace ElveDex.Behaviors
                 }
                 else
                 {
-                    var viewModel = ServiceLocator.Default.TryResolveType<DockableViewModelBase>(args.Model.ContentId);
+                    // The tool window that the main window shows under that id: resolving one would
+                    // make a second view model (they are registered as transient), left unshown.
+                    var viewModel = AssociatedObject.AnchorablesSource?.OfType<DockableViewModelBase>().FirstOrDefault(x => x.ContentId == args.Model.ContentId);
                     if (viewModel != null)
                     {
                         args.Model.Content = viewModel;
