@@ -10,7 +10,9 @@ namespace ElveDex.Behaviors
     using Catel.IoC;
     using Catel.Messaging;
 
+    using ElveDex.Common.Constants;
     using ElveDex.Common.Messages;
+    using ElveDex.Common.Services;
     using ElveDex.Common.ViewModels;
 
     using Xceed.Wpf.AvalonDock;
@@ -195,13 +197,23 @@ namespace ElveDex.Behaviors
 
         /// <summary>
         /// Escape puts the document back into the document area and drops its record, so the next
-        /// request floats it again.
+        /// request floats it again. It goes through the shown document's full screen toggle, as the
+        /// View tab's button does, so that the toggle shows full screen off; its exit message docks
+        /// the document back.
         /// </summary>
         private void OnFullScreenWindowEscPressed(object sender, KeyEventArgs e)
         {
             FullScreenWindowHelper wnd = sender as FullScreenWindowHelper;
             if (wnd == null)
             {
+                return;
+            }
+
+            ICommand fullScreenCommand = null;
+            ServiceLocator.Default.ResolveType<ISharedCommandService>().SubscribeCommand(CommandKeys.FullScreenCommand, x => fullScreenCommand = x).Dispose();
+            if (fullScreenCommand != null)
+            {
+                fullScreenCommand.Execute(null);
                 return;
             }
 
