@@ -63,7 +63,7 @@ namespace Catel.MVVM
         public virtual string Title
         {
             get { return title; }
-            set
+            protected set
             {
                 if (title != value)
                 {

@@ -195,7 +195,7 @@ namespace ElveDex.Camera.UI.ViewModels
         public override string Title
         {
             get { return title; }
-            set
+            protected set
             {
                 title = value;
                 RaisePropertyChanged(nameof(Title));
