@@ -197,9 +197,9 @@ namespace ElveDex.Behaviors
 
         /// <summary>
         /// Escape puts the document back into the document area and drops its record, so the next
-        /// request floats it again. It goes through the shown document's full screen toggle, as the
-        /// View tab's button does, so that the toggle shows full screen off; its exit message docks
-        /// the document back.
+        /// request floats it again. It goes through the full screen toggle of the active document
+        /// (the one shown full screen), as the View tab's button does, so that the toggle shows full
+        /// screen off; the toggle's exit message docks the document back.
         /// </summary>
         private void OnFullScreenWindowEscPressed(object sender, KeyEventArgs e)
         {

@@ -26,7 +26,7 @@ namespace ElveDex.Tests.VideoRecording
             recorder.Start();
             var time = ( DateTime )typeof( VideoRecorder ).GetField( "recordStartTime", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( recorder );
             foreach ( var color in new[] { Color.Red, Color.Lime, Color.Blue } ) {
-                // A second frame within the 40 ms slot, as from a camera faster than the recording.
+                // A second frame within the 40 ms slot, as from a camera faster than the recording rate.
                 Push( Solid( 33, 21, color ), time );
                 Push( Solid( 33, 21, Color.Black ), time.AddMilliseconds( 10 ) );
                 time = time.AddMilliseconds( 40 );
