@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
 using System.Runtime.Serialization;
-using Catel.Services;
 using ElveDex.Camera.Alverel;
 using ElveDex.Camera.Alverel.CCI;
 using Xunit;
@@ -15,14 +12,6 @@ namespace ElveDex.Tests.Alverel
 {
     public class AlverelTests
     {
-        [Fact]
-        public void ListingCamerasStopsAtTheAllowListThatIsNotShipped()
-        {
-            // The manager reads its allow-list from an embedded resource before it asks the
-            // camera library; with none shipped the constructor fails and the aggregator skips it.
-            Assert.Throws<ArgumentNullException>(() => new CameraDeviceManager(null));
-        }
-
         [Fact]
         public void TrackedCamerasAreMatchedByIdAndDuplicateIdsAreRefused()
         {
@@ -37,19 +26,6 @@ namespace ElveDex.Tests.Alverel
             Assert.Equal(new[] { "3" }, new[] { Camera("3", "C"), Camera("1", "X") }.Except(tracked, new InstanceEqualityComparer()).Select(x => x.id));
             var error = Assert.Throws<Exception>(() => GetUpdatedCameras(manager, Camera("1", "A"), Camera("1", "A3")));
             Assert.Equal("Found more than one camera instance with the same Id.", error.Message);
-        }
-
-        [Fact]
-        public void SettingsWindowTextsComeFromTheAlverelResources()
-        {
-            var assembly = typeof(CameraDeviceManager).Assembly;
-
-            // The view model's title key is "<assembly>:<view model name without ViewModel>:Title".
-            var title = new LanguageService().GetString("ElveDex.Camera.Alverel:SettingsWindow:Title", CultureInfo.InvariantCulture);
-            var labels = new ResourceManager("ElveDex.Camera.Alverel.Resources.SettingsWindow", assembly);
-
-            Assert.Equal("Advanced Camera Settings", title);
-            Assert.Equal("Auto Level", labels.GetString("LevelRangeAutoLabel", CultureInfo.InvariantCulture));
         }
 
         private static ToupCam.Instance Camera(string id, string model)

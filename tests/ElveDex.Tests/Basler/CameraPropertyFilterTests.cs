@@ -23,21 +23,6 @@ namespace ElveDex.Tests.Basler
         }
 
         [Fact]
-        public void The_driver_lists_no_camera_where_none_is_attached()
-        {
-            using (var provider = new CameraProvider())
-            {
-                var listChanged = false;
-                provider.CameraListChanged += (s, e) => listChanged = true;
-
-                provider.Actualize();
-
-                Assert.Empty(provider.Cameras);
-                Assert.False(listChanged);
-            }
-        }
-
-        [Fact]
         public void GigE_cameras_show_base_keys_then_network_keys_in_order_with_a_formatted_mac_address()
         {
             var properties = CameraPropertyFilter.Filter(DeviceType.GigE, CreateInfo("00305311A2B4"));

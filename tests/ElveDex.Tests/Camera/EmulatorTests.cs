@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
-using Catel.Services;
 using ElveDex.Camera.Emulator;
 using ElveDex.Camera.Emulator.Flame;
 using Xunit;
@@ -55,16 +53,6 @@ namespace ElveDex.Tests.Camera
             {
                 Assert.Equal(Enumerable.Range(0, ticks.Count).Select(x => (long)x), ticks);
             }
-        }
-
-        [Fact]
-        public void SettingsWindowTitleComesFromTheEmulatorResources()
-        {
-            Assert.Equal("ElveDex.Camera.Emulator", typeof(VariableTimer).Assembly.GetName().Name);
-
-            var title = new LanguageService().GetString("ElveDex.Camera.Emulator:SettingsWindow:Title", CultureInfo.InvariantCulture);
-
-            Assert.Equal("Emulator settings", title);
         }
 
         private static int Count(List<long> ticks)

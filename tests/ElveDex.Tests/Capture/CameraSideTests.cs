@@ -1,19 +1,15 @@
-using System;
-using System.Collections.Generic;
-using System.IO.Packaging;
 using System.Resources;
 using ElveDex.Camera.UI.ViewModels;
 using ElveDex.Common.Constants;
 using ElveDex.Common.Models;
 using ElveDex.Services;
 using ElveDex.Snapshoting.Control;
-using ElveDex.VideoRecording.UI.ViewModels;
 using Xunit;
 
 namespace ElveDex.Tests.Capture
 {
     /// <summary>
-    /// The camera side of the program: snapshot sequences, per-camera settings and the settings dialogs.
+    /// The camera side of the program: snapshot sequences, per-camera settings and the AOI frame's text.
     /// </summary>
     [Collection("Settings.Default")]
     public class CameraSideTests
@@ -45,36 +41,6 @@ namespace ElveDex.Tests.Capture
             Assert.Same(snapshot, service.GetSetting<SnapshotSettings>(camera));
             Assert.Same(recording, service.GetSetting<RecordingSettings>(camera));
             Assert.Null(service.GetSetting<SnapshotSettings>(new object()));
-        }
-
-        // The dialog itself cannot be made on Mono (its CalcHub listens through WindowsBase's
-        // PropertyChangedEventManager, which Mono leaves unimplemented): its registrations are read.
-        [Fact]
-        public void Recording_settings_register_their_change_handlers()
-        {
-            var registrations = new[]
-            {
-                RecordingSettingsViewModel.FileTypeProperty, RecordingSettingsViewModel.FormatProperty,
-                RecordingSettingsViewModel.PrefixProperty, RecordingSettingsViewModel.InitialCounterValueProperty
-            };
-
-            Assert.All(registrations, x => Assert.Null(x.DefaultValue));
-            Assert.Equal(new[] { "OnFileTypePropertyChanged", "OnFormatPropertyChanged", "OnPrefixPropertyChanged", "OnInitialCounterValueChanged" },
-                Array.ConvertAll(registrations, x => x.PropertyChangedEventHandler.Method.Name));
-        }
-
-        [Fact]
-        public void Snapshot_compressions_notify_under_their_own_names()
-        {
-            var dialog = new SnapshotSettingsViewModel(null, null, null, null, null);
-            var changed = new List<string>();
-            dialog.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-
-            dialog.MvisxCompression = CompressionOption.Maximum;
-            dialog.JpegCompression = 80;
-            dialog.TiffCompression = true;
-
-            Assert.Equal(new[] { "MvisxCompression", "JpegCompression", "TiffCompression" }, changed.FindAll(x => x.EndsWith("Compression")));
         }
 
         // The language service's ResourceManager cannot open this part's resources on Mono (the

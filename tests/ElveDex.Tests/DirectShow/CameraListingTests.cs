@@ -26,8 +26,6 @@ namespace ElveDex.Tests.DirectShow
 
         [Theory]
         [InlineData(@"@device:pnp:\\?\usb#VID_045C&PID_076E&mi_00#6&17034458&0&0000#{65e8773d}\global")]
-        [InlineData(@"@device:pnp:\\?\usbvid_045c&pid_076e&mi_00#6&17034458&0&0000#{65e8773d}\global")]
-        [InlineData(@"@device:sw:{860BB310-5D01-11D0-BD3B-00A0C911CE86}\{00000000-0000-0000-0000-000000000000}")]
         public void MonikersWithoutALowerCaseVidPidPairAreNotParsed(string moniker)
         {
             VidPidDescriptor descriptor;

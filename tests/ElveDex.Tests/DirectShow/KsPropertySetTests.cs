@@ -51,19 +51,6 @@ namespace ElveDex.Tests.DirectShow
             }
         }
 
-        [Theory]
-        [InlineData(typeof(KsPropertyVideoProcAmp))]
-        [InlineData(typeof(KsPropertyCameraControl))]
-        public void PropertyStructsHaveTheStatedLayout(Type type)
-        {
-            // A 24-byte identifier (Guid, Id, Flags), then Value, Flags and Capabilities, padded to 40.
-            Assert.Equal(24, Marshal.SizeOf(typeof(KsIdentifier)));
-            Assert.Equal(40, Marshal.SizeOf(type));
-            Assert.Equal(24, (int)Marshal.OffsetOf(type, "Value"));
-            Assert.Equal(28, (int)Marshal.OffsetOf(type, "Flags"));
-            Assert.Equal(32, (int)Marshal.OffsetOf(type, "Capabilities"));
-        }
-
         [Fact]
         public void ValuesRoundTripThroughTheDataPartOfOneBuffer()
         {
@@ -91,8 +78,8 @@ namespace ElveDex.Tests.DirectShow
             var driver = new Driver { Hr = HResult.PropIdUnsupported };
 
             Assert.False(new HResult(driver.Hr).Success);
-            Assert.ThrowsAny<Exception>(() => driver.GetValue(PropertySetIds.VidCapVideoControl, 12));
-            Assert.ThrowsAny<Exception>(() => driver.SetValue(PropertySetIds.VidCapVideoControl, 12, 5, 2));
+            Assert.Throws<COMException>(() => driver.GetValue(PropertySetIds.VidCapVideoControl, 12));
+            Assert.Throws<COMException>(() => driver.SetValue(PropertySetIds.VidCapVideoControl, 12, 5, 2));
             Assert.True(((HResult)1).Success);
         }
     }

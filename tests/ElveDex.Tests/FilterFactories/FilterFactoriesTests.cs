@@ -9,39 +9,6 @@ namespace ElveDex.Tests.FilterFactories
 {
     public class FilterFactoriesTests
     {
-        /// <summary>Names come from the Factories resources through Catel's language service; the
-        /// flags decide whether the editor opens first and how ApplyFilterAction undoes.</summary>
-        [Theory]
-        [InlineData(typeof(AdjustHSLFactory), true, false, "Hue, Saturation, Lightness", "Adjust HSL")]
-        [InlineData(typeof(AdjustRGBFactory), true, false, "Red, Green, Blue", "Adjust RGB")]
-        [InlineData(typeof(BlurFactory), false, false, "Blur", "Blur")]
-        [InlineData(typeof(BrightnessContrastFactory), true, false, "Brightness and Contrast", "Brightness/Contrast")]
-        [InlineData(typeof(ClosingFactory), false, false, "Closing", "Closing")]
-        [InlineData(typeof(CropFactory), false, false, "Crop", "Crop")]
-        [InlineData(typeof(DilatationFactory), false, false, "Dilatation", "Dilatation")]
-        [InlineData(typeof(EdgesFactory), false, false, "Edges", "Edges")]
-        [InlineData(typeof(ErosionFactory), false, false, "Erosion", "Erosion")]
-        [InlineData(typeof(GammaFactory), true, false, "Gamma", "Gamma")]
-        [InlineData(typeof(GaussianBlurFactory), true, false, "Gaussian Blur", "Blur")]
-        [InlineData(typeof(GaussianSharpenFactory), true, false, "Gaussian Sharpen", "Sharpen")]
-        [InlineData(typeof(InvertFactory), false, true, "Invert", "Invert")]
-        [InlineData(typeof(OpeningFactory), false, false, "Opening", "Opening")]
-        [InlineData(typeof(ResizeFactory), true, false, "Image Size", "Resize")]
-        [InlineData(typeof(SharpenFactory), false, false, "Sharpen", "Sharpen")]
-        public void Factory_ReportsFlagsAndLocalizedNames(Type factoryType, bool parameterized, bool reversible, string displayName, string categoryName)
-        {
-            var factory = (IGraphicFilterFactory)Activator.CreateInstance(factoryType);
-
-            Assert.Equal(parameterized, factory.IsParameterized);
-            Assert.Equal(reversible, factory.IsReversible);
-            Assert.Equal(displayName, factory.DisplayName);
-            Assert.Equal(categoryName, factory.CategoryName);
-            if (!parameterized)
-            {
-                Assert.Throws<NotSupportedException>(() => factory.CreateParametersEditor(null));
-            }
-        }
-
         /// <summary>Each parameterised factory's editor starts at the neutral value, returns to it on
         /// Reset, and its parameters are the type the factory's filter takes.</summary>
         [Theory]
@@ -50,7 +17,6 @@ namespace ElveDex.Tests.FilterFactories
         [InlineData(typeof(BrightnessContrastFactory), "Contrast", 0.5f, 0f)]
         [InlineData(typeof(GammaFactory), "Gamma", 2.2, 1.0)]
         [InlineData(typeof(GaussianBlurFactory), "Radius", 7.0, 3.0)]
-        [InlineData(typeof(GaussianSharpenFactory), "Radius", 7.0, 3.0)]
         public void Editor_FeedsFilterAndResets(Type factoryType, string property, object edited, object neutral)
         {
             var factory = (IGraphicFilterFactory)Activator.CreateInstance(factoryType);

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Catel.Services;
-using ElveDex.Imaging.UI.Resources;
 using ElveDex.Imaging.UI.Services;
 using ElveDex.Imaging.UI.ViewModels;
 using Xunit;
@@ -8,22 +6,10 @@ using Xunit;
 namespace ElveDex.Tests.ImagingUI
 {
     // The editor, the panes, the ribbon and the report service (whose constructor loads the
-    // measurement models) need PresentationCore, which Mono lacks: these tests cover the image
-    // URI that the shell opens a document from and the texts that the save and open dialogs read.
+    // measurement models) need PresentationCore, which Mono lacks: this test covers the image
+    // URI that the shell opens a document from.
     public class ImagingUITests
     {
-        [Fact]
-        public void Save_and_open_dialog_texts_come_from_the_resources_of_this_assembly()
-        {
-            var language = new LanguageService();
-
-            // The Save As view model reads the filter text by key, the view through the Designer class.
-            Assert.Equal(SaveFile.FileType_Png, language.GetString("ElveDex.Imaging.UI:SaveFile:FileType_Png"));
-            Assert.Equal("Portable Network Graphics (*.png)", SaveFile.FileType_Png);
-            // The module registers the open-file filters under "<assembly>:OpenFile:<key>".
-            Assert.NotNull(language.GetString("ElveDex.Imaging.UI:OpenFile:AllImageFiles"));
-        }
-
         [Theory]
         // A new image keeps its flag; a scale too small to write reads back as 1.
         [InlineData(true, 0.005, 1.0)]

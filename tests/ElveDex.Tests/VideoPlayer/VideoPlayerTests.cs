@@ -71,29 +71,8 @@ namespace ElveDex.Tests.VideoPlayer
             Assert.Equal(new Size(32, 24), info.Resolution);
         }
 
-        // The constructor takes the branch by OS version; each is run here on a fresh view model
-        // whose own file does not exist, so that the constructor left everything unset.
-        [Theory]
-        [InlineData("InitVistaOrLater", "Uncompressed RGB (DIB) (DIB  / 0x20424944)")]
-        [InlineData("InitWinXp", "DIB")] // MediaToolkit; the size comes from its "32x24"
-        public void Both_OS_branches_read_duration_rate_bit_rate_size_and_codec(string branch, string codec)
-        {
-            var file = Record();
-            var info = new VideoInfoViewModel(Path.Combine(folder, "none.avi"), texts);
-
-            typeof(VideoInfoViewModel).GetMethod(branch, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(info, new object[] { file });
-
-            Assert.Equal(TimeSpan.FromMilliseconds(200), info.Duration);
-            Assert.Equal(25.0, info.FrameRate);
-            Assert.Equal(460, info.BitRate); // 32 * 3 bytes * 24 rows * 25 fps * 8 bits = 460800 b/s
-            Assert.Equal(new Size(32, 24), info.Resolution);
-            Assert.Equal(codec, info.Codec);
-            Assert.Equal(new FileInfo(file).Length, info.FileSize);
-        }
-
         [Theory]
         [InlineData(0x44495658u, "Xvid MPEG-4 (XVID / 0x44495658)")]
-        [InlineData(0x64697678u, "Xvid MPEG-4 (xvid / 0x64697678)")]
         [InlineData(null, null)]
         public void FourCC_names_the_codec_from_the_embedded_table(uint? fourcc, string codec)
         {

@@ -38,14 +38,16 @@ namespace ElveDex.Tests.VideoRecording
         }
 
         [Fact]
-        public void Frames_while_paused_are_dropped_and_the_pause_stays_a_gap()
+        public void Frames_while_paused_are_dropped_the_recording_time_stands_and_the_pause_stays_a_gap()
         {
             using ( var recorder = new VideoRecorder( frames, file, 16, 16, 25, VideoCodec.Raw, 1000000 ) ) {
                 recorder.Start();
                 Push( Solid( 16, 16, Color.Red ), DateTime.Now );
                 recorder.Pause();
+                var pausedAt = recorder.RecordingTime;
                 Push( Solid( 16, 16, Color.Lime ), DateTime.Now );
                 Push( Solid( 16, 16, Color.Lime ), DateTime.Now );
+                Assert.Equal( pausedAt, recorder.RecordingTime );
                 recorder.Resume();
                 Push( Solid( 16, 16, Color.Blue ), DateTime.Now.AddSeconds( 1 ) );
                 Drain( recorder );

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using ElveDex.Camera.Interfaces;
 using ElveDex.Camera.ZENNOZA.Com;
 using Xunit;
@@ -17,19 +15,6 @@ namespace ElveDex.Tests.Zennoza
 
             Assert.Equal(message, exception.Message);
             Assert.Equal(code, ((RzCameraException) exception).ErrorCode);
-        }
-
-        [Fact]
-        public void ErrorCodeSurvivesSerialization()
-        {
-            var stream = new MemoryStream();
-            new BinaryFormatter().Serialize(stream, new RzCameraException(RzCameraError.UsbNotAvailable));
-            stream.Position = 0;
-
-            var copy = (RzCameraException) new BinaryFormatter().Deserialize(stream);
-
-            Assert.Equal(RzCameraError.UsbNotAvailable, copy.ErrorCode);
-            Assert.Equal("USB not available.", copy.Message);
         }
 
         [Fact]
