@@ -4,8 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
-using System.Text;
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 
 namespace Microsoft.WindowsAPICodePack.Shell
@@ -89,86 +87,6 @@ namespace Microsoft.WindowsAPICodePack.Shell
         internal IEnumerable<IShellProperty> All
         {
             get { return new IShellProperty[] { FrameRate, EncodingBitrate, FrameWidth, FrameHeight, FourCC }; }
-        }
-    }
-
-    /// <summary>
-    /// The AVI main header and the first video stream's header and format.
-    /// </summary>
-    internal sealed class AviHeader
-    {
-        public int MaxBytesPerSec, Scale, Rate, Length, Width, Height;
-        public uint Handler;
-
-        /// <summary>
-        /// Null for a file that is not a RIFF AVI with a video stream.
-        /// </summary>
-        public static AviHeader Read(string path)
-        {
-            using (var reader = new BinaryReader(File.OpenRead(path)))
-            {
-                if (reader.BaseStream.Length < 12 || Id(reader) != "RIFF" || reader.ReadInt32() < 4 || Id(reader) != "AVI ")
-                {
-                    return null;
-                }
-
-                AviHeader avi = null;
-                var maxBytesPerSec = 0;
-                var inVideoStream = false;
-                while (reader.BaseStream.Length - reader.BaseStream.Position >= 8)
-                {
-                    var id = Id(reader);
-                    var size = reader.ReadInt32();
-                    var end = reader.BaseStream.Position + size + (size & 1);
-                    if (id == "LIST")
-                    {
-                        var type = Id(reader);
-                        if (type == "movi")
-                        {
-                            break;
-                        }
-
-                        if (type == "hdrl" || type == "strl")
-                        {
-                            continue; // read the chunks inside
-                        }
-                    }
-                    else if (id == "avih")
-                    {
-                        reader.ReadInt32(); // microseconds per frame
-                        maxBytesPerSec = reader.ReadInt32();
-                    }
-                    else if (id == "strh")
-                    {
-                        inVideoStream = avi == null && Id(reader) == "vids";
-                        if (inVideoStream)
-                        {
-                            avi = new AviHeader { MaxBytesPerSec = maxBytesPerSec, Handler = reader.ReadUInt32() };
-                            reader.ReadBytes(12); // flags, priority, language, initial frames
-                            avi.Scale = reader.ReadInt32();
-                            avi.Rate = reader.ReadInt32();
-                            reader.ReadInt32(); // start
-                            avi.Length = reader.ReadInt32();
-                        }
-                    }
-                    else if (id == "strf" && inVideoStream)
-                    {
-                        reader.ReadInt32(); // BITMAPINFOHEADER size
-                        avi.Width = reader.ReadInt32();
-                        avi.Height = reader.ReadInt32();
-                        inVideoStream = false;
-                    }
-
-                    reader.BaseStream.Position = end;
-                }
-
-                return avi;
-            }
-        }
-
-        private static string Id(BinaryReader reader)
-        {
-            return Encoding.ASCII.GetString(reader.ReadBytes(4));
         }
     }
 }
