@@ -150,8 +150,8 @@ namespace ElveDex
 
         private static void EnsureSnapshotSettingsExists(ISettingsService settingsService)
         {
-            // An existing setting has only its Format reset to the default; that change is not
-            // saved here. Without a stored setting, defaults are created and saved.
+            // An existing setting has its Format reset to the default and is saved again.
+            // Without a stored setting, defaults are created and saved.
             var saveSettings = settingsService.GetSetting<SnapshotSettings>("SnapshotSettings");
             if (saveSettings != null)
             {
@@ -159,6 +159,7 @@ namespace ElveDex
                 defaultValues.LoadDefaultValues(settingsService);
 
                 saveSettings.Format = defaultValues.Format;
+                settingsService.SaveSetting("SnapshotSettings", saveSettings);
                 return;
             }
 
@@ -177,6 +178,7 @@ namespace ElveDex
                 defaultValues.LoadDefaultValues(settingsService);
 
                 recordSettings.Format = defaultValues.Format;
+                settingsService.SaveSetting("RecordingSettings", recordSettings);
                 return;
             }
 

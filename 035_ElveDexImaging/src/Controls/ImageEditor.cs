@@ -1406,6 +1406,11 @@ namespace ElveDex.Imaging.Controls
 		            .Where(x => x.Any())
 		            .Subscribe(this.ApplyFormatPainter);
             }
+
+			if (this.toolAttachment == null && this.SelectedTool != null)
+			{
+				this.toolAttachment = this.SelectedTool.Attach(this.toolContext);
+			}
 		}
 
 
@@ -1419,8 +1424,7 @@ namespace ElveDex.Imaging.Controls
 		        this.formatPainterSelectionSubscription = null;
 		    }
 
-            // The tool is detached on unload but not attached again on load. A later load needs
-            // SelectedTool to change before the tool becomes active again.
+            // The tool is detached on unload and attached again on the next load.
             if (this.toolAttachment != null)
 			{
 				this.toolAttachment.Dispose();

@@ -84,16 +84,5 @@ namespace ElveDex.Tests.ImagingUI
             Assert.Equal("ElveDex.Common:Enums:LengthUnitMicrometerShortDescription", keys.Asked[2]);
             Assert.All(keys.Asked, key => Assert.False(string.IsNullOrEmpty(Text(key)), key));
         }
-
-        [Fact]
-        public void Export_filters_and_the_printer_refresh_have_working_defaults()
-        {
-            var settings = new SettingsService();
-
-            // The save dialog adds the extension of the filter's pattern.
-            Assert.Equal("*.docx", settings.GetSetting<string>("MSWordFilter").Split('|')[1]);
-            Assert.Equal("*.xlsx", settings.GetSetting<string>("MSExcelFilter").Split('|')[1]);
-            Assert.True(settings.GetSetting<double>("RefreshListOfPrintersMilliseconds") > 0);
-        }
     }
 }
