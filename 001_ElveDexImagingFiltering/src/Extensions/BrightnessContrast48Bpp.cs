@@ -72,8 +72,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					*(++dataPtr) = BrightnessContrastCalculator.CorrectValue(*(++srcDataPtr), offset, multiplier);
 				}
 				// Skip the row padding in both images before the next row.
-				srcDataPtr += imgWidthMinusPixelSizePlusPadding;
-				dataPtr += resultImgWidthMinusPixelSizePlusPadding;
+				srcDataPtr = (ushort*)((byte*)srcDataPtr + imgWidthMinusPixelSizePlusPadding);
+				dataPtr = (ushort*)((byte*)dataPtr + resultImgWidthMinusPixelSizePlusPadding);
 			}
 
 			// Return new shifted image
@@ -114,7 +114,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 
 				}
 				// Skip the row padding before the next row.
-				dataPtr += widthMinusPixelSizePlusPadding;
+				dataPtr = (ushort*)((byte*)dataPtr + widthMinusPixelSizePlusPadding);
 			}
 		}
 
