@@ -73,8 +73,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					*(++dataPtr) = *(++srcDataPtr);
 				}
 				// Skip the row padding in both images before the next row.
-				srcDataPtr += imgWidthMinusPixelSizePlusPadding;
-				dataPtr += resultImgWidthMinusPixelSizePlusPadding;
+				srcDataPtr = (ushort*)((byte*)srcDataPtr + imgWidthMinusPixelSizePlusPadding);
+				dataPtr = (ushort*)((byte*)dataPtr + resultImgWidthMinusPixelSizePlusPadding);
 			}
 
 			// Return new shifted image
@@ -113,7 +113,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					dataPtr++;
 				}
 				// Skip the row padding before the next row.
-				dataPtr += widthMinusPixelSizePlusPadding;
+				dataPtr = (ushort*)((byte*)dataPtr + widthMinusPixelSizePlusPadding);
 			}
 		}
 
