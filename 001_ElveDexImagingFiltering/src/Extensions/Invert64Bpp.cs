@@ -56,8 +56,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					srcPtr++;
 					dstPtr++;
 				}
-				srcPtr += srcOffset;
-				dstPtr += dstOffset;
+				srcPtr = (ushort*)((byte*)srcPtr + srcOffset);
+				dstPtr = (ushort*)((byte*)dstPtr + dstOffset);
 			}
 			return result;
 		}
@@ -88,7 +88,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					// Skips the alpha channel without touching it.
 					srcPtr++;
 				}
-				srcPtr += srcOffset;
+				srcPtr = (ushort*)((byte*)srcPtr + srcOffset);
 			}
 		}
 
