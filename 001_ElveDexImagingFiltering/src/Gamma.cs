@@ -56,9 +56,13 @@ namespace ElveDex.Imaging.Filtering
             }
             else if (pixelFormat == PixelFormat.Format64bppArgb || pixelFormat == PixelFormat.Format64bppPArgb)
             {
-                // Formats not listed leave the previous filter in place; on a first call with such
-                // a format, the field is still null and the cast-and-call fails.
+                // Formats not listed are rejected below.
                 this.filter = new GammaCorrection64Bpp(this.GammaParameter);
+            }
+            else
+            {
+                this.filter = null;
+                throw new System.ArgumentException("Unsupported pixel format of the source image.", "pixelFormat");
             }
         }
     }
