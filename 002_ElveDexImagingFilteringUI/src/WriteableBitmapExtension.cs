@@ -4,6 +4,7 @@ namespace ElveDex.Imaging.Filtering.UI
     using System.Drawing;
     using System.IO;
     using System.Linq;
+    using System.Runtime.InteropServices;
     using System.Windows;
     using System.Windows.Interop;
     using System.Windows.Media.Imaging;
@@ -21,7 +22,8 @@ namespace ElveDex.Imaging.Filtering.UI
         {
             // The frame is BMP-encoded into memory and decoded by System.Drawing, so the result is
             // a pixel copy and not shared with the WriteableBitmap.
-            using (var outStream = new MemoryStream())
+            // The stream is left open because the returned Bitmap keeps reading from it.
+            var outStream = new MemoryStream();
             {
                 var enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create((BitmapSource)writeableBmp));
@@ -34,12 +36,20 @@ namespace ElveDex.Imaging.Filtering.UI
 
         public static WriteableBitmap ToWriteableBitmap(this Bitmap bitmap)
         {
-            return new WriteableBitmap(
-                Imaging.CreateBitmapSourceFromHBitmap(
-                    bitmap.GetHbitmap(),
-                    IntPtr.Zero,
-                    Int32Rect.Empty,
-                    BitmapSizeOptions.FromEmptyOptions()));
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return new WriteableBitmap(
+                    Imaging.CreateBitmapSourceFromHBitmap(
+                        hBitmap,
+                        IntPtr.Zero,
+                        Int32Rect.Empty,
+                        BitmapSizeOptions.FromEmptyOptions()));
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
 
         /// <summary>
@@ -141,6 +151,10 @@ namespace ElveDex.Imaging.Filtering.UI
         }
 
         #region PrivateMethods
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         private static WriteableBitmap ToWriteableInternal(UnmanagedImage unmanagedImage, PixelFormat pixelFormat)
         {
             // 96 DPI makes one device-independent unit equal one pixel.
