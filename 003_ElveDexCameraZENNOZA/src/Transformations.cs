@@ -6,7 +6,7 @@ namespace ElveDex.Camera.ZENNOZA {
     internal static class Transformations {
         // http://stackoverflow.com/questions/7609904/whats-the-clr-equivalent-of-cs-stdio-h
         // http://msdn.microsoft.com/en-us/library/aa145708(v=vs.60).aspx
-        [DllImport("msvcrt.dll", EntryPoint = "memcpy")]
+        [DllImport("msvcrt.dll", EntryPoint = "memcpy", CallingConvention = CallingConvention.Cdecl)]
         private static extern IntPtr memcpy(IntPtr dest, IntPtr src, int count);
         /// <summary>
         /// Mirrors rows top to bottom: target row 0 comes from source row height-1.
