@@ -549,6 +549,9 @@ namespace ElveDex.Camera.ZENNOZA
             this.cameraInterface.ColorMode = InternalFormatConverter.ToInternalColorMode(this.camSettings.Default.PixelFormat);
             var res = this.camSettings.Default.Resolution;
             this.cameraInterface.Resolution = new RzResolution(res.Width, res.Height);
+            this.ResetPixelFormat();
+            this.ResetResolution();
+            this.ResolutionChanged(this, new EventArgs());
             this.cameraInterface.FlipMode = this.camSettings.Default.FlipMode;
             this.cameraInterface.Contrast = this.camSettings.Default.Contrast;
             this.cameraInterface.Exposure = this.camSettings.Default.Exposure;
