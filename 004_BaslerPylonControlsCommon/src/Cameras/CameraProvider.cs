@@ -93,8 +93,7 @@ namespace Basler.Pylon.Controls.Common.Cameras
 
 
         /// <summary>
-        /// Returns the live internal list rather than a copy, so the lock covers only the read of
-        /// the reference.
+        /// Returns a copy of the internal list taken under the lock.
         /// </summary>
         public IList<ICamera> Cameras
         {
@@ -103,7 +102,7 @@ namespace Basler.Pylon.Controls.Common.Cameras
                 IList<ICamera> result;
                 lock (cameraListSync)
                 {
-                    result = cameras;
+                    result = new List<ICamera>(cameras);
                 }
                 return result;
             }
@@ -261,9 +260,23 @@ namespace Basler.Pylon.Controls.Common.Cameras
         /// </summary>
         private void OnActualizationTimerTick(Object state)
         {
-            Actualize();
+            try
+            {
+                Actualize();
+            }
+            catch (Exception)
+            {
+                // A failed refresh is retried on the next tick.
+            }
 
-            StartActualizationTimer();
+            try
+            {
+                StartActualizationTimer();
+            }
+            catch (ObjectDisposedException)
+            {
+                // The provider was disposed during the tick.
+            }
         }
 
         private void StartActualizationTimer()
