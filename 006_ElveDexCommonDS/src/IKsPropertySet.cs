@@ -70,7 +70,7 @@ namespace ElveDex.Common.DS
             property.Property.Set = propertySetId;
             property.Property.Id = propertyId;
 
-            property.Flags = 2; // KsPropertyVideoProcAmpFlags.Manual;
+            property.Flags = flags;
             property.Value = value;
 
             int length = Marshal.SizeOf(property);
