@@ -238,6 +238,7 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Packaging
                         part.Save();
                 }
                 this.package.Close();
+                this.isSaved = true;
             }
         }
 
