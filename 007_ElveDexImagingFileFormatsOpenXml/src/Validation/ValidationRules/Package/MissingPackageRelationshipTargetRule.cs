@@ -23,7 +23,8 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Package
             // look up.
             return package.Package.GetRelationships().Where(
                 relationship => relationship.TargetMode == System.IO.Packaging.TargetMode.Internal &&
-                    !package.Package.PartExists(relationship.TargetUri)).Select(relationship => new ValidationErrorInfo
+                    !package.Package.PartExists(System.IO.Packaging.PackUriHelper.ResolvePartUri(
+                        new System.Uri("/", System.UriKind.Relative), relationship.TargetUri))).Select(relationship => new ValidationErrorInfo
                     {
                         Desciption =
                             string.Format(ErrorDescriptions.ResourceManager.GetString(errorId, context.Culture),
