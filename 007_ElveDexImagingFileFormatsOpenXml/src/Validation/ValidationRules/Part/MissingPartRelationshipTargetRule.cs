@@ -36,7 +36,7 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Part
             // External targets are skipped because they cannot be resolved inside the package;
             // only internal targets are looked up.
             return from relationship in part.Part.GetRelationships()
-                   where relationship.TargetMode == System.IO.Packaging.TargetMode.Internal && !part.Package.Package.PartExists(relationship.TargetUri)
+                   where relationship.TargetMode == System.IO.Packaging.TargetMode.Internal && !part.Package.Package.PartExists(System.IO.Packaging.PackUriHelper.ResolvePartUri(part.Part.Uri, relationship.TargetUri))
                    select new ValidationErrorInfo
                               {
                                   // The message names the relationship Id, not the target URI, so
