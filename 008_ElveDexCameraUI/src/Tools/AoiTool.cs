@@ -210,11 +210,13 @@ namespace ElveDex.Camera.UI.Tools
 						if (this.addItemSubscription != null)
 						{
 							this.addItemSubscription.Dispose();
+							this.addItemSubscription = null;
 						}
 
 						if (this.adornerSubscription != null)
 						{
 							this.adornerSubscription.Dispose();
+							this.adornerSubscription = null;
 						}
 
 						toolContext.IsToolInputSurfaceActive = false;
@@ -268,6 +270,21 @@ namespace ElveDex.Camera.UI.Tools
 			return Disposable.Create(
 				() =>
 					{
+						if (this.addItemSubscription != null)
+						{
+							this.addItemSubscription.Dispose();
+							this.addItemSubscription = null;
+
+							if (this.adornerSubscription != null)
+							{
+								this.adornerSubscription.Dispose();
+								this.adornerSubscription = null;
+							}
+
+							toolContext.IsToolInputSurfaceActive = false;
+							toolContext.PopCursor();
+						}
+
 						RemoveAoiFrameControl();
 
 						if (toolContext != null)
