@@ -120,6 +120,9 @@ namespace ElveDex.Camera.UI.ViewModels
 
             if (disposing)
             {
+                ((INotifyCollectionChanged)Cameras).CollectionChanged -= OnCamerasCollectionChanged;
+                cameraManager.CurrentCameraChanged -= OnCurrentCameraChanged;
+
                 foreach (ICamera camera in Cameras.Select(x => x.Model))
                     camera.Dispose();
             }
