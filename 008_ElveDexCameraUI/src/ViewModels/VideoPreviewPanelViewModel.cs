@@ -562,11 +562,10 @@ namespace ElveDex.Camera.UI.ViewModels
             // subscription is moved to the new camera object without stopping the renderer.
             if (e.Action == NotifyCollectionChangedAction.Replace && isOldFound && isNewFound)
             {
-                var isVideoStreamingOn = oldCamera.IsVideoStreamingOn;
                 Camera = newCamera;
-                if (isVideoStreamingOn)
+                if (IsPreviewActive)
                 {
-                    frameSubscription.Dispose();
+                    frameSubscription?.Dispose();
                     frameSubscription = Camera.FrameStream.Subscribe(OnNext);
                 }
             }
