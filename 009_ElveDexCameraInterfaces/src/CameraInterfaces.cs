@@ -516,13 +516,17 @@ namespace ElveDex.Camera.Interfaces
                 var rightValue = Math.Max(Minimum, Math.Min(Maximum, value));
                 var stepDelta = steppingDeltaGetter != null ? steppingDeltaGetter() : steppingDelta;
 
-                // The snap uses multiples of the step counted from zero, not from Minimum, so with
-                // Minimum 3 and step 4 a value of 3 becomes 0, below Minimum. A negative value
-                // rounds toward zero because % keeps the sign.
+                // The snap uses multiples of the step counted from zero, not from Minimum; a result
+                // below Minimum moves up one step, so with Minimum 3 and step 4 a value of 3
+                // becomes 4. A negative value rounds toward zero because % keeps the sign.
                 if (stepDelta > 1)
                 {
                     var delta = rightValue % stepDelta;
                     rightValue -= delta;
+                    if (rightValue < Minimum)
+                    {
+                        rightValue += stepDelta;
+                    }
                 }
 
                 valueChangedCallback(rightValue);
@@ -559,11 +563,12 @@ namespace ElveDex.Camera.Interfaces
             Action<bool> autoChangedCallback = null)
         {
             SettingId = settingId;
+            changeable = true;
 
             if (changeableFlagSource != null)
             {
-                // The source may push before the constructor ends; Changeable starts at false
-                // here, so only a push of true triggers change handling.
+                // The source may push before the constructor ends; Changeable starts at true
+                // here, so only a push of false triggers change handling.
                 changeableFlagSourceSubscription = changeableFlagSource.Subscribe(x =>
                 {
                     Changeable = x;
@@ -574,9 +579,6 @@ namespace ElveDex.Camera.Interfaces
             this.controlMode = controlMode;
             this.autoGetter = autoGetter;
             this.autoChangedCallback = autoChangedCallback;
-            // Set after subscribing, so a source that pushed false while subscribing is
-            // overwritten with true and ends up disagreeing with the source.
-            Changeable = true;
             Blocked = false;
             // Initial state: a pure Auto mode starts disabled; Both mode starts enabled no matter
             // what the auto getter reports.

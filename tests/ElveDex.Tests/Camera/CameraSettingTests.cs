@@ -59,7 +59,7 @@ namespace ElveDex.Tests.Camera
 
             setting.Value = 0;
             Assert.Equal(10, setting.Minimum);
-            Assert.Equal(0, device);
+            Assert.Equal(25, device);
         }
 
         [Fact]
