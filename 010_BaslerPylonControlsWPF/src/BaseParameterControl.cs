@@ -761,6 +761,11 @@ namespace Basler.Pylon.Controls.WPF
     /// </summary>
     private void OnDeviceOpened(object sender, EventArgs e)
     {
+      if (!Dispatcher.CheckAccess())
+      {
+        Dispatcher.BeginInvoke(new Action<object, EventArgs>(OnDeviceOpened), sender, e);
+        return;
+      }
       // Parameter objects from an earlier session are dropped, so the lookup runs again against
       // the device as it is now.
       Parameter = null;
@@ -772,6 +777,11 @@ namespace Basler.Pylon.Controls.WPF
     /// </summary>
     private void OnDeviceClosed(object sender, EventArgs e)
     {
+      if (!Dispatcher.CheckAccess())
+      {
+        Dispatcher.BeginInvoke(new Action<object, EventArgs>(OnDeviceClosed), sender, e);
+        return;
+      }
       // After closing, the cached parameter belongs to a closed device and is dropped; with the
       // camera closed, an empty model is built.
       Parameter = null;
