@@ -27,7 +27,7 @@ namespace Basler.Pylon.Controls.WPF.Behaviors
       var e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
       e2.RoutedEvent = UIElement.MouseWheelEvent;
       e2.Source = sender;
-      var parent = ((Control)sender).Parent as UIElement;
+      var parent = sender is FrameworkElement ? ((FrameworkElement)sender).Parent as UIElement : null;
       if (parent != null)
         parent.RaiseEvent(e2);
     }
