@@ -290,8 +290,8 @@ namespace Basler.Pylon.Controls.WPF.Behaviors
                     // is not a command. This leaves a selected command item in place, which could
                     // be the target of the pending click.
                     INodeBasedItem nodeBasedItem = enhancedTreeView.SelectedObject as INodeBasedItem;
-                    if (nodeBasedItem != null
-                        && nodeBasedItem.Node.ParameterNodeType != Basler.Pylon.Controls.Common.ParameterPropertyEnums.ParameterType.Command)
+                    if (nodeBasedItem == null
+                        || nodeBasedItem.Node.ParameterNodeType != Basler.Pylon.Controls.Common.ParameterPropertyEnums.ParameterType.Command)
                     {
                         enhancedTreeView.SelectedObject = treeViewItem.DataContext;
                     }
