@@ -190,6 +190,7 @@ namespace Basler.Pylon.Controls.WPF.Behaviors
           }
 
           animation.Duration = duration;
+          animation.FillBehavior = FillBehavior.Stop;
           // There is one shared storyboard, so each call replaces any earlier animation instead of
           // adding to it.
           this.storyboard.Children.Clear();
