@@ -368,7 +368,7 @@ namespace Basler.Pylon.Controls.WPF
         /// Identifies the IsCommandExecuting dependency Property.
         /// </summary>  
         public static readonly DependencyProperty IsCommandExecutingProperty =
-            DependencyProperty.Register("IsCommandExecuting", typeof(bool), typeof(CommandParameterControl), new PropertyMetadata(null));
+            DependencyProperty.Register("IsCommandExecuting", typeof(bool), typeof(CommandParameterControl), new PropertyMetadata(false));
 
         #endregion dependency properties
     }
