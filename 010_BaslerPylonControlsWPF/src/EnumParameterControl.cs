@@ -261,7 +261,10 @@ namespace Basler.Pylon.Controls.WPF
             if (model != null)
             {
                 // Value may be null when the parameter is not readable.
-                Clipboard.SetText(model.Value);
+                if (model.Value != null)
+                {
+                    Clipboard.SetText(model.Value);
+                }
             }
         }
 
