@@ -223,7 +223,7 @@ namespace Basler.Pylon.Controls.WPF
                 return max;
             }
 
-            long coercedValue = MathExtentions.RoundDown(value, smallIncrementStep);
+            long coercedValue = min + MathExtentions.RoundDown(value - min, smallIncrementStep);
             return coercedValue;
         }
     }
