@@ -145,9 +145,9 @@ namespace Basler.Pylon.Controls.WPF
 
         private IBaseItem GetLastChildItem(ICategory parentItem)
         {
-            // Recurses through the last visible category at each level without checking IsExpanded
-            // below the first level. For example, if A is expanded, its last child B is a
-            // collapsed category, and B's last child is C, the result is C.
+            // Recurses through the last visible category at each level while it is expanded. For
+            // example, if A is expanded, its last child B is a collapsed category, and B's last
+            // child is C, the result is B.
             var lastItem = parentItem.Items.LastOrDefault(x => x.IsVisible && IsSelectable(x));
             if (lastItem == null)
             {
@@ -158,6 +158,10 @@ namespace Basler.Pylon.Controls.WPF
             {
                 // last item is leaf -> return
                 return lastItem;
+            }
+            if (false == categoryOfLastItem.IsExpanded)
+            {
+                return categoryOfLastItem;
             }
             // proceed to get the last child item of the found last item category
             var lastChildItem = GetLastChildItem(categoryOfLastItem);
