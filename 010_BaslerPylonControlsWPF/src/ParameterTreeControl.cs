@@ -414,6 +414,7 @@ namespace Basler.Pylon.Controls.WPF
 			// at once; only StartParameterPollingTimer, which checks that the camera is open, may
 			// start it.
 			autoPollingTimer.Stop(); // No start to prevent first timer tick until device is opened
+			StartParameterPollingTimer();
 		}
 
 		/// <summary>
