@@ -309,7 +309,7 @@ namespace Basler.Pylon.Controls.WPF
       /// </summary>
       private void OnIsSearchingChanged(DependencyPropertyChangedEventArgs e)
       {
-         if (false.Equals(e.NewValue))
+         if (false.Equals(e.NewValue) && autoCompleteBox != null)
          {
             ResetSearch();
          }
