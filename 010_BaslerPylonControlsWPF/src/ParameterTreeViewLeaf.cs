@@ -55,6 +55,7 @@ namespace Basler.Pylon.Controls.WPF
         public override IBaseItem Clone(bool cloneChildItems, bool initVisualPath, IBaseItem newParent)
         {
             var clone = new Leaf(node, newParent ?? Parent);
+            clone.FloatDisplayPrecision = FloatDisplayPrecision;
             if (initVisualPath)
             {
                 clone.VisualPath = GetVisualPath();
