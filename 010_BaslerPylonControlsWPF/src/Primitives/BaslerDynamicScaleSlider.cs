@@ -171,6 +171,7 @@ namespace Basler.Pylon.Controls.WPF.Primitives
 
         public BaslerDynamicScaleSlider()
         {
+            ResetScaleCommand = new ResetScaleInternalCommand();
             ResetScaleCommand.SetOwner(this);
         }
 
@@ -529,9 +530,8 @@ namespace Basler.Pylon.Controls.WPF.Primitives
         /// <param name="value"></param>
         private void ScaleFactorChanged(double oldValue, double scaleFactor, double value)
         {
-            // The owner is set again here because the reset command default is one shared instance
-            // for all sliders, so it must point at the slider whose scale just changed before
-            // CanExecute is re-evaluated.
+            // The owner is set again here so the command points at the slider whose scale just
+            // changed before CanExecute is re-evaluated.
             ResetScaleCommand.SetOwner(this);
             ResetScaleCommand.RaiseCanExecuteChanged();
 
