@@ -22,8 +22,8 @@ namespace Basler.Pylon.Controls.WPF.Primitives
                 double sum = children.Sum(x => x.DesiredSize.Width);
                 // Ratio of final to desired width. Example: desired widths 40 and 60 in a final
                 // width of 50 give 0.5, so the children get 20 and 30. If every desired width is
-                // zero the ratio is not finite.
-                double scale = finalSize.Width / sum;
+                // zero the ratio is taken as zero.
+                double scale = sum > 0 ? finalSize.Width / sum : 0;
 
                 double offset = 0;
                 foreach (var child in children)
