@@ -362,7 +362,7 @@ namespace Basler.Pylon.Controls.WPF.Primitives
 				// Ticks are laid out bottom-up: the minimum sits at the bottom of the slider, and
 				// each step moves up by verticalDistance. The offset and the mark height shift the
 				// label so its centre meets the value.
-				double topPosition = sliderHeight - this.VerticalOffset - tickMarkHeight - verticalDistance * index;
+				double topPosition = sliderHeight - this.VerticalOffset - tickMarkHeight - (stepValue > this.Maximum ? desiredSize.Height : verticalDistance * index);
 
 				// Only ticks whose mark overlaps the visible height, with one pixel of slack on
 				// each side, are created; the rest are skipped.
