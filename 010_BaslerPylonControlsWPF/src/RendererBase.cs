@@ -244,6 +244,7 @@ namespace Basler.Pylon.Controls.WPF
 			// each try this, so either order works.
 			if (this.isVisible && this.isRendering)
 			{
+				CompositionTarget.Rendering -= OnRendering;
 				CompositionTarget.Rendering += OnRendering;
 			}
 		}
