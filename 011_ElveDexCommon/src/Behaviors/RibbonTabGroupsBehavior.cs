@@ -34,6 +34,18 @@ namespace ElveDex.Common.Behaviors
 			set { SetValue(GroupsProperty, value); }
 		}
 
+		protected override void OnAttached()
+		{
+			base.OnAttached();
+
+			var groups = this.Groups;
+			if (groups != null)
+			{
+				this.AssociatedObject.Groups.Clear();
+				AddGroups(0, groups);
+			}
+		}
+
 		private static void OnGroupsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			((RibbonTabGroupsBehavior) d).OnGroupsChanged(e);
@@ -49,12 +61,12 @@ namespace ElveDex.Common.Behaviors
 			}
 
 			// Make sure we're working with a fresh set of Groups:
-			this.AssociatedObject.Groups.Clear();
+			if (this.AssociatedObject != null) this.AssociatedObject.Groups.Clear();
 
 			// Initial population with items.
 
 			var enumerable = e.NewValue as IEnumerable<object>;
-			if (enumerable != null)
+			if (enumerable != null && this.AssociatedObject != null)
 			{
 				// Starts at index 0 because the groups were just cleared.
 				AddGroups(0, enumerable);
@@ -71,13 +83,15 @@ namespace ElveDex.Common.Behaviors
 
 		private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
+			if (this.AssociatedObject == null) return;
+
 			IEnumerable<object> oldItems = e.OldItems != null ? e.OldItems.Cast<object>() : null;
 			IEnumerable<object> newItems = e.NewItems != null ? e.NewItems.Cast<object>() : null;
 
 			switch (e.Action)
 			{
 				case NotifyCollectionChangedAction.Add:
-					AddGroups(e.NewStartingIndex, newItems);
+					AddGroups(this.Groups.Take(e.NewStartingIndex).Count(vm => vm != null), newItems);
 					break;
 
 				case NotifyCollectionChangedAction.Move:
@@ -94,6 +108,7 @@ namespace ElveDex.Common.Behaviors
 
 				case NotifyCollectionChangedAction.Reset:
 					this.AssociatedObject.Groups.Clear();
+					AddGroups(0, this.Groups);
 					break;
 			}
 		}
