@@ -60,7 +60,7 @@ namespace ElveDex.Common.Behaviors
                 BindingExpression be = txtBox.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty);
                 // The preview event runs before focus moves, so the source updates while the box
                 // still has focus.
-                be.UpdateSource();
+                if (be != null) be.UpdateSource();
             }
         }
 
@@ -70,7 +70,7 @@ namespace ElveDex.Common.Behaviors
             if ((txtBox != null) && (!txtBox.IsReadOnly))
             {
                 BindingExpression be = txtBox.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty);
-                be.UpdateSource();
+                if (be != null) be.UpdateSource();
             }
         }
 
@@ -82,7 +82,7 @@ namespace ElveDex.Common.Behaviors
             if ((e.Key == Key.Return) && (txtBox != null) && (!txtBox.IsReadOnly))
             {
                 BindingExpression be = txtBox.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty);
-                be.UpdateSource();
+                if (be != null) be.UpdateSource();
             }
         }
 
