@@ -551,6 +551,10 @@ namespace ElveDex.Common.Controls
                     this.CalcMajorTickDecimalArrangeOnTickmarks)
                 .RegisterHandler((x) => x.ScaleBarLengthRestriction, (x) => x.ScaleBarMaxLength,
                     this.CalcScaleBarMaxLength)
+                .RegisterHandler((x) => x.ScaleBarLengthRestriction, (x) => x.ScaleBarMinLength,
+                    this.CalcScaleBarMinLength)
+                .RegisterHandler((x) => x.ScaleBarLengthRestrictionType, (x) => x.ScaleBarMaxLength,
+                    this.CalcScaleBarMaxLength)
                 .RegisterHandler((x) => x.ScaleBarLengthRestrictionType, (x) => x.ScaleBarMinLength,
                     this.CalcScaleBarMinLength)
                 .RegisterHandler((x) => x.Tickmarks, (x) => x.ScaleBarMaxLength,
@@ -606,6 +610,7 @@ namespace ElveDex.Common.Controls
             {
                 return Enumerable.Range(0, this.Tickmarks.Length - 1)
                 .Select((i) => this.Tickmarks[i + 1] / this.Tickmarks[i])
+                .DefaultIfEmpty(1)
                 .Max();
             }
             return 1;
@@ -681,7 +686,7 @@ namespace ElveDex.Common.Controls
             // value is appended last. Because of that, the first candidate that passes the filter
             // is the smallest one that fits. If none qualifies, the label becomes NaN, and
             // CalcRulerSize then yields Size.Empty.
-            var roundedTickmarksValues = this.Tickmarks
+            var roundedTickmarksValues = (this.Tickmarks ?? new double[0])
                 .Union(new[] { this.MajorTickDecimalArrange })
                 .Select((x) => x * baseDecimalScale)
                 .Where((x) => x >= minUnits)
