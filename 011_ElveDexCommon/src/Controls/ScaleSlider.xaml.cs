@@ -122,8 +122,8 @@ namespace ElveDex.Common.Controls
 			var slider = sender as Slider;
 			if (slider != null)
 			{
-				// Shows the default of 1 as "100%" until the first scale change updates the text.
-				this._displayedScale.Text = string.Format("{0:P0}", 1);
+				// Shows the current scale, which may have been set before the control loaded.
+				this._displayedScale.Text = string.Format("{0:P0}", this.Scale);
 
 				if (this.IsUseRoundStyle)
 				{
