@@ -97,11 +97,10 @@ namespace ElveDex.Common.Extensions
         public static IObservable<T> SampleEach<T>(this IObservable<T> source, TimeSpan interval)
         {
             var sampleInterval = (int)interval.TotalMilliseconds;
-            var previousTick = 0;
+            var previousTick = Environment.TickCount - sampleInterval;
 
             // The subtraction stays correct across wraparound of Environment.TickCount because int
-            // overflow is unchecked. The first item passes once the tick count has reached the
-            // interval.
+            // overflow is unchecked. The first item passes at once.
             return source
                 .Select(item => new { item, tick = Environment.TickCount })
                 .Where(x => x.tick - previousTick >= sampleInterval)
