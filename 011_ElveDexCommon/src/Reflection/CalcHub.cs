@@ -138,7 +138,7 @@ namespace ElveDex.Common.Reflection
                // Handler is null; that is what the next check tests.
                HandlerRegistration registration
                    = this.handlerRegistrations.SingleOrDefault(
-                   x => x.SourceProperty.Equals(sourcePropertyName) && x.TargetProperty.Equals(targetPropertyName));
+                   x => x.SourceProperty.Equals(sourcePropertyName) && string.Equals(x.TargetProperty, targetPropertyName));
                if (registration.Handler != null)
                {
                    this.handlerRegistrations.Remove(registration);
@@ -201,14 +201,10 @@ namespace ElveDex.Common.Reflection
 
                 // At most one registration per source/target pair is kept; a plain (null-target)
                 // registration for the same source also matches and is replaced.
-                HandlerRegistration registration
-                    = this.handlerRegistrations.SingleOrDefault(
+                HandlerRegistration registration;
+                this.handlerRegistrations.RemoveAll(
                     x => x.SourceProperty.Equals(sourcePropertyName) &&
                          (x.TargetProperty == null || x.TargetProperty.Equals(targetPropertyName)));
-                if (registration.Handler != null)
-                {
-                    this.handlerRegistrations.Remove(registration);
-                }
 
                 // One listener per source property, however many targets depend on it. Its removal
                 // is queued for Dispose.
