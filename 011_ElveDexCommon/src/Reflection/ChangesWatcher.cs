@@ -37,24 +37,27 @@ namespace ElveDex.Common.Reflection
         {
             // The current value is not emitted, so only later changes call Action; the current
             // value's collection is hooked separately below.
+            var collectionSubscription = new SerialDisposable();
             var sub = source.FromNotifyPropertyChanged(propertyExpression, false, default(T1))
-                 .Do(AttachSpecificHandlers)
+                 .Do(x => AttachSpecificHandlers(x, collectionSubscription))
                  .Subscribe(x => Action());
 
-            AttachSpecificHandlersToCurrentValue(propertyExpression);
+            AttachSpecificHandlersToCurrentValue(propertyExpression, collectionSubscription);
             allWatchers.Add(sub);
+            allWatchers.Add(collectionSubscription);
             return this;
         }
 
         public ChangesWatcher<TSource> WatchOn<TValue>(Expression<Func<TSource, TValue>> propertyExpression, Func<TValue, IChangesObserver> childWatcherSource) where TValue : class, INotifyPropertyChanged
         {
             var value = default(TValue);
+            var collectionSubscription = new SerialDisposable();
 
             // The current value is emitted so a child watcher is built for it too; Skip(1) keeps
             // that first emission from counting as a change.
             var root =
                 source.FromNotifyPropertyChanged(propertyExpression, startWithCurrent: true, defaultValue: value)
-                    .Do(AttachSpecificHandlers)
+                    .Do(x => AttachSpecificHandlers(x, collectionSubscription))
                     .Do(x =>
                     {
                         if (x == null)
@@ -68,8 +71,9 @@ namespace ElveDex.Common.Reflection
                     {
                         Action();
                     });
-            AttachSpecificHandlersToCurrentValue(propertyExpression);
+            AttachSpecificHandlersToCurrentValue(propertyExpression, collectionSubscription);
             allWatchers.Add(root);
+            allWatchers.Add(collectionSubscription);
             return this;
         }
 
@@ -89,17 +93,18 @@ namespace ElveDex.Common.Reflection
             allWatchers.Clear();
         }
 
-        private void AttachSpecificHandlersToCurrentValue<T1>(Expression<Func<TSource, T1>> propertyExpression)
+        private void AttachSpecificHandlersToCurrentValue<T1>(Expression<Func<TSource, T1>> propertyExpression, SerialDisposable slot)
         {
             if (this.source == null)
                 return;
             var propertyName = Type<TSource>.GetPropertyName(propertyExpression);
             var currentValue = Type<TSource>.GetValue(this.source, propertyName);
-            AttachSpecificHandlers(currentValue);
+            AttachSpecificHandlers(currentValue, slot);
         }
 
-        private void AttachSpecificHandlers<TProperty>(TProperty value)
+        private void AttachSpecificHandlers<TProperty>(TProperty value, SerialDisposable slot)
         {
+            slot.Disposable = null;
             // Only values that implement INotifyCollectionChanged get a handler; any other value
             // is ignored.
             if (value == null)
@@ -108,7 +113,7 @@ namespace ElveDex.Common.Reflection
             var collection = value as INotifyCollectionChanged;
             if (collection != null)
             {
-                Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(x => collection.CollectionChanged += x, x => collection.CollectionChanged -= x)
+                slot.Disposable = Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(x => collection.CollectionChanged += x, x => collection.CollectionChanged -= x)
                     .Subscribe(
                         y => Action()
                         );
