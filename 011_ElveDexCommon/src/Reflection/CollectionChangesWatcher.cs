@@ -41,12 +41,12 @@ namespace ElveDex.Common.Reflection
 
             // Every CollectionChanged event, including removals and resets, marks the watcher as
             // changed.
-            Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(
+            watcher.allWatchers.Add(Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(
                     h => collectionChangedSource.CollectionChanged += h, h => collectionChangedSource.CollectionChanged -= h).Subscribe(
                             y =>
                             {
                                 watcher.OnCollectionChanged(y.EventArgs);
-                            });
+                            }));
             return watcher;
         }
 
