@@ -78,7 +78,8 @@ namespace ElveDex.Common.Services.FileSystem
 
         public string GetParent(string path)
         {
-            return Directory.GetParent(path).FullName;
+            var parent = Directory.GetParent(path);
+            return parent == null ? null : parent.FullName;
         }
     }
 }
