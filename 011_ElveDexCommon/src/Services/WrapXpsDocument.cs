@@ -14,11 +14,14 @@ namespace ElveDex.Common.Services
     {
         private readonly string tempPath;
 
+        private readonly string reservedTempPath;
+
         public WrapXpsDocument(BitmapSource image, Size pageSettings, Size pageMargin, Scaling scaling)
         {
             // Reuses the unique temp name with an .xps extension; any existing file there is
             // removed so the package starts empty.
-            tempPath = Path.GetTempFileName().Replace(".tmp", ".xps");
+            reservedTempPath = Path.GetTempFileName();
+            tempPath = reservedTempPath.Replace(".tmp", ".xps");
             if (File.Exists(tempPath))
             {
                 File.Delete(tempPath);
@@ -53,6 +56,11 @@ namespace ElveDex.Common.Services
             if (File.Exists(tempPath))
             {
                 File.Delete(tempPath);
+            }
+
+            if (File.Exists(reservedTempPath))
+            {
+                File.Delete(reservedTempPath);
             }
         }
     }
