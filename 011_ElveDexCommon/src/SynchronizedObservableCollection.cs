@@ -137,10 +137,11 @@ namespace ElveDex.Common
         }
 
         /// <summary>
-        /// Disposes created target items only; the handler on the source stays attached.
+        /// Disposes created target items and detaches the handler from the source.
         /// </summary>
         public void Dispose()
         {
+            sourceCollection.CollectionChanged -= OnSourceCollectionChanged;
             disposables.Dispose();
         }
     }
