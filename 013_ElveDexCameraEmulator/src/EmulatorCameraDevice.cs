@@ -101,8 +101,8 @@ namespace ElveDex.Camera.Emulator {
             // RefCount shares one stream: the first subscriber runs StartStreaming, and the last
             // one leaving runs StopStreaming. Frames are produced on the timer thread. Ticks that
             // find no emulator are dropped.
-            FrameStream = Observable.Using(StartStreaming, _ => tickGenerator.Where(x => emulator != null)
-                .Select(time => emulator.GetFrame(DateTime.Now)))
+            FrameStream = Observable.Using(StartStreaming, _ => tickGenerator.Select(x => emulator).Where(current => current != null)
+                .Select(current => current.GetFrame(DateTime.Now)))
                 .TakeUntil(cancellation)
                 .Publish()
                 .RefCount();
