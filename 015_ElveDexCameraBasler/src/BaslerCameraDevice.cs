@@ -549,9 +549,11 @@ namespace ElveDex.Camera.Basler
                     return pixelFormatParameter
                            .GetAllValues()
                            .Where(pixelFormatParameter.CanSetValue)
+                           .Where(PixelFormatsMap.ContainsKey)
                            .Select(x => PixelFormatsMap[x])
                            .Distinct()
-                           .OrderBy(x => x.BitsPerPixel);
+                           .OrderBy(x => x.BitsPerPixel)
+                           .ToList();
                 }
                 catch (Exception)
                 {
