@@ -183,8 +183,12 @@ namespace ElveDex.Imaging.UI.ViewModels
                                                        });
                 }
                 // Runs both for user changes and for undo or redo. A null new calibration skips
-                // everything, including this update.
+                // this update.
                 ProcessCalibrationUpdate(newValue);
+            }
+            else
+            {
+                calibrationIgnoreUndo = false;
             }
         }
         #endregion
@@ -246,19 +250,22 @@ namespace ElveDex.Imaging.UI.ViewModels
         private async Task FlipImageHorizontalAsync()
         {
             // Modify Image 
-            var width = Image.ImageLayer.PixelWidth;
-
-            var flippedBitmap = new TransformedBitmap(
-                (BitmapSource)Image.ImageLayer.Clone(),
-                new ScaleTransform { ScaleX = -1 });
-
-            Image.ImageLayer = new WriteableBitmap(flippedBitmap);
-
-            // Modify Measurements 
-            var matrix = new Matrix(-1, 0, 0, 1, width, 0);
-            foreach (var graphicObject in Image.Measurements)
+            if (Image.ImageLayer != null)
             {
-                graphicObject.Transform(matrix);
+                var width = Image.ImageLayer.PixelWidth;
+
+                var flippedBitmap = new TransformedBitmap(
+                    (BitmapSource)Image.ImageLayer.Clone(),
+                    new ScaleTransform { ScaleX = -1 });
+
+                Image.ImageLayer = new WriteableBitmap(flippedBitmap);
+
+                // Modify Measurements 
+                var matrix = new Matrix(-1, 0, 0, 1, width, 0);
+                foreach (var graphicObject in Image.Measurements)
+                {
+                    graphicObject.Transform(matrix);
+                }
             }
         }
         #endregion Flip modification commands.
