@@ -273,10 +273,17 @@ namespace ElveDex.Imaging.UI.ViewModels
                     image.LastModifiedBy = await UserHelper.GetUserDisplayNameAsync();
                     model.Image.LastModified = DateTime.Now;
 
-                    await imageService.WriteImageAsync(model.Image, model.ImagePath, null, additionalParameters);
-                    // The image is marked as not new only after WriteImageAsync has completed
-                    // without throwing.
-                    model.Image.IsNew = false;
+                    try
+                    {
+                        await imageService.WriteImageAsync(model.Image, model.ImagePath, null, additionalParameters);
+                        // The image is marked as not new only after WriteImageAsync has completed
+                        // without throwing.
+                        model.Image.IsNew = false;
+                    }
+                    catch (Exception ex)
+                    {
+                        await messageService.ShowErrorAsync(ex);
+                    }
                 }
             }
         }
