@@ -417,12 +417,12 @@ namespace ElveDex.Imaging.UI.ViewModels
         /// </summary>
         private void OnTimerTick(object sender, EventArgs e)
         {
-            string name = SelectedPrinter.Value.FullName;
+            string name = SelectedPrinter?.Value.FullName;
             this.InitPrinters();
 
-            // SingleOrDefault throws if two listed queues share a FullName, for example one found
-            // both locally and through the network pass.
-            var item = ListOfPrinters.SingleOrDefault(x => x.Value.FullName == name);
+            // If two listed queues share a FullName, for example one found both locally and
+            // through the network pass, the first one is taken.
+            var item = ListOfPrinters.FirstOrDefault(x => x.Value.FullName == name);
             if (item != null)
             {
                 SelectedPrinter = item;
@@ -504,9 +504,8 @@ namespace ElveDex.Imaging.UI.ViewModels
 
                             System.Drawing.Printing.PrintDocument document = new System.Drawing.Printing.PrintDocument();
 
-                            // Validity is checked using the queue part alone, not the full network
-                            // name.
-                            document.PrinterSettings.PrinterName = parsePrinterString.Groups["queue"].Value;
+                            // Validity is checked using the full network name.
+                            document.PrinterSettings.PrinterName = printer;
 
                             var status = !document.PrinterSettings.IsValid
                                              ? "Not valid"
@@ -860,6 +859,11 @@ namespace ElveDex.Imaging.UI.ViewModels
 
         private void OpenPrinterPropertiesExecute()
         {
+            if (this.SelectedPrinter == null)
+            {
+                return;
+            }
+
             PrinterSettings printerSettings = new PrinterSettings { PrinterName = this.SelectedPrinter.Value.FullName };
             this.OpenPrinterPropertiesDialog(printerSettings);
         }
@@ -902,11 +906,14 @@ namespace ElveDex.Imaging.UI.ViewModels
 
                 if (printProp.PageOrientation.HasValue)
                 {
-                    // If the dialog chose an orientation not in the list, the selection becomes
-                    // null.
-                    this.SelectedPageOrientation =
+                    // If the dialog chose an orientation not in the list, the selection is kept.
+                    var orientation =
                         this.ListOfPageOrientation.FirstOrDefault(
                             x => x.Value == printProp.PageOrientation.Value);
+                    if (orientation != null)
+                    {
+                        this.SelectedPageOrientation = orientation;
+                    }
                 }
 
                 // A ticket without a copy count, or with a count of 0 or less, falls back to 1,
