@@ -7,7 +7,7 @@ namespace ElveDex.Camera.DS
     /// <summary>
     /// Representing simple repeating timer with variable interval, not much accurate.
     /// </summary>
-    public class VariableTimer : IObservable<long>
+    public class VariableTimer : IObservable<long>, IDisposable
     {
         #region Fields
 
@@ -31,6 +31,11 @@ namespace ElveDex.Camera.DS
         /// </summary>
         private readonly object syncObject = new object();
 
+        /// <summary>
+        /// Set when the timer is disposed; ends the tick loop.
+        /// </summary>
+        private volatile bool disposed;
+
         #endregion
 
         #region Constructors and Destructors
@@ -43,8 +48,8 @@ namespace ElveDex.Camera.DS
             // Interval must be set before the thread starts, because the loop reads it
             // immediately.
             this.Interval = TimeSpan.FromSeconds(1);
-            // A background thread never keeps the process alive. The loop has no exit, so the
-            // thread runs for the lifetime of the process.
+            // A background thread never keeps the process alive. The loop ends after Dispose,
+            // once the current sleep has finished.
             this.tickGeneratorThread = new Thread(this.OnTick) { IsBackground = true };
             this.tickGeneratorThread.Start();
         }
@@ -77,6 +82,14 @@ namespace ElveDex.Camera.DS
             return this.generator.Subscribe(observer);
         }
 
+        /// <summary>
+        /// Stops the timer thread.
+        /// </summary>
+        public void Dispose()
+        {
+            this.disposed = true;
+        }
+
         #endregion
 
         #region Methods
@@ -88,7 +101,7 @@ namespace ElveDex.Camera.DS
         {
             // Enabled defaults to false, so no values are produced until it is set. Changing
             // Interval takes effect only after the current sleep ends.
-            while (true)
+            while (!this.disposed)
             {
                 TimeSpan currentInterval;
                 bool isEnabled;
