@@ -239,9 +239,9 @@ namespace ElveDex.Snapshoting.UI.Services
         case CameraButtons.Snapshot:
           this.GetSnapshotFromStream(this._snapshotingParams);
           break;
-        // Only the capture button is handled. Any other button throws on the dispatcher.
+        // Only the capture button is handled. Any other button is ignored.
         default:
-          throw new NotImplementedException();
+          break;
       }
     }
 
@@ -442,9 +442,9 @@ namespace ElveDex.Snapshoting.UI.Services
       {
         var message = this.languageService.GetAssemblyResourcesString("AutoSaveSnapshotDirectoryNotFoundContinuePrompt");
         var result = await this.messageService.ShowAsync(message, "", MessageButton.YesNo, MessageImage.Question);
-        // The prompt offers Yes and No, and only Cancel aborts here. Any other answer turns off
+        // The prompt offers Yes and No, and any answer other than Yes aborts here. Yes turns off
         // auto-save for this camera and goes on with the capture.
-        if (result == MessageResult.Cancel) return false;
+        if (result != MessageResult.Yes) return false;
 
         this.DisableAutoSaveSnapshotToFile(camera);
       }
@@ -500,7 +500,7 @@ namespace ElveDex.Snapshoting.UI.Services
       {
         if (!await this.CanStartSnapshot())
         {
-          this.OnCompletedSnapshot();
+          this.OnCompletedSnapshot(currentSnapshotingState);
           return;
         }
       }
@@ -547,10 +547,10 @@ namespace ElveDex.Snapshoting.UI.Services
             // Cancelling the token disposes the subscription, so the remaining sampled frames of
             // the sequence are dropped after the first failure.
             cts.Cancel();
-            this.OnCompletedSnapshot();
+            this.OnCompletedSnapshot(currentSnapshotingState);
             await this.messageService.ShowErrorAsync(this.languageService.GetAssemblyResourcesString("InternalErrorSnapshotOperationFailed"));
           }
-        }, this.OnCompletedSnapshot, cts.Token);
+        }, () => this.OnCompletedSnapshot(currentSnapshotingState), cts.Token);
     }
 
     private bool StartCaptureSnapshotSequenceCommandCanExecute(SnapshotingParams parameters)
@@ -577,9 +577,9 @@ namespace ElveDex.Snapshoting.UI.Services
     /// The flag is cleared on the dispatcher because completion can come from the error path or the
     /// observable's end, and the flag is state that the UI shows.
     /// </summary>
-    private void OnCompletedSnapshot()
+    private void OnCompletedSnapshot(SnapshotingState state)
     {
-      this.dispatcherService.BeginInvokeIfRequired(() => { this.SnapshotingState.DoSequenceSnapshots = false; });
+      this.dispatcherService.BeginInvokeIfRequired(() => { state.DoSequenceSnapshots = false; });
     }
     #endregion
     #endregion
