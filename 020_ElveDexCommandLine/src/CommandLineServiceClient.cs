@@ -35,6 +35,7 @@ namespace ElveDex.CommandLine
                 // constructor never rethrows.
                 this.SafeClose(this.service as ICommunicationObject);
                 this.SafeClose(this.channelFactory);
+                this.service = null;
             }
         }
 
