@@ -151,10 +151,20 @@ namespace ElveDex.Camera.ZENNOZA.Com
         /// </summary>
         public async void AssociateWithProcess(int processId)
         {
-            using (var process = Process.GetProcessById(processId))
+            try
             {
-                process.EnableRaisingEvents = true;
-                await process;
+                using (var process = Process.GetProcessById(processId))
+                {
+                    process.EnableRaisingEvents = true;
+                    await process;
+                }
+            }
+            catch (ArgumentException)
+            {
+                // The client process is no longer running, so there is nothing to wait for.
+            }
+            finally
+            {
                 ComServer.Instance.Unlock();
             }
         }
