@@ -96,6 +96,7 @@ namespace ElveDex.Camera.ZENNOZA.Com
 
             // The preview needs a window with a message loop; a zero-size, fully transparent form
             // on a background STA thread provides it, and closing the form ends that thread.
+            var formReady = new ManualResetEventSlim(false);
             var thread = new Thread(() =>
             {
                 hiddenForm = new Form
@@ -110,11 +111,17 @@ namespace ElveDex.Camera.ZENNOZA.Com
                     Opacity = 0
                 };
                 hiddenForm.Closed += (s, e) => Application.ExitThread();
+                // The handle is created on this thread before the constructor returns, so other
+                // threads can post to the form right away.
+                var formHandle = hiddenForm.Handle;
+                formReady.Set();
                 Application.Run(hiddenForm);
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
+            formReady.Wait();
+            formReady.Dispose();
         }
 
         public RZCAMERA DeviceType
