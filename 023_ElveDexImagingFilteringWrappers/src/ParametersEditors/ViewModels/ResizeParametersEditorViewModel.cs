@@ -324,7 +324,7 @@ namespace ElveDex.Imaging.Filtering.Wrappers.ParametersEditors.ViewModels
 
 		/// <summary>
 		/// In PixelsInch mode the limit passes through unchanged. In PixelsCentimeter mode it is
-		/// divided by the initial resolution and multiplied by 100.
+		/// divided by 2.54 to give pixels per centimeter.
 		/// </summary>
 		double CalcResolutionConstraint(double constraint, double initial)
 		{
@@ -333,7 +333,7 @@ namespace ElveDex.Imaging.Filtering.Wrappers.ParametersEditors.ViewModels
 				case ResolutionUnits.PixelsInch:
 					return constraint;
 				case ResolutionUnits.PixelsCentimeter:
-					return constraint / initial * 100;
+					return constraint / 2.54;
 				default:
 					throw new NotImplementedException();
 			}
