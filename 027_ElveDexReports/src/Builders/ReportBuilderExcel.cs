@@ -43,9 +43,9 @@ namespace ElveDex.Reports.Builders
             part.Workbook = new Workbook();
 
             WorksheetPart worksheetPart = part.AddNewPart<WorksheetPart>();
-            // Max throws InvalidOperationException when items holds no Table, so Create needs at
-            // least one table among the items. All columns up to the widest table get width 21.
-            uint maximumTableColumns = (uint)items.OfType<Table>().Select(x => x.Columns.Length).Max();
+            // With no Table among the items no column widths are written. All columns up to the
+            // widest table get width 21.
+            uint maximumTableColumns = (uint)items.OfType<Table>().Select(x => x.Columns.Length).DefaultIfEmpty(0).Max();
             Columns columns = new Columns(
                 new Column
                 {
@@ -59,7 +59,10 @@ namespace ElveDex.Reports.Builders
             // Child order matters in the worksheet XML: sheet format properties, then columns,
             // then sheet data. Later drawing and table parts are appended after these.
             worksheetPart.Worksheet.Append(new SheetFormatProperties { DefaultRowHeight = (double)defaultRowHeight, CustomHeight = true });
-            worksheetPart.Worksheet.Append(columns);
+            if (maximumTableColumns > 0)
+            {
+                worksheetPart.Worksheet.Append(columns);
+            }
             worksheetPart.Worksheet.Append(new SheetData());
             Sheets sheets = document.WorkbookPart.Workbook.AppendChild<Sheets>(new Sheets());
             Sheet sheet = new Sheet
@@ -85,12 +88,17 @@ namespace ElveDex.Reports.Builders
                 throw new NullReferenceException("WorksheetPart in null");
             }
             // The drawings part is registered under the worksheet's own relationship id, and the
-            // Drawing element below points at that same id.
-            DrawingsPart drawingsPart = worksheetPart.AddNewPart<DrawingsPart>(document.WorkbookPart.GetIdOfPart(worksheetPart));
+            // Drawing element below points at that same id. Later images share that part.
+            DrawingsPart drawingsPart = worksheetPart.DrawingsPart;
+            if (drawingsPart == null)
+            {
+                drawingsPart = worksheetPart.AddNewPart<DrawingsPart>(document.WorkbookPart.GetIdOfPart(worksheetPart));
+                drawingsPart.WorksheetDrawing = new DW.WorksheetDrawing();
 
-            Drawing drawing = new Drawing();
-            drawing.Id = document.WorkbookPart.GetIdOfPart(worksheetPart);
-            worksheetPart.Worksheet.AppendChild(drawing);
+                Drawing drawing = new Drawing();
+                drawing.Id = document.WorkbookPart.GetIdOfPart(worksheetPart);
+                worksheetPart.Worksheet.InsertBefore(drawing, worksheetPart.Worksheet.Elements<TableParts>().FirstOrDefault());
+            }
 
             // Asks the provider to fit the bitmap within the target width, and the cast assumes it
             // returns a Bitmap.
@@ -110,7 +118,7 @@ namespace ElveDex.Reports.Builders
 
             var nonVisualDrawingProperties = new DW.NonVisualDrawingProperties
             {
-                Id = 1,
+                Id = (uint)drawingsPart.ImageParts.Count(),
                 Name = "Picture 1"
             };
 
@@ -208,7 +216,7 @@ namespace ElveDex.Reports.Builders
             };
             anchor.AppendChild(picture);
             anchor.AppendChild(new DW.ClientData());
-            var worksheetDrawing = new DW.WorksheetDrawing();
+            var worksheetDrawing = drawingsPart.WorksheetDrawing;
             worksheetDrawing.AppendChild(anchor);
             worksheetDrawing.Save(drawingsPart);
             document.WorkbookPart.Workbook.Save();
@@ -250,6 +258,7 @@ namespace ElveDex.Reports.Builders
 
             AddEmptyTable(document, table, rowsCount, currentRowIndex, 1);
             FillTable(document, table, dataItems, currentRowIndex, 1);
+            currentRowIndex += (uint)Math.Max(rowsCount, 1) + 1;
             document.WorkbookPart.Workbook.Save();
             return new Size<Twip>();
         }
@@ -259,13 +268,19 @@ namespace ElveDex.Reports.Builders
             WorksheetPart worksheetPart = document.WorkbookPart.WorksheetParts.FirstOrDefault();
             TableDefinitionPart tableDefinitionPart = worksheetPart.AddNewPart<TableDefinitionPart>();
 
-            // Each call appends its own TableParts element with Count 1, and each table is named
-            // Table1 with Id 1.
-            TableParts tableParts1 = new TableParts() { Count = (UInt32Value)1U };
+            // All tables share one TableParts element, and each table is numbered by its
+            // position in the sheet.
+            uint tableNumber = (uint)worksheetPart.TableDefinitionParts.Count();
+            TableParts tableParts1 = worksheetPart.Worksheet.Elements<TableParts>().FirstOrDefault();
             TablePart tablePart1 = new TablePart() { Id = worksheetPart.GetIdOfPart(tableDefinitionPart) };
 
+            if (tableParts1 == null)
+            {
+                tableParts1 = new TableParts();
+                worksheetPart.Worksheet.Append(tableParts1);
+            }
             tableParts1.Append(tablePart1);
-            worksheetPart.Worksheet.Append(tableParts1);
+            tableParts1.Count = (uint)tableParts1.Elements<TablePart>().Count();
 
             uint columnCount = (uint)table.Columns.Length;
             uint startColumnIndexNormalized = startColumnIndex - 1;
@@ -281,9 +296,9 @@ namespace ElveDex.Reports.Builders
 
             DocumentFormat.OpenXml.Spreadsheet.Table worksheetTable = new DocumentFormat.OpenXml.Spreadsheet.Table
             {
-                Id = 1,
-                Name = "Table1",
-                DisplayName = "Table1",
+                Id = tableNumber,
+                Name = $"Table{tableNumber}",
+                DisplayName = $"Table{tableNumber}",
                 Reference = tableReference,
                 TotalsRowShown = false
             };
@@ -305,15 +320,18 @@ namespace ElveDex.Reports.Builders
             worksheetTable.Append(tableColumns);
             worksheetTable.Append(tableStyleInfo1);
 
-            // Each call adds a new shared string part holding only this table's captions. The
-            // header cells below refer to them as indices 0..columnCount-1.
-            SharedStringTablePart sharedStringTablePart = document.WorkbookPart.AddNewPart<SharedStringTablePart>();
-            SharedStringTable sharedStringTable = new SharedStringTable
+            // All tables share one shared string part, and each call appends this table's
+            // captions. The header cells below refer to them by their index in that part.
+            SharedStringTablePart sharedStringTablePart = document.WorkbookPart.SharedStringTablePart;
+            if (sharedStringTablePart == null)
             {
-                Count = columnCount,
-                UniqueCount = columnCount
-            };
-            sharedStringTablePart.SharedStringTable = sharedStringTable;
+                sharedStringTablePart = document.WorkbookPart.AddNewPart<SharedStringTablePart>();
+                sharedStringTablePart.SharedStringTable = new SharedStringTable();
+            }
+            SharedStringTable sharedStringTable = sharedStringTablePart.SharedStringTable;
+            uint firstStringIndex = (uint)sharedStringTable.Elements<SharedStringItem>().Count();
+            sharedStringTable.Count = firstStringIndex + columnCount;
+            sharedStringTable.UniqueCount = firstStringIndex + columnCount;
 
             var headersRow = new Row
             {
@@ -334,7 +352,7 @@ namespace ElveDex.Reports.Builders
                 };
                 var textCellValue = new CellValue
                 {
-                    Text = fieldNumber.ToString()
+                    Text = (firstStringIndex + fieldNumber).ToString()
                 };
                 textCell.Append(textCellValue);
                 headersRow.Append(textCell);
@@ -413,8 +431,8 @@ namespace ElveDex.Reports.Builders
 
                     columnNumber++;
                 }
-                // currentRowIndex is not advanced after a table, so a second AddTable with no
-                // image between them starts on the same rows.
+                // AddTable advances currentRowIndex past the table once it is filled, so the next
+                // table starts below it.
                 rowIndex++;
                 sheetData.Append(dataRow);
             }
