@@ -80,7 +80,7 @@ namespace ElveDex.Behaviors
             e.Cancel = true;
 
             var document = e.Document;
-            var viewModel = (DockableViewModelBase)document.Content;
+            var viewModel = document.Content as DockableViewModelBase;
             using (await documentClosingLock.LockAsync())
             {
                 if (viewModel != null)
@@ -121,14 +121,14 @@ namespace ElveDex.Behaviors
         private void OnDocumentClosed(object sender, DocumentClosedEventArgs e)
         {
             var viewModels = AssociatedObject.DocumentsSource as ICollection<DockableViewModelBase>;
-            if (viewModels == null)
+            var viewModel = e.Document.Content as DockableViewModelBase;
+            if (viewModels == null || viewModel == null)
             {
                 return;
             }
 
             // Removing the view model from the bound source keeps the documents collection in step
             // with the layout.
-            var viewModel = (DockableViewModelBase)e.Document.Content;
             viewModels.Remove(viewModel);
             DocumentClosedMessage.SendWith(viewModel);
         }
