@@ -146,7 +146,7 @@ namespace ElveDex.Behaviors
                     layoutDocument.Float();
                     fwc = this.FindFloatingWindow(viewModelBase);
                 }
-                else
+                else if (viewModelBase == null)
                 {
                     // use simplified find mechanism for full screen.
                     // float the document and find the floating window.
@@ -155,8 +155,8 @@ namespace ElveDex.Behaviors
                         return;
                     }
 
-                    // The selected document is floated here even if its id differs from the one
-                    // requested, and the first document floating window is taken as the result.
+                    // With no view model given, the selected document is floated here, and the
+                    // floating window holding it is taken as the result.
                     layoutDocument.Float();
                     LayoutDocumentFloatingWindow floatingWindow = layoutDocument.Parent as LayoutDocumentFloatingWindow;
                     if (floatingWindow == null)
@@ -170,7 +170,7 @@ namespace ElveDex.Behaviors
                         return;
                     }
 
-                    fwc = dockingManager.FloatingWindows.FirstOrDefault(x => x.Model is LayoutDocumentFloatingWindow);
+                    fwc = dockingManager.FloatingWindows.FirstOrDefault(x => x.Model == floatingWindow);
                 }
             }
             
