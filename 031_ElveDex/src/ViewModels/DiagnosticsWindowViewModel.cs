@@ -38,7 +38,7 @@ namespace ElveDex.ViewModels
             refreshTimer = new DispatcherTimer(){ Interval = TimeSpan.FromSeconds(1)};
             refreshTimer.Tick += OnRefresh;
             // This Process instance caches its figures. The getters below read whatever snapshot
-            // that instance holds, so values may lag.
+            // that instance holds, and each timer tick refreshes it.
             process = Process.GetCurrentProcess();
             // The module list is taken once here. It changes only when RefreshModuleListCommand
             // runs, never on the timer tick.
@@ -311,6 +311,7 @@ namespace ElveDex.ViewModels
 
         private void OnRefresh(object sender, EventArgs e)
         {            
+            process.Refresh();
             UpdateThreadPoolStatus();
             // An empty name tells the bindings that every property changed. This re-reads all the
             // getters, including Modules.
