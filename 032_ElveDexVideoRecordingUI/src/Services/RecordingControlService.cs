@@ -38,6 +38,7 @@ namespace ElveDex.VideoRecording.UI.Services
 		private static readonly object GenerateFileNameLock = new object();
 
 		private readonly Dictionary<ICamera, IVideoRecorder> activeVideoRecordings;
+		private readonly Dictionary<ICamera, List<IDisposable>> recordingWatchers = new Dictionary<ICamera, List<IDisposable>>();
 		private readonly Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
 		private readonly ICameraControlService cameraControlService;
 		private readonly ICameraManager cameraManager;
@@ -114,7 +115,10 @@ namespace ElveDex.VideoRecording.UI.Services
 				encoder.Frames.Add(BitmapFrame.Create(bitmapSource));
 				encoder.Save(ms);
 
-				frame = new Bitmap(ms);
+				using (var decoded = new Bitmap(ms))
+				{
+					frame = new Bitmap(decoded);
+				}
 			}
 
 			return frame;
@@ -122,10 +126,37 @@ namespace ElveDex.VideoRecording.UI.Services
 
 		private static DriveInfo GetDriveInfo(string path)
 		{
-			// Single throws if no drive root prefixes the path, for example with UNC or relative
-			// paths. It also throws if more than one drive root matches.
+			// Null is returned if no drive root prefixes the path, for example with UNC or relative
+			// paths. SingleOrDefault throws if more than one drive root matches.
 			return DriveInfo.GetDrives()
-						.Single(x => path.StartsWith(x.Name, StringComparison.OrdinalIgnoreCase));
+						.SingleOrDefault(x => path.StartsWith(x.Name, StringComparison.OrdinalIgnoreCase));
+		}
+
+		private void AddRecordingWatcher(ICamera camera, IDisposable watcher)
+		{
+			List<IDisposable> watchers;
+			if (!this.recordingWatchers.TryGetValue(camera, out watchers))
+			{
+				watchers = new List<IDisposable>();
+				this.recordingWatchers[camera] = watchers;
+			}
+
+			watchers.Add(watcher);
+		}
+
+		private void DisposeRecordingWatchers(ICamera camera)
+		{
+			List<IDisposable> watchers;
+			if (!this.recordingWatchers.TryGetValue(camera, out watchers))
+			{
+				return;
+			}
+
+			this.recordingWatchers.Remove(camera);
+			foreach (var watcher in watchers)
+			{
+				watcher?.Dispose();
+			}
 		}
 
 		private void RaiseRecordingControlStateChanged()
@@ -196,7 +227,7 @@ namespace ElveDex.VideoRecording.UI.Services
 			// These watchers are set up before the recorder is stored and started. The time limit
 			// is set up last, after preview freezing, because it reads recorder.RecordingTime.
 			this.PrepeareIfSplit(recordingSettings, camera, frameSource, outputFileInfo);
-			this.PrepeareIfWarnFreeSpace(recordingSettings, outputFileName, frameSource);
+			this.PrepeareIfWarnFreeSpace(recordingSettings, outputFileName, camera, frameSource);
 			this.PrepeareIfStopRecordFreeSpace(recordingSettings, outputFileName, camera, frameSource);
 
 			this.activeVideoRecordings[camera] = recorder;
@@ -238,9 +269,10 @@ namespace ElveDex.VideoRecording.UI.Services
 						// dispatcher captured at construction.
 						this.dispatcher.Invoke(new Action(() => { this.StopRecording(camera); }));
 					});
+			this.AddRecordingWatcher(camera, handler);
 		}
 
-		private void PrepeareIfWarnFreeSpace(RecordingSettings settings, string outputFileName, IObservable<Frame> frameSource)
+		private void PrepeareIfWarnFreeSpace(RecordingSettings settings, string outputFileName, ICamera camera, IObservable<Frame> frameSource)
 		{
 			if (settings.WarnFreeSpace <= 0)
 			{
@@ -249,6 +281,10 @@ namespace ElveDex.VideoRecording.UI.Services
 
 			var warnFreeSpaceBytes = settings.GetWarnFreeSpaceBytes();
 			var driveInfo = GetDriveInfo(outputFileName);
+			if (driveInfo == null)
+			{
+				return;
+			}
 
 			IDisposable handler = null;
 			// This fires only once per recording. The warning is not shown again when space frees
@@ -268,6 +304,7 @@ namespace ElveDex.VideoRecording.UI.Services
 									"messageLackOfFreeSpace");
 						}));
 					});
+			this.AddRecordingWatcher(camera, handler);
 		}
 
 		private void PrepeareIfStopRecordFreeSpace(RecordingSettings settings, string outputFileName, ICamera camera, IObservable<Frame> frameSource)
@@ -279,11 +316,13 @@ namespace ElveDex.VideoRecording.UI.Services
 
 			var stopRecordFreeSpaceBytes = settings.GetStopRecordFreeSpaceBytes();
 			var driveInfo = GetDriveInfo(outputFileName);
+			if (driveInfo == null)
+			{
+				return;
+			}
 
 			IDisposable handler = null;
-			// This watcher is not disposed when recording stops for another reason. It keeps
-			// running on later frames, and if free space then drops below the limit, StopRecording
-			// throws because the camera is no longer in activeVideoRecordings.
+			// This watcher is disposed by StopRecording when recording stops for another reason.
 			handler = frameSource
 					.SkipWhile(x => driveInfo.AvailableFreeSpace > stopRecordFreeSpaceBytes)
 					.Take(1)
@@ -301,6 +340,7 @@ namespace ElveDex.VideoRecording.UI.Services
 									"messageRecordingStopedDueToLackOfFreeSpace");
 						}));
 					});
+			this.AddRecordingWatcher(camera, handler);
 		}
 
 		private void PrepeareIfSplit(RecordingSettings settings, ICamera camera, IObservable<Frame> frameSource, FileInfo fileInfo)
@@ -337,6 +377,7 @@ namespace ElveDex.VideoRecording.UI.Services
 							this.StartRecording(camera);
 						}));
 					});
+			this.AddRecordingWatcher(camera, handler);
 		}
 
 		private void SetPreviewPausedIfNecessary(ICamera camera, RecordingSettings settings, bool paused)
@@ -364,6 +405,8 @@ namespace ElveDex.VideoRecording.UI.Services
 			{
 				throw new InvalidOperationException("No video recording in progress");
 			}
+
+			this.DisposeRecordingWatchers(camera);
 
 			var recorder = this.activeVideoRecordings[camera];
 
@@ -447,6 +490,8 @@ namespace ElveDex.VideoRecording.UI.Services
 
 			recorder.Resume();
 
+			this.monitorAndSystemStateService.KeepWorkingSystemActive();
+
 			this.RaiseRecordingControlStateChanged();
 			this.RecordingStarted?.Invoke(this, new RecordingEventArgs(recorder.OutputFileName));
 
@@ -498,7 +543,7 @@ namespace ElveDex.VideoRecording.UI.Services
 			var recorder = this.activeVideoRecordings[camera];
 			recorder.Pause();
 
-			// While paused, normal system power settings come back. Resume does not re-request
+			// While paused, normal system power settings come back. Resume re-requests
 			// KeepWorkingSystemActive.
 			this.monitorAndSystemStateService.RestoreWorkingSystemSettings();
 
