@@ -559,6 +559,11 @@ namespace ElveDex.VideoPlayer.UI.Controls
 
         private void GetFrameCommandExecute()
         {
+            // Nothing is rendered yet while the element has no size, so there is no frame to take.
+            if (Convert.ToInt32(ActualWidth) <= 0 || Convert.ToInt32(ActualHeight) <= 0)
+            {
+                return;
+            }
             Frame = GetFrame();
         }
 
