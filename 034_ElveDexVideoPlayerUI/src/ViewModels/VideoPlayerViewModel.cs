@@ -78,7 +78,7 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
        /// <summary>
         /// Register the DeltaFrame property so it is known in the class.
         /// </summary>
-        public static readonly PropertyData DeltaFrameProperty = RegisterProperty("DeltaFrame", typeof(double), 40);
+        public static readonly PropertyData DeltaFrameProperty = RegisterProperty("DeltaFrame", typeof(double), 40d);
 
         /// <summary>
         /// Register the IsPlayingVideo property so it is known in the class.
@@ -676,15 +676,12 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
                 var snapshotFile = GetSnapshotFileName();
 
                 MakeSnapshot(Frame, snapshotFile);
-
-                UpdateRecentImagesListAndShowDocument(snapshotFile);
             }
         }
         
         /// <summary>
         /// This is async void, so callers do not wait for it. UpdateRecentImagesListAndShowDocument
-        /// runs right after the call and may try to open the file before the write has finished.
-        /// Exceptions from the write go to the synchronization context instead of the caller.
+        /// runs only after the write has finished. Errors from the write are shown to the user.
         /// </summary>
         private async void MakeSnapshot(BitmapSource bitmap, string snapshotFile)
         {
@@ -704,7 +701,17 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
 
             var options = GetOptions();
 
-            await imageService.WriteImageAsync(imageModel, snapshotFile, null, options);
+            try
+            {
+                await imageService.WriteImageAsync(imageModel, snapshotFile, null, options);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
+
+            UpdateRecentImagesListAndShowDocument(snapshotFile);
         }
 
         private IDictionary<string, object> GetOptions()
