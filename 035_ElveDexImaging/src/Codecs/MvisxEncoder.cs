@@ -176,11 +176,15 @@ namespace ElveDex.Imaging.Codecs
 
                                     if (offset.HasValue)
                                     {
+                                        var originalPoint = p.GetLeftTop();
                                         var oldPoint = p.GetLeftTop();
                                         oldPoint.Offset(offset.Value.X, offset.Value.Y);
                                         // MoveTo changes the model's measurements themselves, so
-                                        // each call with a non-null offset shifts them again.
+                                        // they are moved back once the element is built.
                                         p.MoveTo(oldPoint);
+                                        var shiftedElement = p.ToGraphicPrimitiveElement();
+                                        p.MoveTo(originalPoint);
+                                        return shiftedElement;
                                     }
                                 }
                                 // ToArray runs the shift once, here, instead of each time the
