@@ -383,13 +383,13 @@ namespace ElveDex.Imaging.Controls
 
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			// Escape puts the selection back at the drag start point. If no drag has happened yet,
-			// startPoint is still its default value.
-			if (e.Key == Key.Escape)
+			// Escape during a drag puts the selection back at the drag start point.
+			if (e.Key == Key.Escape && this.AdornedElement.IsMoving)
 			{
 				var selectedModels = new HashSet<Guid>(this.ImageEditorServices.GetSelectedPrimitives().Select(x => x.Model.Id).ToArray());
 				this.ActionMove(this.AdornedElement, selectedModels, this.startPoint);
 				this.AdornedElement.IsMoving = false;
+				this.Cursor = this.originCursor;
 			}
 
 			base.OnKeyDown(e);
