@@ -161,7 +161,7 @@ namespace ElveDex.Imaging.Controls
                 double radiusY = Model.Radius*ScaleY;
                 var thickness = 1;
 
-                drawingContext.DrawEllipse(null, StrokeSensitivePen, center, radiusX, radiusY);
+                drawingContext.DrawEllipse(null, StrokeSensitivePen, unscaledCenter, radiusX, radiusY);
                 drawingContext.DrawEllipse(null, new Pen(new SolidColorBrush(Model.Color), AppropriateThickness), unscaledCenter, radiusX, radiusY);
 
                 var brush = new SolidColorBrush(Model.Color) {Opacity = 0.2};
