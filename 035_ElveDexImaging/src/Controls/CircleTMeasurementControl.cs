@@ -48,9 +48,10 @@ namespace ElveDex.Imaging.Controls
 
             const double PointSize = 1;
 
-            // A center or radius that is not a number, for example from collinear points, would
+            // A center or radius that is not a finite number, for example from collinear points, would
             // make the drawing calls fail or draw nothing useful, so nothing is rendered then.
-            if (double.IsNaN(center.X) || double.IsNaN(center.Y) || double.IsNaN(radiusX) || double.IsNaN(radiusY))
+            if (double.IsNaN(center.X) || double.IsNaN(center.Y) || double.IsNaN(radiusX) || double.IsNaN(radiusY)
+                || double.IsInfinity(center.X) || double.IsInfinity(center.Y) || double.IsInfinity(radiusX) || double.IsInfinity(radiusY))
             {
                 return;
             }
