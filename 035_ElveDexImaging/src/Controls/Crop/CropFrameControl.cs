@@ -541,11 +541,13 @@ namespace ElveDex.Imaging.Controls.Crop
         }
 
         /// <summary>
-        /// The finalizer reuses Dispose, which clears this control's bindings.
+        /// The finalizer reuses Dispose, which clears this control's bindings, only when it runs
+        /// on the thread that owns this control.
         /// </summary>
         ~CropFrameControl()
         {
-            Dispose();
+            if (CheckAccess())
+                Dispose();
         }
 
         /// <summary>
