@@ -44,12 +44,25 @@ namespace ElveDex.Imaging.Controls
         protected override void OnInitialized(EventArgs e)
         {
             base.OnInitialized(e);
+            Loaded += HistogramControlLoaded;
             Unloaded += HistogramControlUnloaded;
             SizeChanged += HistogramControlSizeChanged;
             // The control listens for layer changes through the Catel mediator as well as through
             // the Image property. Either source recalculates the histogram.
             ServiceLocator.Default.ResolveType<IMessageMediator>().Register<ImageLayerChangedMessage>(this, OnImageLayerChanged);
 
+        }
+
+        /// <summary>
+        /// Re-attaches the size and mediator handlers each time the control is loaded.
+        /// </summary>
+        private void HistogramControlLoaded(object sender, RoutedEventArgs e)
+        {
+            SizeChanged -= HistogramControlSizeChanged;
+            SizeChanged += HistogramControlSizeChanged;
+            var mediator = ServiceLocator.Default.ResolveType<IMessageMediator>();
+            mediator.Unregister<ImageLayerChangedMessage>(this, OnImageLayerChanged);
+            mediator.Register<ImageLayerChangedMessage>(this, OnImageLayerChanged);
         }
 
         /// <summary>
@@ -248,7 +261,7 @@ namespace ElveDex.Imaging.Controls
         private void DrawChannel(int channel, int width, DrawingContext drawingContext, double Ymax, double koef)
         {
             var penTransparent = new System.Windows.Media.Pen(Brushes.Transparent, 0.0);
-            var histogramRow = EnumerateRow(_histogram, channel);
+            var histogramRow = EnumerateRow(_histogram, Math.Min(channel, _histogram.GetLength(0) - 1));
             var points = GetPointsForDrawing(Ymax, koef,histogramRow, width).ToArray();
             if (!points.Any()) return;
 
@@ -305,9 +318,9 @@ namespace ElveDex.Imaging.Controls
             // The bin count follows the control's pixel width, not the 256 intensity levels, so
             // each horizontal pixel is one bin. The 2 subtracted pixels leave room for the border.
             // For example, ActualWidth 300 gives 298 bins. A width of 2 or less leaves no bins, or
-            // a negative size, so the array allocation below depends on the control already having
-            // a layout width.
+            // a negative size, so the calculation waits until the control has a layout width.
             _actualWidthHistogram = ((int)ActualWidth) - 2;
+            if (_actualWidthHistogram <= 0) return;
             var format = image.Format;
             var stride = image.BackBufferStride;
             var buf = image.BackBuffer;
