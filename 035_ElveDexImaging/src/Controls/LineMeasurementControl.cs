@@ -61,10 +61,10 @@ namespace ElveDex.Imaging.Controls
             // Tick half-length is 10 logical units scaled by ScaleX, so at scale 1.5 each end tick
             // is 30 pixels long in total.
             double dim = 10 * ScaleX;
-            // Offsets use the line angle itself, so each tick lies along the line's direction
-            // through its end point.
-            double dimx = Math.Cos(angle) * dim;
-            double dimy = Math.Sin(angle) * dim;
+            // Offsets are perpendicular to the line angle, so each tick crosses the line at its
+            // end point.
+            double dimx = -Math.Sin(angle) * dim;
+            double dimy = Math.Cos(angle) * dim;
 
             // These guidelines are added after the set was already pushed onto the drawing
             // context.
@@ -246,8 +246,8 @@ namespace ElveDex.Imaging.Controls
                         // Same tick size and angle rule as in OnRender, so the preview matches the
                         // final drawing.
                         double dim = 10*scaleX;
-                        double dimx = Math.Cos(angle)*dim;
-                        double dimy = Math.Sin(angle)*dim;
+                        double dimx = -Math.Sin(angle)*dim;
+                        double dimy = Math.Cos(angle)*dim;
                         var figures = new PathFigureCollection
                                           {
                                               CreatePathFigure(points[0], points[1]),
