@@ -353,10 +353,16 @@ namespace ElveDex.Imaging.Controls
 
             private FunctionalList<PointInfo> Complete(FunctionalList<PointInfo> list)
             {
-                // Appends a Commit marker once at least four points exist and the newest one is
-                // fixed. The commit filter on the add-item stream reacts to that marker, which
-                // ends the figure.
-                return list.Count >= 4 && list.Head.Type == PointType.Fixed ? list.Add(PointInfo.Commit()) : list;
+                // Appends a Commit marker once at least four distinct points exist and the newest
+                // one is fixed. The commit filter on the add-item stream reacts to that marker,
+                // which ends the figure.
+                return list.Count >= 4 && list.Head.Type == PointType.Fixed &&
+                       list.TakeWhile(x => x.Type != PointType.Commit)
+                           .Select(x => x.Point)
+                           .DistinctUntilChanged()
+                           .Count() >= 4
+                    ? list.Add(PointInfo.Commit())
+                    : list;
             }
 
             private PathFigure CreatePathFigure(Point startPoint, Point endPoint)
