@@ -65,6 +65,10 @@ namespace ElveDex.Imaging {
       extraInfoItems.ForEach (x => {
         // Scale bars are skipped unless the options ask for them to be burned in.
         if (x is ScaleBarModel && !options.BurnInScaleBar) return;
+        if (!(x is ScaleBarModel)) {
+          itemsControl.Items.Add (x);
+          return;
+        }
         ScaleBarModelRendering newScaleBar = new ScaleBarModelRendering ((ScaleBarModel) x);
         newScaleBar.MeasurementUnit = calibration.Unit;
         // This is the inverse of the calibration coefficient. A coefficient of 0.5 gives 2 per
