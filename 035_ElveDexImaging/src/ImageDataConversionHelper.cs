@@ -40,7 +40,10 @@ namespace ElveDex.Imaging
                 // No target sample has this type, so the byte cannot be placed.
                 if(sameTypeOffsets.Length == targetSamplesInfo.Length)
                 {
-                    yield return -1;
+                    for(var j = 0; j < sourceSampleInfo.Size; j++)
+                    {
+                        yield return -1;
+                    }
                     continue;
                 }
                 var sameTypeOffsetsSum = sameTypeOffsets.Sum(x => x.Size);
