@@ -79,10 +79,10 @@ namespace ElveDex.Imaging
             // 192 dpi the ratio is 0.5 and then doubled again, so one unit stays one pixel.
             var ratio = 96/dpi;
             items.RenderTransform = new ScaleTransform(ratio, ratio);
-            // The layout size is in device-independent units. For example, 1000 px at 192 dpi
-            // gives 500 units, which fills the bitmap once scaled.
-            var w = width*ratio;
-            var h = height*ratio;
+            // The layout size is in image pixel units. For example, 1000 px at 192 dpi stays
+            // 1000 units, and the scale transform brings it to 500, which fills the bitmap.
+            var w = (double) width;
+            var h = (double) height;
             var size = new Size(w, h);
             var rect = new Rect(0, 0, w, h);
             // Measure and Arrange are called explicitly because the tree is never attached to a
