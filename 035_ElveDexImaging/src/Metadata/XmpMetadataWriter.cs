@@ -42,6 +42,7 @@ namespace ElveDex.Imaging.Metadata
             // "Scan" give "/xmp/{wstr=ns}:Scan".
             var query = string.Format("{0}/{{wstr={1}}}:{2}", root, nameSpace, elementName);
             metadata.SetQuery(query, new BitmapMetadata("xmpstruct"));
+            WriteObject(metadata, query, data);
         }
 
         /// <summary>
