@@ -72,7 +72,7 @@ namespace ElveDex.Imaging.Models
         /// <summary>
         /// Color values for serializing color
         /// </summary>
-        private byte[] colorValues = new byte[4];
+        private byte[] colorValues = { Colors.Black.A, Colors.Black.R, Colors.Black.G, Colors.Black.B };
 
         /// <summary>
         /// Not a registered property, so it is neither stored with the model nor reported through
@@ -228,7 +228,7 @@ namespace ElveDex.Imaging.Models
         {
             get
             {
-                return canBeSelected;
+                return canBeSelected && Visible;
             }
             // Selection is cleared before the flag is lowered; in the other order the guarded
             // setters would ignore the clear and leave a stale selection.
