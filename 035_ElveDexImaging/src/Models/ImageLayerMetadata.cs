@@ -42,7 +42,6 @@ namespace ElveDex.Imaging.Models
         /// Gets/sets calibration unit coefficient
         /// </summary>
         [XmlElement]
-        [XmlArray]
         public double CalibrationCoefficient
         {
             get
