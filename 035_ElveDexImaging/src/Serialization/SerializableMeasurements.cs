@@ -25,12 +25,13 @@ namespace ElveDex.Imaging.Serialization
     {
       get
       {
-        // The flag is never cleared, so after deserialization every read parses the XML again and
-        // returns a new array.
+        // After deserialization the first read parses the XML and clears the flag, so later reads
+        // return the same array.
         if (hasNewDeserializedMeasurements == false)
           return measurements;
 
         DeserializeMeasurements();
+        hasNewDeserializedMeasurements = false;
 
         return measurements;
       }

@@ -23,8 +23,8 @@ namespace ElveDex.Imaging.Serialization
 
     public GraphicPrimitiveModelBase[] Measurements
     {
-      // After deserialization, each read goes to the measurements wrapper and returns a freshly
-      // parsed array.
+      // After deserialization, the measurements wrapper parses the array on the first read and
+      // returns that same array on later reads.
       get { return serializableMeasurements.Measurements; }
     }
 
