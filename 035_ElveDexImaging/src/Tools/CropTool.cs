@@ -335,14 +335,14 @@ namespace ElveDex.Imaging.Tools
             {
                 sourceBitmap.Lock();
                 destinationBitmap.Lock();
-                // Width and Height are read as DIP sizes and cast to pixel counts, which matches
-                // the pixel size only at 96 DPI.
-                var sourceImage = new UnmanagedImage(sourceBitmap.BackBuffer, (int) sourceBitmap.Width, (int) sourceBitmap.Height, sourceBitmap.BackBufferStride, GetPixelFormat(sourceBitmap.Format));
-                var destinationImage = new UnmanagedImage(destinationBitmap.BackBuffer, (int) destinationBitmap.Width, (int) destinationBitmap.Height, destinationBitmap.BackBufferStride, GetPixelFormat(destinationBitmap.Format));
+                // PixelWidth and PixelHeight are used so the sizes match the back buffers at any
+                // DPI.
+                var sourceImage = new UnmanagedImage(sourceBitmap.BackBuffer, sourceBitmap.PixelWidth, sourceBitmap.PixelHeight, sourceBitmap.BackBufferStride, GetPixelFormat(sourceBitmap.Format));
+                var destinationImage = new UnmanagedImage(destinationBitmap.BackBuffer, destinationBitmap.PixelWidth, destinationBitmap.PixelHeight, destinationBitmap.BackBufferStride, GetPixelFormat(destinationBitmap.Format));
                 new Crop(cropRectangle).Apply(sourceImage, destinationImage);
                 // The whole destination is marked dirty so that WPF republishes the back buffer
                 // after Unlock.
-                destinationBitmap.AddDirtyRect(new Int32Rect(0, 0, (int) destinationBitmap.Width, (int) destinationBitmap.Height));
+                destinationBitmap.AddDirtyRect(new Int32Rect(0, 0, destinationBitmap.PixelWidth, destinationBitmap.PixelHeight));
             }
             finally
             {
