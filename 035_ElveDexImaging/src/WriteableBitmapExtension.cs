@@ -150,7 +150,9 @@ namespace ElveDex.Imaging
                         {
                             // A source without alpha counts as fully opaque. The inverted value is
                             // 255 minus alpha.
-                            var imageAlphaValue = imageAlphaOffset >= 0 ? imagePtr[imageAlphaOffset] : (byte)0xff;
+                            var imageAlphaValue = imageAlphaOffset >= 0
+                                    ? (imageAlpha.Size == 2 && !imageAlpha.IsBigEndian ? imagePtr[imageAlphaOffset + 1] : imagePtr[imageAlphaOffset])
+                                    : (byte)0xff;
                             var imageAlphaInvertedValue = (byte)(imageAlphaValue ^ 0xff);
 
                             // The target has no grey channel, so grey from the source is copied
