@@ -119,8 +119,8 @@ namespace ElveDex.VideoRecording
                     writer.WriteVideoFrame( frame );
                     writer.Close();
 
-                    // The temp file is deleted only on success; a failed Open or write leaves it
-                    // on disk.
+                    // The temp file is deleted here on success; a failed Open or write is cleaned
+                    // up in the finally block.
                     System.IO.File.Delete( fileName );
 
                     return true;
@@ -129,12 +129,16 @@ namespace ElveDex.VideoRecording
             catch {
                 return false;
             }
+            finally {
+                if ( System.IO.File.Exists( fileName ) ) System.IO.File.Delete( fileName );
+            }
         }
 
         private static string GetFileName( string extension ) {
             // GetTempFileName creates an empty .tmp file; changing the extension gives a new name,
-            // so that .tmp file stays behind.
+            // so that .tmp file is deleted here.
             var fileName = System.IO.Path.GetTempFileName();
+            System.IO.File.Delete( fileName );
 
             return System.IO.Path.ChangeExtension( fileName, extension );
         }
