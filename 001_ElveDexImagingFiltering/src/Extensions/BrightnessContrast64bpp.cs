@@ -77,8 +77,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 				}
 				// The row padding from the stride is added to both pointers so each new row starts
 				// on its boundary.
-				srcDataPtr += imgWidthMinusPixelSizePlusPadding;
-				dataPtr += resultImgWidthMinusPixelSizePlusPadding;
+				srcDataPtr = (ushort*)((byte*)srcDataPtr + imgWidthMinusPixelSizePlusPadding);
+				dataPtr = (ushort*)((byte*)dataPtr + resultImgWidthMinusPixelSizePlusPadding);
 			}
 
 			// Return new shifted image
@@ -121,7 +121,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					dataPtr++;
 				}
 				// Skip the row padding before the next row.
-				dataPtr += widthMinusPixelSizePlusPadding;
+				dataPtr = (ushort*)((byte*)dataPtr + widthMinusPixelSizePlusPadding);
 			}
 		}
 
