@@ -85,8 +85,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 						*dstPtr++ = (ushort)(outB * 65535f);
 						*dstPtr++ = *srcPtr++;
 					}
-					srcPtr += srcOffset;
-					dstPtr += dstOffset;
+					srcPtr += srcOffset / sizeof(ushort);
+					dstPtr += dstOffset / sizeof(ushort);
 				}
 			}
 
@@ -141,7 +141,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 						// here.
 						imgPtr += 4;
 					}
-					imgPtr += imgOffset;
+					imgPtr += imgOffset / sizeof(ushort);
 				}
 			}
 		}
