@@ -126,6 +126,25 @@ namespace ElveDex.Tests.Filtering
             ForEach(squared, (x, y, c) => Assert.InRange(At(squared, x, y, c), (Math.Pow(sample(x, y, c) / (double)max, 2) * max) - 1, (Math.Pow(sample(x, y, c) / (double)max, 2) * max) + 1));
         }
 
+        /// <summary>An odd width leaves row padding in a 4-byte-aligned stride, as a WPF back buffer has;
+        /// every row is still filtered from its own start.</summary>
+        [Theory]
+        [InlineData(PixelFormat.Format16bppGrayScale)]
+        [InlineData(PixelFormat.Format48bppRgb)]
+        public void SixteenBitFiltersStepOverTheRowPadding(PixelFormat format)
+        {
+            int max = Max(format);
+            Func<int, int, int, int> sample = (x, y, c) => (max / 2) + (1000 * y) + (100 * x) + c;
+            var image = new UnmanagedImageWithDataManagement(3, Size, ((3 * Image.GetPixelFormatSize(format) / 8) + 3) / 4 * 4, format);
+            ForEach(image, (x, y, c) => Set(image, x, y, c, sample(x, y, c)), true);
+
+            UnmanagedImage same = new Gamma { GammaParameter = 1.0 }.Apply(image);
+            new BrightnessContrast { Brightness = 0.1f }.ApplyInPlace(image);
+
+            ForEach(same, (x, y, c) => Assert.Equal(sample(x, y, c), At(same, x, y, c)), true);
+            ForEach(image, (x, y, c) => Assert.InRange(At(image, x, y, c) - sample(x, y, c), 0.09 * max, 0.11 * max));
+        }
+
         [Theory]
         [InlineData(PixelFormat.Format24bppRgb)]
         [InlineData(PixelFormat.Format16bppGrayScale)]
