@@ -371,13 +371,14 @@ namespace ElveDex.Camera.ZENNOZA
         {
             get
             {
-                if (this.resolution == null)
+                var current = this.resolution;
+                if (current == null)
                 {
                     var entryRes = TaskEx.Run(() => this.cameraInterface.Resolution).Result;
-                    this.resolution = new ElveDex.Camera.Interfaces.Resolution(entryRes.width, entryRes.height);
+                    this.resolution = current = new ElveDex.Camera.Interfaces.Resolution(entryRes.width, entryRes.height);
                 }
 
-                return this.resolution;
+                return current;
             }
 
             set
@@ -402,14 +403,15 @@ namespace ElveDex.Camera.ZENNOZA
             {
                 // Null means not yet read, or invalidated by ResetPixelFormat. The value is
                 // fetched from the device's colour mode on a worker task.
-                if (this.pixelFormat == null)
+                var current = this.pixelFormat;
+                if (current == null)
                 {
-                    this.pixelFormat =
+                    this.pixelFormat = current =
                         TaskEx.Run(() => InternalFormatConverter.FromInternalColorMode(this.cameraInterface.ColorMode))
                             .Result;
                 }
 
-                return this.pixelFormat.Value;
+                return current.Value;
             }
 
             set
