@@ -446,6 +446,11 @@ namespace Basler.Pylon.Controls.WPF
 		/// </summary>
 		private void OnDeviceClosed(Object sender, EventArgs e)
 		{
+			if(!Dispatcher.CheckAccess())
+			{
+				Dispatcher.BeginInvoke(new Action<Object, EventArgs>(OnDeviceClosed), sender, e);
+				return;
+			}
 			StopParameterPollingTimer();
 			ReinitializeModel();
 			CommandManager.InvalidateRequerySuggested();
