@@ -36,7 +36,7 @@ namespace ElveDex.CommandLine
         public bool IsFirstInstance { get; private set; }
 
         /// <summary>
-        /// False after all rounds fail; Service and Dispose then have no provider behind them.
+        /// False after all rounds fail; Service then has no provider behind it.
         /// </summary>
         public bool IsInitialized { get; private set; }
 
@@ -44,7 +44,7 @@ namespace ElveDex.CommandLine
 
         public void Dispose()
         {
-            serviceProvider.Dispose();
+            serviceProvider?.Dispose();
         }
 
         private ICommandLineServiceProvider TryStartServer(Uri serviceBaseUri)
@@ -65,7 +65,9 @@ namespace ElveDex.CommandLine
         {
             try
             {
-                return new CommandLineServiceClient(serviceBaseUri);
+                var client = new CommandLineServiceClient(serviceBaseUri);
+                // Service throws when the client could not connect, so the next round tries again.
+                return client.Service != null ? client : null;
             }
             catch
             {
