@@ -58,8 +58,8 @@ namespace ElveDex.Imaging.Controls
                             // Tick half-length stays a fixed on-screen size relative to the zoom;
                             // with scaleX 1.5 the offset is 30, so each tick spans 60.
                             var offset = 20 * scaleX;
-                            var xOffset = Math.Cos(angle) * offset;
-                            var yOffset = Math.Sin(angle) * offset;
+                            var xOffset = -Math.Sin(angle) * offset;
+                            var yOffset = Math.Cos(angle) * offset;
 
                             // One figure for the line, then one tick centred on each end point.
                             var figures = new PathFigureCollection()
