@@ -77,11 +77,11 @@ namespace ElveDex.Imaging {
         itemsControl.Items.Add (newScaleBar);
       });
       // RenderTargetBitmap scales DIPs by dpi/96, and this transform cancels that. At 300 dpi the
-      // factor is 0.32, so a 1000-pixel width gives a 320-DIP layout size.
+      // factor is 0.32, so a 1000-unit layout width becomes 320 DIPs, which fill the 1000 pixels.
       double dipToRender = 96/dpi;
       itemsControl.RenderTransform = new ScaleTransform(dipToRender, dipToRender);
-      double realWith = width*dipToRender;
-      double realHeight = height*dipToRender;
+      double realWith = width;
+      double realHeight = height;
       Size finalSize = new Size (realWith, realHeight);
       var rect = new Rect(0, 0, realWith, realHeight);
       // The control is not in any window, so it must be measured and arranged here, or it renders
