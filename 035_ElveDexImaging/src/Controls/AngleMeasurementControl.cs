@@ -196,8 +196,8 @@ namespace ElveDex.Imaging.Controls
                                 .Select(x => x.Point)
                                 .DistinctUntilChanged()
                                 .ToList();
-                            // Repeated clicks can leave fewer than three distinct points even
-                            // though Complete saw three entries; such input adds nothing.
+                            // Return or Space can commit before three distinct points exist;
+                            // such input adds nothing.
                             if (points.Count < 3) return;
                             var model = new AngleMeasurementModel
                             {
@@ -231,9 +231,10 @@ namespace ElveDex.Imaging.Controls
             private FunctionalList<PointInfo> Complete(FunctionalList<PointInfo> list)
             {
                 // Commit is appended only once the newest point is Fixed and there are at least
-                // three entries, so a moving preview point never finishes the figure. Three
-                // entries may still collapse to fewer distinct points later.
-                if (list.Count >= 3 && list.Head.Type == PointType.Fixed)
+                // three distinct points, so a moving preview point or a repeated click never
+                // finishes the figure.
+                if (list.Count >= 3 && list.Head.Type == PointType.Fixed &&
+                    list.TakeWhile(x => x.Type != PointType.Commit).Select(x => x.Point).DistinctUntilChanged().Count() >= 3)
                 {
                     return list.Add(PointInfo.Commit());
                 }
