@@ -80,8 +80,8 @@ namespace ElveDex.Imaging.Controls
 							.DistinctUntilChanged()
 							.ToArray(); // distinct
 
-						// Fewer than three distinct points can happen when clicks repeat a
-						// position; in that case no model is created and the commit is dropped.
+						// Fewer than three distinct points can happen when Return or Space
+						// commits early; in that case no model is created and the commit is dropped.
 						if (points.Count() >= 3)
 						{
 							// create parallel model
@@ -124,9 +124,10 @@ namespace ElveDex.Imaging.Controls
 
 			private FunctionalList<PointInfo> Complete(FunctionalList<PointInfo> list)
 			{
-				// A Commit is appended only once the third point is fixed, and only when the
-				// newest entry is Fixed, so a list already ending in Commit is returned unchanged.
-				if (list.Count >= 3 && list.Head.Type == PointType.Fixed)
+				// A Commit is appended only once the third distinct point is fixed, and only when
+				// the newest entry is Fixed, so a list already ending in Commit is returned unchanged.
+				if (list.Count >= 3 && list.Head.Type == PointType.Fixed &&
+					list.TakeWhile(x => x.Type != PointType.Commit).Select(x => x.Point).DistinctUntilChanged().Count() >= 3)
 				{
 					return list.Add(PointInfo.Commit());
 				}
