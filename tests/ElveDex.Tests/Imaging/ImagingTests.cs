@@ -50,6 +50,21 @@ namespace ElveDex.Tests.Imaging
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, target);
         }
 
+        [Fact]
+        public void CopyImageData_From16BitRgbaTo8BitRgb_KeepsTheHighBytesAndDropsAlpha()
+        {
+            var rgba64 = new[] { new SampleInfo(SampleType.Red, 2), new SampleInfo(SampleType.Green, 2), new SampleInfo(SampleType.Blue, 2), new SampleInfo(SampleType.Alpha, 2) };
+            var rgb = Samples(SampleType.Red, SampleType.Green, SampleType.Blue);
+            // One little-endian pixel: red 0x1122, green 0x3344, blue 0x5566, alpha 0x7788.
+            var source = new byte[] { 0x22, 0x11, 0x44, 0x33, 0x66, 0x55, 0x88, 0x77 };
+            var target = new byte[3];
+
+            BitmapDataHelper.CopyImageData(1, 1, target, 3, rgb, source, 8, rgba64,
+                ImageDataConversionHelper.CalcOffsets(rgba64, rgb));
+
+            Assert.Equal(new byte[] { 0x11, 0x33, 0x55 }, target);
+        }
+
         [Theory]
         // 16-bit little endian to 8 bits keeps the high byte.
         [InlineData(2, false, 1, false, new[] { -1, 0 })]
