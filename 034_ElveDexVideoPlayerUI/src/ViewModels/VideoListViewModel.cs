@@ -136,6 +136,7 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
             // This removes the mediator registration made in the constructor, so a closed panel no
             // longer reacts to document content changes.
             messageMediator.UnregisterRecipientAndIgnoreTags(this);
+            recordingControlService.RecordingCompleted -= OnRecordingComplete;
 
             return base.OnClosedAsync(result);
         }
