@@ -89,6 +89,34 @@ namespace ElveDex.Tests.Reports
             }
         }
 
+        [Fact]
+        public void Excel_report_holds_two_images_and_two_tables_one_below_the_other()
+        {
+            var report = CreateReport();
+            report.Items.Add(new ElveDex.Reports.ReportItems.Image { DataSourceName = "picture" });
+            report.Items.Add(new Table
+            {
+                DataSourceName = "rows",
+                Columns = new[] { new TableColumn { Caption = "Again", DataSource = "Name", ColumnType = CellValueType.String } }
+            });
+            var stream = new MemoryStream();
+            report.Build("excel", stream);
+
+            using (var document = SpreadsheetDocument.Open(new MemoryStream(stream.ToArray()), false))
+            {
+                var sheet = document.WorkbookPart.WorksheetParts.Single();
+                var strings = document.WorkbookPart.SharedStringTablePart.SharedStringTable.Elements<X.SharedStringItem>().Select(s => s.InnerText).ToArray();
+                var headers = sheet.Worksheet.Descendants<X.Row>().Where(r => r.Elements<X.Cell>().First().DataType.Value == X.CellValues.SharedString)
+                    .Select(r => string.Join(",", r.Elements<X.Cell>().Select(c => strings[int.Parse(c.CellValue.Text)]))).ToArray();
+                Assert.Equal(new[] { "Name,Length", "Again" }, headers);
+                Assert.Equal(6, sheet.Worksheet.Descendants<X.Row>().Select(r => r.RowIndex.Value).Distinct().Count());
+                Assert.Equal(2, sheet.TableDefinitionParts.Select(t => t.Table.Name.Value).Distinct().Count());
+                Assert.Equal(2, sheet.DrawingsPart.ImageParts.Count());
+                Assert.Single(sheet.Worksheet.Elements<X.TableParts>());
+                Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).Select(e => e.Description));
+            }
+        }
+
         [Theory]
         [InlineData("pdf")]
         public void Unknown_format_is_refused(string format)
