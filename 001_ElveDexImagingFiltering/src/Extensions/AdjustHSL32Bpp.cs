@@ -52,15 +52,15 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			byte* dataPtr = (byte*)resultImage.ImageData;
 			int resultImgPixelSize = resultImage.PixelFormat.GetBytesPerPixel();
 			// Bytes of real pixel data in one row, e.g. width 10 at 4 bytes per pixel gives 40.
-			int resultImgWidthMinusPixelSize = (resultImage.Width * resultImgPixelSize);
+			int resultImgLineSize = (resultImage.Width * resultImgPixelSize);
 			// Bytes of padding at the end of each row. Stepping over them keeps the next row
 			// aligned to the stride.
-			int resultImgWidthMinusPixelSizePlusPadding = resultImage.Stride - resultImgWidthMinusPixelSize;
+			int resultImgOffset = resultImage.Stride - resultImgLineSize;
 
 			byte* srcDataPtr = (byte*)image.ImageData;
 			int imgPixelSize = image.PixelFormat.GetBytesPerPixel();
-			int imgWidthMinusPixelSize = (image.Width * imgPixelSize);
-			int imgWidthMinusPixelSizePlusPadding = image.Stride - imgWidthMinusPixelSize;
+			int imgLineSize = (image.Width * imgPixelSize);
+			int imgOffset = image.Stride - imgLineSize;
 
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
@@ -93,8 +93,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					*(++dataPtr) = *(++srcDataPtr);
 				}
 				// Skip the row padding in both images so each row starts on its stride boundary.
-				srcDataPtr += imgWidthMinusPixelSizePlusPadding;
-				dataPtr += resultImgWidthMinusPixelSizePlusPadding;
+				srcDataPtr += imgOffset;
+				dataPtr += resultImgOffset;
 			}
 
 			// Return new shifted image
@@ -116,8 +116,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			// Get pixel pointer
 			byte* dataPtr = (byte*)image.ImageData;
 			int pixelSize = image.PixelFormat.GetBytesPerPixel();
-			int widthMinusPixelSize = (image.Width * pixelSize);
-			int widthMinusPixelSizePlusPadding = image.Stride - widthMinusPixelSize;
+			int lineSize = (image.Width * pixelSize);
+			int offset = image.Stride - lineSize;
 
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
@@ -148,7 +148,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					// loop's ++ moves to the next pixel and leaves the fourth byte untouched.
 					dataPtr += 3;
 				}
-				dataPtr += widthMinusPixelSizePlusPadding;
+				dataPtr += offset;
 			}
 		}
 

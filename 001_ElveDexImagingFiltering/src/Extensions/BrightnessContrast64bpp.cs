@@ -48,13 +48,13 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			// Get pixel pointers
 			ushort* dataPtr = (ushort*)resultImage.ImageData;
 			int resultImgPixelSize = resultImage.PixelFormat.GetBytesPerPixel();
-			int resultImgWidthMinusPixelSize = (resultImage.Width * resultImgPixelSize);
-			int resultImgWidthMinusPixelSizePlusPadding = resultImage.Stride - resultImgWidthMinusPixelSize;
+			int resultImgLineSize = (resultImage.Width * resultImgPixelSize);
+			int resultImgOffset = resultImage.Stride - resultImgLineSize;
 
 			ushort* srcDataPtr = (ushort*)image.ImageData;
 			int imgPixelSize = image.PixelFormat.GetBytesPerPixel();
-			int imgWidthMinusPixelSize = (image.Width * imgPixelSize);
-			int imgWidthMinusPixelSizePlusPadding = image.Stride - imgWidthMinusPixelSize;
+			int imgLineSize = (image.Width * imgPixelSize);
+			int imgOffset = image.Stride - imgLineSize;
 
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
@@ -77,8 +77,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 				}
 				// The row padding from the stride is added to both pointers so each new row starts
 				// on its boundary.
-				srcDataPtr = (ushort*)((byte*)srcDataPtr + imgWidthMinusPixelSizePlusPadding);
-				dataPtr = (ushort*)((byte*)dataPtr + resultImgWidthMinusPixelSizePlusPadding);
+				srcDataPtr = (ushort*)((byte*)srcDataPtr + imgOffset);
+				dataPtr = (ushort*)((byte*)dataPtr + resultImgOffset);
 			}
 
 			// Return new shifted image
@@ -99,8 +99,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			// Get pixel pointer
 			ushort* dataPtr = (ushort*)image.ImageData;
 			int pixelSize = image.PixelFormat.GetBytesPerPixel();
-			int widthMinusPixelSize = (image.Width * pixelSize);
-			int widthMinusPixelSizePlusPadding = image.Stride - widthMinusPixelSize;
+			int imgLineSize = (image.Width * pixelSize);
+			int imgOffset = image.Stride - imgLineSize;
 
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
@@ -121,7 +121,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					dataPtr++;
 				}
 				// Skip the row padding before the next row.
-				dataPtr = (ushort*)((byte*)dataPtr + widthMinusPixelSizePlusPadding);
+				dataPtr = (ushort*)((byte*)dataPtr + imgOffset);
 			}
 		}
 

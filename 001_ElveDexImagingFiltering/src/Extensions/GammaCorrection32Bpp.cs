@@ -45,13 +45,13 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			// Get pixel pointers
 			byte* dataPtr = (byte*)resultImage.ImageData;
 			int resultImgPixelSize = resultImage.PixelFormat.GetBytesPerPixel();
-			int resultImgWidthMinusPixelSize = (resultImage.Width * resultImgPixelSize);
-			int resultImgWidthMinusPixelSizePlusPadding = resultImage.Stride - resultImgWidthMinusPixelSize;
+			int resultImgLineSize = (resultImage.Width * resultImgPixelSize);
+			int resultImgOffset = resultImage.Stride - resultImgLineSize;
 
 			byte* srcDataPtr = (byte*)image.ImageData;
 			int imgPixelSize = image.PixelFormat.GetBytesPerPixel();
-			int imgWidthMinusPixelSize = (image.Width * imgPixelSize);
-			int imgWidthMinusPixelSizePlusPadding = image.Stride - imgWidthMinusPixelSize;
+			int imgLineSize = (image.Width * imgPixelSize);
+			int imgOffset = image.Stride - imgLineSize;
 
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
@@ -73,8 +73,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					*(++dataPtr) = *(++srcDataPtr);
 				}
 				// Skip the row padding in both images before the next row.
-				srcDataPtr += imgWidthMinusPixelSizePlusPadding;
-				dataPtr += resultImgWidthMinusPixelSizePlusPadding;
+				srcDataPtr += imgOffset;
+				dataPtr += resultImgOffset;
 			}
 
 			// Return new shifted image
@@ -90,8 +90,8 @@ namespace ElveDex.Imaging.Filtering.Extensions
 			// Get pixel pointer
 			byte* dataPtr = (byte*)image.ImageData;
 			int pixelSize = image.PixelFormat.GetBytesPerPixel();
-			int widthMinusPixelSize = (image.Width * pixelSize);
-			int widthMinusPixelSizePlusPadding = image.Stride - widthMinusPixelSize;
+			int lineSize = (image.Width * pixelSize);
+			int offset = image.Stride - lineSize;
 
 			// Itterate
 			for (int y = 0; y < image.Height; ++y)
@@ -112,7 +112,7 @@ namespace ElveDex.Imaging.Filtering.Extensions
 					dataPtr++;
 				}
 				// Skip the row padding before the next row.
-				dataPtr += widthMinusPixelSizePlusPadding;
+				dataPtr += offset;
 			}
 		}
 
