@@ -20,27 +20,25 @@ namespace ElveDex.Imaging.Filtering.Extensions
 		{
 			// The filter runs on color data extracted into a separate image rather than on the
 			// source layout.
-			UnmanagedImage grayImage = image.ExtractColorData64Bpp();
-			TFilter filterToApply = filter;
+			UnmanagedImage colorDataImage = image.ExtractColorData64Bpp();
 			// The extracted image is changed in place. Neither the source nor the result has been
 			// touched yet.
-			filterToApply.ApplyInPlace(grayImage);
+			filter.ApplyInPlace(colorDataImage);
 			// The result takes the size and format of the source and receives the filtered color
 			// data below.
 			UnmanagedImage resultImage = image.CloneWithoutData();
 
-			resultImage.CopyColorData64Bpp(grayImage);
+			resultImage.CopyColorData64Bpp(colorDataImage);
 			return resultImage;
 		}
 
 		public void ApplyInPlace(UnmanagedImage image)
 		{
-			UnmanagedImage grayImage = image.ExtractColorData64Bpp();
-			TFilter filterToApply = filter;
-			filterToApply.ApplyInPlace(grayImage);
+			UnmanagedImage colorDataImage = image.ExtractColorData64Bpp();
+			filter.ApplyInPlace(colorDataImage);
 
 			// Writes the filtered color data back into the caller's image.
-			image.CopyColorData64Bpp(grayImage);
+			image.CopyColorData64Bpp(colorDataImage);
 		}
 
 		#region NotImplemented
