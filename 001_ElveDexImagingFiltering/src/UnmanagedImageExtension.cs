@@ -29,8 +29,8 @@ namespace ElveDex.Imaging.Filtering
 
             int countOfPixels = image.Width * image.Height;
 
-            var sourceData = (byte*)(void*)image.ImageData;
-            var destinationData = (byte*)(void*)resultImage.ImageData;
+            var sourceData = (byte*)image.ImageData;
+            var destinationData = (byte*)resultImage.ImageData;
 
             // Walks pixels as one contiguous run, with no per-row padding, so it assumes Stride
             // equals Width * 4.
@@ -64,8 +64,8 @@ namespace ElveDex.Imaging.Filtering
         {
             int countOfPixels = colorDataImage.Width * colorDataImage.Height;
 
-            var sourceData = (byte*)(void*)colorDataImage.ImageData;
-            var destinationData = (byte*)(void*)targetWithAlphaImage.ImageData;
+            var sourceData = (byte*)colorDataImage.ImageData;
+            var destinationData = (byte*)targetWithAlphaImage.ImageData;
 
             for (int k = 0; k < countOfPixels; k++)
             {
@@ -97,8 +97,8 @@ namespace ElveDex.Imaging.Filtering
 
             int countOfPixels = image.Width * image.Height;
 
-            var sourceData = (ushort*)(void*)image.ImageData;
-            var destinationData = (ushort*)(void*)resultImage.ImageData;
+            var sourceData = (ushort*)image.ImageData;
+            var destinationData = (ushort*)resultImage.ImageData;
 
             for (int k = 0; k < countOfPixels; k++)
             {
@@ -130,8 +130,8 @@ namespace ElveDex.Imaging.Filtering
         {
             int countOfPixels = colorDataImage.Width * colorDataImage.Height;
 
-            var sourceData = (ushort*)(void*)colorDataImage.ImageData;
-            var destinationData = (ushort*)(void*)targetWithAlphaImage.ImageData;
+            var sourceData = (ushort*)colorDataImage.ImageData;
+            var destinationData = (ushort*)targetWithAlphaImage.ImageData;
 
             for (int k = 0; k < countOfPixels; k++)
             {
