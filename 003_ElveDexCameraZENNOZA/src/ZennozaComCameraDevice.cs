@@ -809,7 +809,7 @@ namespace ElveDex.Camera.ZENNOZA
 
             // Rotations by 90 or 270 degrees swap the axes. For example, a 1280 x 1024 source
             // becomes a 1024-wide, 1280-high frame.
-            bool horFlip = this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE90 || this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE90ANDFLIPV 
+            bool swapsAxes = this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE90 || this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE90ANDFLIPV 
             || this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE270 || this.cameraInterface.FlipMode == FLIP_MODE.FLIP_ROTATE270ANDFLIPV;
 
             var pf = this.PixelFormat;
@@ -821,7 +821,7 @@ namespace ElveDex.Camera.ZENNOZA
                 Padding = 0,
                 TimeStamp = timeStamp
             };
-            if (horFlip)
+            if (swapsAxes)
             {
                 frame.Width = res.Height;
                 frame.Height = res.Width;
