@@ -24,18 +24,18 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Part
       this.minCount = minimumCount;
       this.maxCount = maximumCount;
       // With no filter given, every part with a reachable package is checked.
-      this.isApplicable = predicate ?? ((Func<MvisxPart, bool>)(x => true));
+      this.isApplicable = predicate ?? (x => true);
     }
     public System.Collections.Generic.IEnumerable<ValidationErrorInfo> Validate(MvisxPart part, ValidationContext context)
     {
       // Counts relationships of the configured type on the underlying package part; for example,
       // with min 1 and max 1, zero or two relationships each give one error.
-      int num = part.Part.GetRelationshipsByType(relashionshipType).Count();
-      if (num < minCount || num > maxCount)
+      int count = part.Part.GetRelationshipsByType(relashionshipType).Count();
+      if (count < minCount || count > maxCount)
       {
         yield return new ValidationErrorInfo
         {
-          Desciption = string.Format(ErrorDescriptions.ResourceManager.GetString(errorId, context.Culture), num, relashionshipType, minCount, maxCount),
+          Desciption = string.Format(ErrorDescriptions.ResourceManager.GetString(errorId, context.Culture), count, relashionshipType, minCount, maxCount),
           ErrorType = ValidationErrorType.Package,
           Id = errorId,
           Part = part
