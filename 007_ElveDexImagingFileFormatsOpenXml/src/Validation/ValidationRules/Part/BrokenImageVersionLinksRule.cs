@@ -47,8 +47,8 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Part
             {
                 if (mainPart.GetVectorLayerParts().All(x => x.Id != document.Layers.VectorLayer.FileRef))
                 {
-                    var rs = document.Layers.VectorLayer;
-                    yield return this.CreateValidationErrorInfo(part, context, rs.FileRef, rs);
+                    var vectorLayer = document.Layers.VectorLayer;
+                    yield return this.CreateValidationErrorInfo(part, context, vectorLayer.FileRef, vectorLayer);
                 }
             }
 
@@ -56,8 +56,8 @@ namespace ElveDex.Imaging.FileFormats.OpenXml.Validation.ValidationRules.Part
             {
                 if (mainPart.GetCalibrationParts().All(x => x.Id != document.Calibration.FileRef))
                 {
-                    var c = document.Calibration;
-                    yield return this.CreateValidationErrorInfo(part, context, c.FileRef, c);
+                    var calibration = document.Calibration;
+                    yield return this.CreateValidationErrorInfo(part, context, calibration.FileRef, calibration);
                 }
             }
         }
