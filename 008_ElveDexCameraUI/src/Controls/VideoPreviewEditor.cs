@@ -464,8 +464,8 @@ namespace ElveDex.Camera.UI.Controls
         /// </summary>
         public static void FindChildren<T>(DependencyObject parent, List<T> list) where T : class
         {
-            int num = VisualTreeHelper.GetChildrenCount(parent);
-            for (int i = 0; i < num; i++)
+            int childrenCount = VisualTreeHelper.GetChildrenCount(parent);
+            for (int i = 0; i < childrenCount; i++)
             {
                 DependencyObject child = VisualTreeHelper.GetChild(parent, i);
                 T res = child as T;
