@@ -358,10 +358,10 @@ namespace Basler.Pylon.Controls.WPF.Behaviors
                 }
                 else
                 {
-                    var at = sender as EnhancedTreeView;
-                    if (at != null)
+                    var enhancedTreeView = sender as EnhancedTreeView;
+                    if (enhancedTreeView != null)
                     {
-                        var treeViewItem = (TreeViewItem)FindTreeItem<TreeViewItem>(at, at.SelectedItem);
+                        var treeViewItem = (TreeViewItem)FindTreeItem<TreeViewItem>(enhancedTreeView, enhancedTreeView.SelectedItem);
                         if (treeViewItem != null)
                         {
                             SetIsMouseDown(treeViewItem, false);
