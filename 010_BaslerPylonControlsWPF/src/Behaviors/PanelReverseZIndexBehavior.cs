@@ -21,11 +21,11 @@ namespace Basler.Pylon.Controls.WPF.Behaviors
     /// </summary>
     private void OnLayoutUpdated(object sender, System.EventArgs e)
     {
-      int ri = AssociatedObject.Children.Count;
+      int zIndex = AssociatedObject.Children.Count;
 
       foreach (System.Windows.UIElement element in AssociatedObject.Children)
       {
-        Panel.SetZIndex(element, --ri);
+        Panel.SetZIndex(element, --zIndex);
       }
     }
   }
