@@ -14,14 +14,14 @@ namespace Basler.Pylon.Controls.WPF.Converters
                 return null;
             }
 
-            var num = (double)value;
+            var amount = (double)value;
 
             // Values below 1000 keep two decimals; larger ones are shown with no decimals.
             // Example: 12.345 keeps two decimals, 4500 none. A non-double input throws on the
             // unboxing cast.
-            string str = NumberPrefixFormatter.GetFormattedAmount(num, num < 1000.0 ? 2 : 0);
+            string formatted = NumberPrefixFormatter.GetFormattedAmount(amount, amount < 1000.0 ? 2 : 0);
 
-            return str;
+            return formatted;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
