@@ -529,61 +529,61 @@ namespace Basler.Pylon.Controls.WPF
 
 		public static readonly DependencyProperty IsParameterNameVisibleProperty =
 			DependencyProperty.Register("IsParameterNameVisible", typeof(Boolean), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty IsParameterValueVisibleProperty =
 			DependencyProperty.Register("IsParameterValueVisible", typeof(Boolean), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty IsRefreshButtonVisibleProperty =
 			DependencyProperty.Register("IsRefreshButtonVisible", typeof(Boolean), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty IsUserLevelSelectorVisibleProperty =
 			DependencyProperty.Register("IsUserLevelSelectorVisible", typeof(Boolean), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty IsAutoRefreshVisibleProperty =
 			DependencyProperty.Register("IsAutoRefreshVisible", typeof(Boolean), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty AutoRefreshPeriodProperty =
 			DependencyProperty.Register("AutoRefreshPeriod", typeof(TimeSpan), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)TimeSpan.FromSeconds(5)));
+				new PropertyMetadata(TimeSpan.FromSeconds(5)));
 
 		public static readonly DependencyProperty IsShowDescriptionControlVisibleProperty =
 			DependencyProperty.Register("IsShowDescriptionControlVisible", typeof(bool), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty IsShowDescriptionEnabledProperty =
 			DependencyProperty.Register("IsShowDescriptionEnabled", typeof(bool), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty ParametersAutoPollingPeriodProperty =
 			DependencyProperty.Register("ParametersAutoPollingPeriod", typeof(Int64), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)(Int64)0));
+				new PropertyMetadata((Int64)0));
 
 		public static readonly DependencyProperty IsParametersAutoPollingEnabledProperty =
 			DependencyProperty.Register("IsParametersAutoPollingEnabled", typeof(Boolean), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true, OnIsParametersAutoPollingEnabledPropertyChanged));
+				new PropertyMetadata(true, OnIsParametersAutoPollingEnabledPropertyChanged));
 
 		public static readonly DependencyProperty FloatDisplayPrecisionProperty =
-			DependencyProperty.Register("FloatDisplayPrecision", typeof(Int32), typeof(ParameterTreeControl), new PropertyMetadata((object)4));
+			DependencyProperty.Register("FloatDisplayPrecision", typeof(Int32), typeof(ParameterTreeControl), new PropertyMetadata(4));
 
 		public static readonly DependencyProperty IsSearchPanelVisibleProperty =
 			DependencyProperty.Register("IsSearchPanelVisible", typeof(bool), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		public static readonly DependencyProperty IsTitleVisibleProperty =
 			DependencyProperty.Register("IsTitleVisible", typeof(bool), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)true));
+				new PropertyMetadata(true));
 
 		/// <summary>
 		/// Shares the AutoCompleteBox property, so the value, default 3 here, can be bound straight
 		/// to the search box's MinimumPrefixLength.
 		/// </summary>
 		public static readonly DependencyProperty MinimumSearchPrefixLengthProperty =
-			AutoCompleteBox.MinimumPrefixLengthProperty.AddOwner(typeof(ParameterTreeControl), new FrameworkPropertyMetadata((object)3));
+			AutoCompleteBox.MinimumPrefixLengthProperty.AddOwner(typeof(ParameterTreeControl), new FrameworkPropertyMetadata(3));
 
 		#endregion Dependency Properties (internal or only "Control" attached)
 
@@ -607,7 +607,7 @@ namespace Basler.Pylon.Controls.WPF
 		/// </summary>
 		public static readonly DependencyProperty MaximalNumberOfSearchRecommendationLinesProperty =
 			DependencyProperty.Register("MaximalNumberOfSearchRecommendationLines", typeof(Int32), typeof(ParameterTreeControl),
-										new PropertyMetadata((object)4));
+										new PropertyMetadata(4));
 
 		/// <summary>
 		/// Title that is shown above all control elements.
@@ -621,14 +621,14 @@ namespace Basler.Pylon.Controls.WPF
 		/// </summary>
 		public static readonly DependencyProperty AllowDragProperty =
 			DependencyProperty.Register("AllowDrag", typeof(bool), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)false));
+				new PropertyMetadata(false));
 
 		/// <summary>
 		/// Indicates whether the hidden panel is locked into visible state.
 		/// </summary>
 		public static readonly DependencyProperty IsHiddenPanelPinnedProperty =
 			DependencyProperty.Register("IsHiddenPanelPinned", typeof(bool), typeof(ParameterTreeControl),
-				new PropertyMetadata((object)false));
+				new PropertyMetadata(false));
 
 
 
