@@ -35,7 +35,7 @@ namespace Basler.Pylon.Controls.WPF
         /// <value>Range from 0 to 15.</value>
         public static readonly DependencyProperty FloatDisplayPrecisionProperty = DependencyProperty.Register(
             "FloatDisplayPrecision", typeof (int), typeof (GenericParameterControl),
-            new PropertyMetadata(4, null, CoerceDisplayPrecisionCallback));
+            new PropertyMetadata(Constants.DefaultFloatDisplayPrecision, null, CoerceDisplayPrecisionCallback));
 
         public static readonly DependencyProperty SliderPopupHeightModeProperty = DependencyProperty.Register(
             "SliderPopupHeightMode", typeof (SliderPopupHeightMode), typeof (GenericParameterControl),

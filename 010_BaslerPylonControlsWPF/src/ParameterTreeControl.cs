@@ -568,7 +568,7 @@ namespace Basler.Pylon.Controls.WPF
 				new PropertyMetadata(true, OnIsParametersAutoPollingEnabledPropertyChanged));
 
 		public static readonly DependencyProperty FloatDisplayPrecisionProperty =
-			DependencyProperty.Register("FloatDisplayPrecision", typeof(Int32), typeof(ParameterTreeControl), new PropertyMetadata(4));
+			DependencyProperty.Register("FloatDisplayPrecision", typeof(Int32), typeof(ParameterTreeControl), new PropertyMetadata(Constants.DefaultFloatDisplayPrecision));
 
 		public static readonly DependencyProperty IsSearchPanelVisibleProperty =
 			DependencyProperty.Register("IsSearchPanelVisible", typeof(bool), typeof(ParameterTreeControl),
