@@ -272,7 +272,7 @@ namespace Basler.Pylon.Controls.WPF.Behaviors
         DoubleCollection ticks = null;
 
         // Simply pick Ticks if the collection has count.
-        ticks = (DoubleCollection)this.AssociatedObject.Ticks;
+        ticks = this.AssociatedObject.Ticks;
 
         if (ticks != null && ticks.Count > 0)
         {
