@@ -23,14 +23,14 @@ namespace ElveDex.Common.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Only a boxed long is accepted. A boxed int gives null here, as does a null value.
-            var num = value as long?;
+            var bytes = value as long?;
             
-            if (num == null)
+            if (bytes == null)
             {
                 return null;
             }
 
-            double size = num.Value;
+            double size = bytes.Value;
 
             // The unit is chosen by base-2 magnitude: bytes below 2^10, KB below 2^20, MB below
             // 2^30, otherwise GB. For example, 1536 has a log of about 10.58 and shows as "1.5
