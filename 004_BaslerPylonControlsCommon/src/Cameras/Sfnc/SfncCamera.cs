@@ -91,27 +91,27 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> located = this.connectionLost;
+				EventHandler<EventArgs> current = this.connectionLost;
 				do
 				{
-					expected = located;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.connectionLost, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> combined = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.connectionLost, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			// Lock-free unsubscribe with the same retry rule as add.
 			remove
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> location = this.connectionLost;
+				EventHandler<EventArgs> current = this.connectionLost;
 				do
 				{
-					expected = location;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.connectionLost, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> remaining = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.connectionLost, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 
@@ -125,26 +125,26 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> located = this.cameraClosed;
+				EventHandler<EventArgs> current = this.cameraClosed;
 				do
 				{
-					expected = located;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosed, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> combined = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosed, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			remove
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> location = this.cameraClosed;
+				EventHandler<EventArgs> current = this.cameraClosed;
 				do
 				{
-					expected = location;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosed, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> remaining = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosed, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 
@@ -156,26 +156,26 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> located = this.cameraClosing;
+				EventHandler<EventArgs> current = this.cameraClosing;
 				do
 				{
-					expected = located;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosing, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> combined = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosing, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			remove
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> location = this.cameraClosing;
+				EventHandler<EventArgs> current = this.cameraClosing;
 				do
 				{
-					expected = location;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosing, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> remaining = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraClosing, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 
@@ -187,26 +187,26 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> located = this.cameraOpened;
+				EventHandler<EventArgs> current = this.cameraOpened;
 				do
 				{
-					expected = located;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpened, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> combined = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpened, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			remove
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> location = this.cameraOpened;
+				EventHandler<EventArgs> current = this.cameraOpened;
 				do
 				{
-					expected = location;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpened, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> remaining = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpened, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 		
@@ -218,26 +218,26 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> located = this.cameraOpening;
+				EventHandler<EventArgs> current = this.cameraOpening;
 				do
 				{
-					expected = located;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpening, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> combined = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpening, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			remove
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> location = this.cameraOpening;
+				EventHandler<EventArgs> current = this.cameraOpening;
 				do
 				{
-					expected = location;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpening, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> remaining = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraOpening, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 
