@@ -124,26 +124,26 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> located = this.cameraListChanged;
+				EventHandler<EventArgs> current = this.cameraListChanged;
 				do
 				{
-					expected = located;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraListChanged, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> combined = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraListChanged, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			remove
 			{
 				EventHandler<EventArgs> expected;
-				EventHandler<EventArgs> location = this.cameraListChanged;
+				EventHandler<EventArgs> current = this.cameraListChanged;
 				do
 				{
-					expected = location;
-					EventHandler<EventArgs> handler2 = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraListChanged, handler2, expected);
+					expected = current;
+					EventHandler<EventArgs> remaining = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.cameraListChanged, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 		
@@ -152,26 +152,26 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<CameraEventArgs> expected;
-				EventHandler<CameraEventArgs> located = this.cameraChanged;
+				EventHandler<CameraEventArgs> current = this.cameraChanged;
 				do
 				{
-					expected = located;
-					EventHandler<CameraEventArgs> handler2 = (EventHandler<CameraEventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraChanged, handler2, expected);
+					expected = current;
+					EventHandler<CameraEventArgs> combined = (EventHandler<CameraEventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraChanged, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			remove
 			{
 				EventHandler<CameraEventArgs> expected;
-				EventHandler<CameraEventArgs> location = this.cameraChanged;
+				EventHandler<CameraEventArgs> current = this.cameraChanged;
 				do
 				{
-					expected = location;
-					EventHandler<CameraEventArgs> handler2 = (EventHandler<CameraEventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraChanged, handler2, expected);
+					expected = current;
+					EventHandler<CameraEventArgs> remaining = (EventHandler<CameraEventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraChanged, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 		
@@ -180,26 +180,26 @@ namespace Basler.Pylon.Controls.Common.Cameras.Sfnc
 			add
 			{
 				EventHandler<CameraEventArgs> expected;
-				EventHandler<CameraEventArgs> located = this.cameraDisconnected;
+				EventHandler<CameraEventArgs> current = this.cameraDisconnected;
 				do
 				{
-					expected = located;
-					EventHandler<CameraEventArgs> handler2 = (EventHandler<CameraEventArgs>) Delegate.Combine(expected, value);
-					located = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraDisconnected, handler2, expected);
+					expected = current;
+					EventHandler<CameraEventArgs> combined = (EventHandler<CameraEventArgs>) Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraDisconnected, combined, expected);
 				}
-				while (located != expected);
+				while (current != expected);
 			}
 			remove
 			{
 				EventHandler<CameraEventArgs> expected;
-				EventHandler<CameraEventArgs> location = this.cameraDisconnected;
+				EventHandler<CameraEventArgs> current = this.cameraDisconnected;
 				do
 				{
-					expected = location;
-					EventHandler<CameraEventArgs> handler2 = (EventHandler<CameraEventArgs>) Delegate.Remove(expected, value);
-					location = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraDisconnected, handler2, expected);
+					expected = current;
+					EventHandler<CameraEventArgs> remaining = (EventHandler<CameraEventArgs>) Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange<EventHandler<CameraEventArgs>>(ref this.cameraDisconnected, remaining, expected);
 				}
-				while (location != expected);
+				while (current != expected);
 			}
 		}
 	}
