@@ -183,7 +183,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             {
                 IsShowEnabled = true;
 
-                this.wrapXpsDocument = this.GetDocument(this._pageSize, new Size(10, 10), SelectedScaling.Value);
+                this.wrapXpsDocument = this.GetDocument(this._pageSize, new Size(XMargin, YMargin), SelectedScaling.Value);
 
                 if ((this.wrapXpsDocument != null) && (this.wrapXpsDocument.XpsDocument != null))
                 {
@@ -614,9 +614,9 @@ namespace ElveDex.Imaging.UI.ViewModels
         private string TransformPageSizeToDescription(double width, double height)
         {
             const int Dpi = 96;
-            const double CovBufer = 2.54;
-            double realWidth = (width / Dpi) * CovBufer;
-            double realHeight = (height / Dpi) * CovBufer;
+            const double CentimetersPerInch = 2.54;
+            double realWidth = (width / Dpi) * CentimetersPerInch;
+            double realHeight = (height / Dpi) * CentimetersPerInch;
 
             return string.Format("{0:f2} cm x {1:f2} cm", realWidth, realHeight);
         }
@@ -797,7 +797,7 @@ namespace ElveDex.Imaging.UI.ViewModels
 
             // The page size is also kept in _pageSize, so a later active-document change renders
             // with the last computed page size. The margin is fixed at 10 x 10.
-            this.wrapXpsDocument = this.GetDocument(_pageSize, new Size(10, 10), SelectedScaling.Value);
+            this.wrapXpsDocument = this.GetDocument(_pageSize, new Size(XMargin, YMargin), SelectedScaling.Value);
 
             if (this.wrapXpsDocument != null && this.wrapXpsDocument.XpsDocument != null)
             {
