@@ -195,10 +195,10 @@ namespace ElveDex.Imaging.UI.ViewModels
         }
         private void OnSelectablePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var obj = (ITwoStatesSelectable)sender;
+            var selectable = (ITwoStatesSelectable)sender;
             // Either selection state counts as selected. The Contains check keeps an item from
             // being added twice when several properties change.
-            if (obj.IsPrimarySelection || obj.IsSecondarySelection)
+            if (selectable.IsPrimarySelection || selectable.IsSecondarySelection)
             {
                 if (SelectedMeasurements.Contains<object>(sender))
                 {

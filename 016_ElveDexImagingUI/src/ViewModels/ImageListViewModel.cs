@@ -202,9 +202,9 @@ namespace ElveDex.Imaging.UI.ViewModels
         {
             ReloadImages();
 
-            var entiyEdModel = shellService.GetActiveDocument(typeof(ImageEditorViewModel)) as ImageEditorViewModel;
+            var activeImageEditor = shellService.GetActiveDocument(typeof(ImageEditorViewModel)) as ImageEditorViewModel;
 
-            ActiveImageChanged(entiyEdModel);
+            ActiveImageChanged(activeImageEditor);
             // The work above is synchronous, so a completed task is returned.
             return TaskEx.FromResult((object)null);
         }
@@ -262,7 +262,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             if (e != null && e.Path != null)
             {
                 var document = shellService.GetDocumentViewModel(imageUriProvider.GenerateUri(e.Path.OriginalString));
-                var model = (ImageEditorViewModel)(object)document;
+                var model = (ImageEditorViewModel)document;
                 if (model != null)
                 {
                     // The next revision number is passed to the writer as an extra parameter. It
