@@ -123,11 +123,11 @@ namespace ElveDex.Camera.DS
             {
                 // Single throws when the value matches none of the available resolutions, or more
                 // than one.
-                var obj = capabilitiesResolution.Single(x => Equals(x.Value, value));
-                device.VideoResolution = obj.Key;
+                var resolutionEntry = capabilitiesResolution.Single(x => Equals(x.Value, value));
+                device.VideoResolution = resolutionEntry.Key;
                 // The snapshot resolution follows the video resolution only on devices that report
                 // snapshot capabilities.
-                if ((Capabilities & CameraCapabilities.WhiteBalanceSnapshot) == CameraCapabilities.WhiteBalanceSnapshot) device.SnapshotResolution = obj.Key;
+                if ((Capabilities & CameraCapabilities.WhiteBalanceSnapshot) == CameraCapabilities.WhiteBalanceSnapshot) device.SnapshotResolution = resolutionEntry.Key;
                 ResolutionChanged(this, EventArgs.Empty);
 
                 this.OnPropertyChanged();
@@ -930,8 +930,8 @@ namespace ElveDex.Camera.DS
                     {
                         // Changing only the mode writes the current value back unchanged with the
                         // new flag.
-                        var value2 = amVideoProcAmp.GetValue(videoProcAmpProperty);
-                        amVideoProcAmp.SetValue(videoProcAmpProperty, value2, auto ? VideoProcAmpFlags.Auto : VideoProcAmpFlags.Manual);
+                        var currentValue = amVideoProcAmp.GetValue(videoProcAmpProperty);
+                        amVideoProcAmp.SetValue(videoProcAmpProperty, currentValue, auto ? VideoProcAmpFlags.Auto : VideoProcAmpFlags.Manual);
 
                         if (autoChangedCallback != null) autoChangedCallback(auto);
                     });

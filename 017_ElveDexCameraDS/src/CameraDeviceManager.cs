@@ -252,13 +252,13 @@ namespace ElveDex.Camera.DS
                 // Right after a removal the device can still be listed, so the list is re-read up
                 // to three times, 2 s apart, until it becomes shorter. This blocks the calling
                 // thread for up to about 6 s.
-                var camerasListTwo = actualCamerasList;
-                for (int mx = 3; camerasListTwo.Count() <= actualCamerasList.Count() && mx > 0; mx--)
+                var refreshedCamerasList = actualCamerasList;
+                for (int retriesLeft = 3; refreshedCamerasList.Count() <= actualCamerasList.Count() && retriesLeft > 0; retriesLeft--)
                 {
                     Thread.Sleep(2000);
-                    camerasListTwo = EnumerateAvailableCameras().ToArray();
+                    refreshedCamerasList = EnumerateAvailableCameras().ToArray();
                 }
-                actualCamerasList = camerasListTwo;
+                actualCamerasList = refreshedCamerasList;
             }
 
             var comparer = new CamDescriptorEqualityComparer();
