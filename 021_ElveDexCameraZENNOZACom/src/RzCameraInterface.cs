@@ -481,7 +481,7 @@ namespace ElveDex.Camera.ZENNOZA.Com
 
         private void ReloadSerialNumber()
         {
-            var bytes = new byte[16];
+            var bytes = new byte[DllFunction.SerialNumberLength];
             wrapper.RzGetSerialNumber(cameraHandle, bytes);
             serialNumber = BitConverter.ToString(bytes);
         }
