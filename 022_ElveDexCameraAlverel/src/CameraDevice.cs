@@ -811,11 +811,11 @@ namespace ElveDex.Camera.Alverel
             {
                 RefreshLevelRange();
                 // Array index order is 0 blue, 1 green, 2 red, 3 gray.
-                return levelRangeLow[2];
+                return levelRangeLow[LevelRangeIdx.Red];
             }
             set
             {
-                levelRangeLow[2] = (ushort)value;
+                levelRangeLow[LevelRangeIdx.Red] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -825,11 +825,11 @@ namespace ElveDex.Camera.Alverel
             get
             {
                 RefreshLevelRange();
-                return levelRangeHigh[2];
+                return levelRangeHigh[LevelRangeIdx.Red];
             }
             set
             {
-                levelRangeHigh[2] = (ushort)value;
+                levelRangeHigh[LevelRangeIdx.Red] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -839,11 +839,11 @@ namespace ElveDex.Camera.Alverel
             get
             {
                 RefreshLevelRange();
-                return levelRangeLow[1];
+                return levelRangeLow[LevelRangeIdx.Green];
             }
             set
             {
-                levelRangeLow[1] = (ushort)value;
+                levelRangeLow[LevelRangeIdx.Green] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -853,11 +853,11 @@ namespace ElveDex.Camera.Alverel
             get
             {
                 RefreshLevelRange();
-                return levelRangeHigh[1];
+                return levelRangeHigh[LevelRangeIdx.Green];
             }
             set
             {
-                levelRangeHigh[1] = (ushort)value;
+                levelRangeHigh[LevelRangeIdx.Green] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -867,11 +867,11 @@ namespace ElveDex.Camera.Alverel
             get
             {
                 RefreshLevelRange();
-                return levelRangeLow[0];
+                return levelRangeLow[LevelRangeIdx.Blue];
             }
             set
             {
-                levelRangeLow[0] = (ushort)value;
+                levelRangeLow[LevelRangeIdx.Blue] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -881,11 +881,11 @@ namespace ElveDex.Camera.Alverel
             get
             {
                 RefreshLevelRange();
-                return levelRangeHigh[0];
+                return levelRangeHigh[LevelRangeIdx.Blue];
             }
             set
             {
-                levelRangeHigh[0] = (ushort)value;
+                levelRangeHigh[LevelRangeIdx.Blue] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -895,11 +895,11 @@ namespace ElveDex.Camera.Alverel
             get
             {
                 RefreshLevelRange();
-                return levelRangeLow[3];
+                return levelRangeLow[LevelRangeIdx.Gray];
             }
             set
             {
-                levelRangeLow[3] = (ushort)value;
+                levelRangeLow[LevelRangeIdx.Gray] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -909,11 +909,11 @@ namespace ElveDex.Camera.Alverel
             get
             {
                 RefreshLevelRange();
-                return levelRangeHigh[3];
+                return levelRangeHigh[LevelRangeIdx.Gray];
             }
             set
             {
-                levelRangeHigh[3] = (ushort)value;
+                levelRangeHigh[LevelRangeIdx.Gray] = (ushort)value;
                 UpdateLevelRange();
             }
         }
@@ -1327,8 +1327,8 @@ namespace ElveDex.Camera.Alverel
                 case ColorModes.ColorNegative:
                     // In colour modes the gray channel is restored. In gray modes the three colour
                     // channels, indices 0–2, are restored.
-                    levelRangeLow[3] = lowerValues[3];
-                    levelRangeHigh[3] = higherValues[3];
+                    levelRangeLow[LevelRangeIdx.Gray] = lowerValues[LevelRangeIdx.Gray];
+                    levelRangeHigh[LevelRangeIdx.Gray] = higherValues[LevelRangeIdx.Gray];
                     UpdateLevelRange();
                     break;
                 case ColorModes.Gray:
