@@ -98,9 +98,9 @@ namespace ElveDex.Imaging.Filtering.Wrappers.Factories
         {
             // The cast throws InvalidCastException unless the parameters are AdjustRGBParameters,
             // the type this factory's editor produces.
-            var hslParams = (AdjustRGBParameters)parameters;
-            var hslFilter = new AdjustRGB { R = hslParams.R, G = hslParams.G, B = hslParams.B };
-            return new UIFilterWrapper<AdjustRGB>(hslFilter); ;
+            var rgbParams = (AdjustRGBParameters)parameters;
+            var rgbFilter = new AdjustRGB { R = rgbParams.R, G = rgbParams.G, B = rgbParams.B };
+            return new UIFilterWrapper<AdjustRGB>(rgbFilter); ;
         }
 
         /// <summary>
