@@ -54,7 +54,7 @@ namespace ElveDex.Imaging.Filtering.Wrappers.Factories
         }
         public IGraphicFilter CreateFilter(IGraphicParameters parameters)
         {
-            return new UIFilterWrapper<Sharpen>((Sharpen)new Sharpen());
+            return new UIFilterWrapper<Sharpen>(new Sharpen());
         }
 
         public IGraphicParametersEditorViewModel CreateParametersEditor(IGraphicContext graphicContext)
