@@ -11,7 +11,7 @@ namespace ElveDex.DeviceWatcher
     /// </summary>
     public class UsbWatcher : IDisposable
     {
-        private IntPtr registeredEventHandler;
+        private IntPtr notificationHandle;
         private readonly CustomWindow customWindow;
         private readonly Subject<DeviceChangeInfo> subjectDevicesChange;
         
@@ -45,12 +45,12 @@ namespace ElveDex.DeviceWatcher
             
             if (deviceClassGuid == Guid.Empty)
             {
-                registeredEventHandler = 
+                notificationHandle = 
                     UsbNotification.RegisterUsbDeviceNotification(customWindow.Handle);
             }
             else
             {
-                registeredEventHandler = 
+                notificationHandle = 
                     UsbNotification.RegisterUsbDeviceNotification(customWindow.Handle, deviceClassGuid);
             }
 
@@ -63,10 +63,10 @@ namespace ElveDex.DeviceWatcher
         public void Dispose()
         {
             // Guards against unregistering twice when Dispose is called again.
-            if (registeredEventHandler != IntPtr.Zero)
+            if (notificationHandle != IntPtr.Zero)
             {
-                UsbNotification.UnregisterUsbDeviceNotification(registeredEventHandler);
-                registeredEventHandler = IntPtr.Zero;
+                UsbNotification.UnregisterUsbDeviceNotification(notificationHandle);
+                notificationHandle = IntPtr.Zero;
             }
         }
 
@@ -76,14 +76,14 @@ namespace ElveDex.DeviceWatcher
         /// </summary>
         private void HwndHandler(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
-            object type = Marshal.PtrToStructure(lParam, typeof(UsbNotification.DevBroadcastHdr));
-            if (type == null)
+            object header = Marshal.PtrToStructure(lParam, typeof(UsbNotification.DevBroadcastHdr));
+            if (header == null)
             {
                 return;
             }
             // Only device interface notices have the layout read below; any other type would be
             // misread.
-            if (((UsbNotification.DevBroadcastHdr)type).DeviceType != UsbNotification.DbtDevtypDeviceinterface)
+            if (((UsbNotification.DevBroadcastHdr)header).DeviceType != UsbNotification.DbtDevtypDeviceinterface)
             {
                 return;
             }
