@@ -30,7 +30,7 @@ namespace ElveDex.Reports.Units
         public static implicit operator Point(Twip twip)
         {
             // 20 twips per point, so 1,440 twips give 72 points.
-            return (Point) (72.0*twip.Value/LengthUnitRatio.TwipsInInch);
+            return (Point) ((double)LengthUnitRatio.PointsInInch*twip.Value/LengthUnitRatio.TwipsInInch);
         }
     }
 }
