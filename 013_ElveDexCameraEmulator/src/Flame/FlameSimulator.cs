@@ -151,28 +151,28 @@ namespace ElveDex.Camera.Emulator.Flame
                 this.flameSource[0, x] = this.flameSource[1, x];
             }
 
-            double c = 0;
-            double d = 0;
-            var x1 = this.random.Next(1000) / 1000.0 - 0.5;
+            double slope = 0;
+            double level = 0;
+            var nextLevel = this.random.Next(1000) / 1000.0 - 0.5;
             // Random phase shift of the granule grid, applied through the modulo below so the
             // pattern wraps around.
-            var x2 = this.random.Next(this.flameGranuleWidth - 1);
+            var phaseShift = this.random.Next(this.flameGranuleWidth - 1);
             for (var x = 0; x < this.canvasWidth; x++)
             {
                 // At each granule boundary a new random level in [-0.5, 0.5) is chosen, and the
                 // values in between ramp linearly toward it.
                 if (x % this.flameGranuleWidth == 0)
                 {
-                    d = x1;
-                    x1 = this.random.Next(1000) / 1000.0 - 0.5;
-                    c = (x1 - d) / this.flameGranuleWidth;
+                    level = nextLevel;
+                    nextLevel = this.random.Next(1000) / 1000.0 - 0.5;
+                    slope = (nextLevel - level) / this.flameGranuleWidth;
                 }
                 else
                 {
-                    d = d + c;
+                    level = level + slope;
                 }
 
-                this.flameSource[1, (x + x2) % this.canvasWidth] = d;
+                this.flameSource[1, (x + phaseShift) % this.canvasWidth] = level;
             }
 
             this.flameSourceOffset = 0;
