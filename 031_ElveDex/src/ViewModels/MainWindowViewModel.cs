@@ -377,9 +377,9 @@ namespace ElveDex.ViewModels
         private async Task<bool> SaveDocuments(ImageEditorViewModel[] changedItems)
         {
             var pathes = changedItems.Select(x => x.ImagePath).ToArray();
-            var showConfirmSaveDialogAsync =
+            var dialogResult =
                 await this.userInteractionService.ShowConfirmSaveDialogAsync(pathes);
-            switch (showConfirmSaveDialogAsync)
+            switch (dialogResult)
             {
                 // Yes saves every item, even after an earlier one fails. The result is true only
                 // if all saves succeed. For example, with three images where the second throws,
