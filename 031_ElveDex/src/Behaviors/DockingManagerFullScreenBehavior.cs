@@ -295,11 +295,11 @@ namespace ElveDex.Behaviors
 
             // A document that was floated but never recorded can still be docked back by searching
             // the floating windows.
-            LayoutDocumentFloatingWindowControl fwc1 = this.FindFloatingWindow(obj.Data);
+            LayoutDocumentFloatingWindowControl floatingWindowControl = this.FindFloatingWindow(obj.Data);
 
-            if (fwc1 != null)
+            if (floatingWindowControl != null)
             {
-                fwc1.RootDocumentLayoutItem.DockAsDocumentCommand.Execute(null);
+                floatingWindowControl.RootDocumentLayoutItem.DockAsDocumentCommand.Execute(null);
             }
         }
 
@@ -320,14 +320,14 @@ namespace ElveDex.Behaviors
             var floatingWindows = this.AssociatedObject.FloatingWindows.Where(x => x.Model is LayoutDocumentFloatingWindow);
             // ToList runs the filter once, so Any and the search that follows do not enumerate it
             // twice.
-            IList<LayoutFloatingWindowControl> floatingWindows1 = floatingWindows as IList<LayoutFloatingWindowControl> ?? floatingWindows.ToList();
+            IList<LayoutFloatingWindowControl> floatingWindowList = floatingWindows as IList<LayoutFloatingWindowControl> ?? floatingWindows.ToList();
 
-            if (!floatingWindows1.Any())
+            if (!floatingWindowList.Any())
             {
                 return null;
             }
 
-            var result = floatingWindows1.OfType<LayoutDocumentFloatingWindowControl>().Where(ctrl => ctrl.RootDocumentLayoutItem != null).FirstOrDefault(ctrl => string.Compare(ctrl.RootDocumentLayoutItem.ContentId, viewModelBase.ContentId, StringComparison.InvariantCultureIgnoreCase) == 0);
+            var result = floatingWindowList.OfType<LayoutDocumentFloatingWindowControl>().Where(ctrl => ctrl.RootDocumentLayoutItem != null).FirstOrDefault(ctrl => string.Compare(ctrl.RootDocumentLayoutItem.ContentId, viewModelBase.ContentId, StringComparison.InvariantCultureIgnoreCase) == 0);
             return result;
         }
 
