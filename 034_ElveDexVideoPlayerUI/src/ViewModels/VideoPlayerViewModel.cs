@@ -604,9 +604,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
         /// <param name="e">The <see cref="Catel.Data.AdvancedPropertyChangedEventArgs" /> instance containing the event data.</param>
         private static void OnIsPlayingVideoChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
-            var viewme = (VideoPlayerViewModel)sender;
+            var viewModel = (VideoPlayerViewModel)sender;
 
-            viewme.OnIsPlayingVideoChanged(e);
+            viewModel.OnIsPlayingVideoChanged(e);
         }
 
         /// <summary>
@@ -633,9 +633,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
         /// <param name="e">The <see cref="Catel.Data.AdvancedPropertyChangedEventArgs" /> instance containing the event data.</param>
         private static void OnTimelinePositionChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
-            var viewme = (VideoPlayerViewModel)sender;
+            var viewModel = (VideoPlayerViewModel)sender;
 
-            viewme.OnTimelinePositionChanged(e);
+            viewModel.OnTimelinePositionChanged(e);
         }
 
         /// <summary>
@@ -656,9 +656,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
         /// <param name="e">The <see cref="Catel.Data.AdvancedPropertyChangedEventArgs" /> instance containing the event data.</param>
         private static void OnFrameChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
-            var viewme = (VideoPlayerViewModel)sender;
+            var viewModel = (VideoPlayerViewModel)sender;
 
-            viewme.OnFrameChanged(e);
+            viewModel.OnFrameChanged(e);
         }
 
         /// <summary>
@@ -780,9 +780,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
         /// </summary>
         private static void OnZoomOutCommandChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
-            var viewme = (VideoPlayerViewModel) sender;
+            var viewModel = (VideoPlayerViewModel) sender;
 
-            viewme.OnZoomOutCommandChanged(e);
+            viewModel.OnZoomOutCommandChanged(e);
         }
 
         private void OnZoomOutCommandChanged(AdvancedPropertyChangedEventArgs e)
@@ -792,9 +792,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
 
         private static void OnZoomInCommandChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
-            var viewme = (VideoPlayerViewModel) sender;
+            var viewModel = (VideoPlayerViewModel) sender;
 
-            viewme.OnZoomInCommandChanged(e);
+            viewModel.OnZoomInCommandChanged(e);
         }
 
         private void OnZoomInCommandChanged(AdvancedPropertyChangedEventArgs e)
@@ -804,9 +804,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
 
         private static void OnOriginalSizeCommandChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
-            var viewme = (VideoPlayerViewModel) sender;
+            var viewModel = (VideoPlayerViewModel) sender;
 
-            viewme.OnOriginalSizeCommandChanged(e);
+            viewModel.OnOriginalSizeCommandChanged(e);
         }
 
         private void OnOriginalSizeCommandChanged(AdvancedPropertyChangedEventArgs e)
@@ -816,9 +816,9 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
 
         private static void OnFitToViewCommandChanged(object sender, AdvancedPropertyChangedEventArgs e)
         {
-            var viewme = (VideoPlayerViewModel) sender;
+            var viewModel = (VideoPlayerViewModel) sender;
 
-            viewme.OnFitToViewCommandChanged(e);
+            viewModel.OnFitToViewCommandChanged(e);
         }
 
         private void OnFitToViewCommandChanged(AdvancedPropertyChangedEventArgs e)
