@@ -578,15 +578,15 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
 
             try
             {
-                var mp4File = new MediaToolkit.Model.MediaFile { Filename = filePath };
+                var mediaFile = new MediaToolkit.Model.MediaFile { Filename = filePath };
                 using (var engine = new Engine())
                 {
-                    engine.GetMetadata(mp4File);
+                    engine.GetMetadata(mediaFile);
                 }
 
                 // The rate is read after the engine is disposed. GetMetadata has already filled
-                // mp4File.Metadata by then.
-                return mp4File.Metadata.VideoData.Fps;
+                // mediaFile.Metadata by then.
+                return mediaFile.Metadata.VideoData.Fps;
             }
             catch (Exception ex)
             {
