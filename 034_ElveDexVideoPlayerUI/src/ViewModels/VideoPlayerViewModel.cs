@@ -498,7 +498,7 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
         #region Video Metadata Methods
         private double GetFpsFromVideo(string path)
         {
-            // VSTS #123971 If the OS is below is XP then get the Fps avoiding the PropertySystem API. 
+            // If the OS is XP or below then get the Fps avoiding the PropertySystem API.
             if (Environment.OSVersion.Version.Major < 6)
             {
                 // We are using the old system
