@@ -73,11 +73,11 @@ namespace ElveDex.VideoPlayer.UI.ViewModels
 			if (aspectRatio >= 1.0)
 			{
 				width = MaxImageSize;
-				height = (int)(300 / aspectRatio);
+				height = (int)(MaxImageSize / aspectRatio);
 			}
 			else
 			{
-				width = (int)(300 * aspectRatio);
+				width = (int)(MaxImageSize * aspectRatio);
 				height = MaxImageSize;
 			}
 
