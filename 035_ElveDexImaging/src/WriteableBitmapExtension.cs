@@ -32,18 +32,18 @@ namespace ElveDex.Imaging
 
             // Both rectangles are in target pixel coordinates, with the source placed at the
             // offset.
-            var d1Rectangle = new Rect(0.0, 0.0, target.PixelWidth, target.PixelHeight);
+            var targetRectangle = new Rect(0.0, 0.0, target.PixelWidth, target.PixelHeight);
             var imageRectangle = new Rect(offset.X, offset.Y, source.PixelWidth, source.PixelHeight);
-            if (!d1Rectangle.IntersectsWith(imageRectangle))
+            if (!targetRectangle.IntersectsWith(imageRectangle))
             {
                 return;
             }
 
             // The target rectangle now holds the overlap in target coordinates.
-            d1Rectangle.Intersect(imageRectangle);
+            targetRectangle.Intersect(imageRectangle);
             // A touching edge counts as an intersection but leaves a zero-width or zero-height
             // overlap, so there is nothing to draw.
-            if (MathHelper.ApproximateEqual(d1Rectangle.Width, 0.0) || MathHelper.ApproximateEqual(d1Rectangle.Height, 0.0))
+            if (MathHelper.ApproximateEqual(targetRectangle.Width, 0.0) || MathHelper.ApproximateEqual(targetRectangle.Height, 0.0))
             {
                 return;
             }
@@ -51,18 +51,18 @@ namespace ElveDex.Imaging
             // Shifting by the negative offset turns the overlap into source coordinates. Example:
             // offset (10,5), source 100x100 and target 50x50 give target overlap (10,5,40,45) and
             // source overlap (0,0,40,45).
-            imageRectangle.Intersect(d1Rectangle);
+            imageRectangle.Intersect(targetRectangle);
             imageRectangle.Offset(-offset.X, -offset.Y);
 
-            int d1Width = target.PixelWidth;
-            int d1Height = target.PixelHeight;
+            int targetWidth = target.PixelWidth;
+            int targetHeight = target.PixelHeight;
             int imageWidth = source.PixelWidth;
             int imageHeight = source.PixelHeight;
 
-            var intersectframerectMinY = d1Rectangle.Y;
-            var intersectframerectMinX = d1Rectangle.X;
-            var intersectframerectMaxY = intersectframerectMinY + d1Rectangle.Height;
-            var intersectframerectMaxX = intersectframerectMinX + d1Rectangle.Width;
+            var intersectframerectMinY = targetRectangle.Y;
+            var intersectframerectMinX = targetRectangle.X;
+            var intersectframerectMaxY = intersectframerectMinY + targetRectangle.Height;
+            var intersectframerectMaxX = intersectframerectMinX + targetRectangle.Width;
 
             var imageframerectMinY = imageRectangle.Y;
             var imageframerectMinX = imageRectangle.X;
@@ -86,27 +86,27 @@ namespace ElveDex.Imaging
                 {
                     byte* ptemporaryPixels1 = (byte*)ptemporaryPixels.ToPointer();
 
-                    var d1Ptr = (byte*)target.BackBuffer.ToPointer();
-                    var d1Samples = target.Format.GetSamplesInfo();
-                    var d1SamplesSize = d1Samples.Sum(x => x.Size);
-                    // This is the number of pixel bytes in one row. The difference from
-                    // BackBufferStride is the row's tail padding. Example: width 3 at 3 bytes per
-                    // pixel gives 9, and a stride of 12 leaves 3 bytes of padding.
-                    int d1RowPadding = (d1Width * d1SamplesSize);
-                    int d1ImageStride = target.BackBufferStride - d1RowPadding;
+                    var targetPtr = (byte*)target.BackBuffer.ToPointer();
+                    var targetSamples = target.Format.GetSamplesInfo();
+                    var targetSamplesSize = targetSamples.Sum(x => x.Size);
+                    // The rest of BackBufferStride after a row's pixel bytes is its tail padding.
+                    // Example: width 3 at 3 bytes per pixel gives 9, and a stride of 12 leaves 3
+                    // bytes of padding.
+                    int targetRowBytes = (targetWidth * targetSamplesSize);
+                    int targetRowPadding = target.BackBufferStride - targetRowBytes;
 
                     var imagePtr = (byte*)source.BackBuffer.ToPointer();
                     var imageSamples = source.Format.GetSamplesInfo();
                     var imageSamplesSize = imageSamples.Sum(x => x.Size);
-                    int imageRowPadding = (imageWidth * imageSamplesSize);
-                    int imageImageStride = source.BackBufferStride - imageRowPadding;
+                    int imageRowBytes = (imageWidth * imageSamplesSize);
+                    int imageRowPadding = source.BackBufferStride - imageRowBytes;
 
                     // SingleOrDefault assumes each sample type appears at most once in a format.
-                    var d1Red = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Red);
-                    var d1Green = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Green);
-                    var d1Blue = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Blue);
-                    var d1Gray = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Gray);
-                    var d1Alpha = d1Samples.SingleOrDefault(x => x.SampleType == SampleType.Alpha);
+                    var targetRed = targetSamples.SingleOrDefault(x => x.SampleType == SampleType.Red);
+                    var targetGreen = targetSamples.SingleOrDefault(x => x.SampleType == SampleType.Green);
+                    var targetBlue = targetSamples.SingleOrDefault(x => x.SampleType == SampleType.Blue);
+                    var targetGray = targetSamples.SingleOrDefault(x => x.SampleType == SampleType.Gray);
+                    var targetAlpha = targetSamples.SingleOrDefault(x => x.SampleType == SampleType.Alpha);
 
                     var imageRed = imageSamples.SingleOrDefault(x => x.SampleType == SampleType.Red);
                     var imageGreen = imageSamples.SingleOrDefault(x => x.SampleType == SampleType.Green);
@@ -116,11 +116,11 @@ namespace ElveDex.Imaging
 
                     // An offset of -1 marks a channel the format lacks. TrySetChannel skips a -1
                     // target offset.
-                    int d1RedOffset = d1Samples.CalcChannelOffset(SampleType.Red);
-                    int d1GreenOffset = d1Samples.CalcChannelOffset(SampleType.Green);
-                    int d1BlueOffset = d1Samples.CalcChannelOffset(SampleType.Blue);
-                    int d1GrayOffset = d1Samples.CalcChannelOffset(SampleType.Gray);
-                    int d1AlphaOffset = d1Samples.CalcChannelOffset(SampleType.Alpha);
+                    int targetRedOffset = targetSamples.CalcChannelOffset(SampleType.Red);
+                    int targetGreenOffset = targetSamples.CalcChannelOffset(SampleType.Green);
+                    int targetBlueOffset = targetSamples.CalcChannelOffset(SampleType.Blue);
+                    int targetGrayOffset = targetSamples.CalcChannelOffset(SampleType.Gray);
+                    int targetAlphaOffset = targetSamples.CalcChannelOffset(SampleType.Alpha);
 
                     int imageRedOffset = imageSamples.CalcChannelOffset(SampleType.Red);
                     int imageGreenOffset = imageSamples.CalcChannelOffset(SampleType.Green);
@@ -130,23 +130,23 @@ namespace ElveDex.Imaging
 
                     // Row bytes plus padding equal the stride, so this moves to the first
                     // overlapping row.
-                    imagePtr = imagePtr + ((int)(imageframerectMinY * (imageRowPadding + imageImageStride)));
-                    d1Ptr = d1Ptr + ((int)(intersectframerectMinY * (d1RowPadding + d1ImageStride)));
+                    imagePtr = imagePtr + ((int)(imageframerectMinY * (imageRowBytes + imageRowPadding)));
+                    targetPtr = targetPtr + ((int)(intersectframerectMinY * (targetRowBytes + targetRowPadding)));
 
                     // The grey sample written to the target takes its size and byte order from the
                     // source grey channel, or from the source red channel when the source has no
                     // grey.
-                    var d1GraySampleInfo = imageGrayOffset == -1
+                    var targetGraySampleInfo = imageGrayOffset == -1
                                     ? new SampleInfo(SampleType.Gray, imageRed.Size, imageRed.IsBigEndian, imageRed.IsPremultipliedByAlpha)
                                     : new SampleInfo(SampleType.Gray, imageGray.Size, imageGray.IsBigEndian, imageGray.IsPremultipliedByAlpha);
 
                     // For each row: skip the columns left of the overlap, blend, skip the columns
                     // right of it, then skip the stride padding.
-                    for (var d1y = intersectframerectMinY; d1y < intersectframerectMaxY; d1y++)
+                    for (var targetY = intersectframerectMinY; targetY < intersectframerectMaxY; targetY++)
                     {
-                        d1Ptr = d1Ptr + ((int)(intersectframerectMinX * d1SamplesSize));
+                        targetPtr = targetPtr + ((int)(intersectframerectMinX * targetSamplesSize));
                         imagePtr = imagePtr + ((int)(imageframerectMinX * imageSamplesSize));
-                        for (var d1x = intersectframerectMinX; d1x < intersectframerectMaxX; d1x++)
+                        for (var targetX = intersectframerectMinX; targetX < intersectframerectMaxX; targetX++)
                         {
                             // A source without alpha counts as fully opaque. The inverted value is
                             // 255 minus alpha.
@@ -157,46 +157,46 @@ namespace ElveDex.Imaging
 
                             // The target has no grey channel, so grey from the source is copied
                             // into each of red, green and blue.
-                            if (d1GrayOffset == -1)
+                            if (targetGrayOffset == -1)
                             {
                                 if (imageGrayOffset == -1)
                                 {
-                                    TrySetChannel(d1Ptr, d1RedOffset, d1Red, imagePtr, imageRedOffset, imageRed, imageAlphaValue, imageAlphaInvertedValue);
-                                    TrySetChannel(d1Ptr, d1GreenOffset, d1Green, imagePtr, imageGreenOffset, imageGreen, imageAlphaValue, imageAlphaInvertedValue);
-                                    TrySetChannel(d1Ptr, d1BlueOffset, d1Blue, imagePtr, imageBlueOffset, imageBlue, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetRedOffset, targetRed, imagePtr, imageRedOffset, imageRed, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetGreenOffset, targetGreen, imagePtr, imageGreenOffset, imageGreen, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetBlueOffset, targetBlue, imagePtr, imageBlueOffset, imageBlue, imageAlphaValue, imageAlphaInvertedValue);
                                 }
                                 else
                                 {
-                                    TrySetChannel(d1Ptr, d1RedOffset, d1Red, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
-                                    TrySetChannel(d1Ptr, d1GreenOffset, d1Green, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
-                                    TrySetChannel(d1Ptr, d1BlueOffset, d1Blue, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetRedOffset, targetRed, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetGreenOffset, targetGreen, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetBlueOffset, targetBlue, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
                                 }
                             }
                             else if (imageGrayOffset == -1)
                             {
                                 // An RGB source is averaged into the scratch cell before it is
                                 // blended into a grey target.
-                                if (d1GraySampleInfo.Size == 1) // 1 byte channel
+                                if (targetGraySampleInfo.Size == 1) // 1 byte channel
                                 {
                                     *ptemporaryPixels1 = (byte)((imagePtr[imageRedOffset] + imagePtr[imageGreenOffset] + imagePtr[imageBlueOffset]) / 3d);
                                 }
                                 else // 2 byte channel
                                 {
-                                    var temporaryRed = ToUInt16(imagePtr, d1GraySampleInfo.IsBigEndian, imageRedOffset);
-                                    var temporaryGreen = ToUInt16(imagePtr, d1GraySampleInfo.IsBigEndian, imageGreenOffset);
-                                    var temporaryBlue = ToUInt16(imagePtr, d1GraySampleInfo.IsBigEndian, imageBlueOffset);
-                                    ((ushort)((temporaryRed + temporaryGreen + temporaryBlue) / 3d)).ToBytePointer(ptemporaryPixels1, d1GraySampleInfo.IsBigEndian);
+                                    var temporaryRed = ToUInt16(imagePtr, targetGraySampleInfo.IsBigEndian, imageRedOffset);
+                                    var temporaryGreen = ToUInt16(imagePtr, targetGraySampleInfo.IsBigEndian, imageGreenOffset);
+                                    var temporaryBlue = ToUInt16(imagePtr, targetGraySampleInfo.IsBigEndian, imageBlueOffset);
+                                    ((ushort)((temporaryRed + temporaryGreen + temporaryBlue) / 3d)).ToBytePointer(ptemporaryPixels1, targetGraySampleInfo.IsBigEndian);
                                 }
 
                                 // The grey channel is written at the start of the target pixel.
-                                TrySetChannel(d1Ptr, 0, d1Gray, ptemporaryPixels1, 0, d1GraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
+                                TrySetChannel(targetPtr, 0, targetGray, ptemporaryPixels1, 0, targetGraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
                             }
                             else
                             {
-                                TrySetChannel(d1Ptr, 0, d1Gray, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
+                                TrySetChannel(targetPtr, 0, targetGray, imagePtr, imageGrayOffset, imageGray, imageAlphaValue, imageAlphaInvertedValue);
                             }
 
-                            if (d1AlphaOffset != -1) // target has alpha channel
+                            if (targetAlphaOffset != -1) // target has alpha channel
                             {
                                 // 0xFFFF in the scratch cell reads as 255 or 65535 for either
                                 // sample size. With the source taken as opaque, the target alpha
@@ -205,24 +205,24 @@ namespace ElveDex.Imaging
                                 {
                                     *ptemporaryPixels1 = (byte)255;
                                     ptemporaryPixels1[1] = (byte)255;
-                                    TrySetChannel(d1Ptr, d1AlphaOffset, d1Alpha, ptemporaryPixels1, 0, d1GraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetAlphaOffset, targetAlpha, ptemporaryPixels1, 0, targetGraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
                                 }
                                 else
                                 {
-                                    TrySetChannel(d1Ptr, d1AlphaOffset, d1Alpha, imagePtr, imageAlphaOffset, imageAlpha, imageAlphaValue, imageAlphaInvertedValue);
+                                    TrySetChannel(targetPtr, targetAlphaOffset, targetAlpha, imagePtr, imageAlphaOffset, imageAlpha, imageAlphaValue, imageAlphaInvertedValue);
                                 }
                             }
 
                             // Advance one pixel in each buffer. Sample sizes are counted in bytes.
-                            d1Ptr += d1SamplesSize;
+                            targetPtr += targetSamplesSize;
                             imagePtr += imageSamplesSize;
                         }
 
                         // Skip the target columns to the right of the overlap so the next row
                         // starts at column zero.
-                        if (intersectframerectMaxX < d1Width)
+                        if (intersectframerectMaxX < targetWidth)
                         {
-                            d1Ptr = d1Ptr + ((int)((d1Width - intersectframerectMaxX) * d1SamplesSize));
+                            targetPtr = targetPtr + ((int)((targetWidth - intersectframerectMaxX) * targetSamplesSize));
                         }
 
                         if (imageframerectMaxX < imageWidth)
@@ -230,8 +230,8 @@ namespace ElveDex.Imaging
                             imagePtr = imagePtr + ((int)((imageWidth - imageframerectMaxX) * imageSamplesSize));
                         }
 
-                        d1Ptr = d1Ptr + d1ImageStride;
-                        imagePtr = imagePtr + imageImageStride;
+                        targetPtr = targetPtr + targetRowPadding;
+                        imagePtr = imagePtr + imageRowPadding;
                     }
                 }
             }
