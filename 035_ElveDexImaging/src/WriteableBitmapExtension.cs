@@ -80,11 +80,10 @@ namespace ElveDex.Imaging
                 // A two-byte scratch cell holds a derived 8- or 16-bit sample, such as a grey
                 // value computed from RGB or a constant alpha.
                 temporaryPixels = Marshal.AllocHGlobal(2);
-                IntPtr ptemporaryPixels = temporaryPixels;
 
                 unsafe
                 {
-                    byte* ptemporaryPixels1 = (byte*)ptemporaryPixels.ToPointer();
+                    byte* temporaryPixelsPtr = (byte*)temporaryPixels.ToPointer();
 
                     var targetPtr = (byte*)target.BackBuffer.ToPointer();
                     var targetSamples = target.Format.GetSamplesInfo();
@@ -178,18 +177,18 @@ namespace ElveDex.Imaging
                                 // blended into a grey target.
                                 if (targetGraySampleInfo.Size == 1) // 1 byte channel
                                 {
-                                    *ptemporaryPixels1 = (byte)((imagePtr[imageRedOffset] + imagePtr[imageGreenOffset] + imagePtr[imageBlueOffset]) / 3d);
+                                    *temporaryPixelsPtr = (byte)((imagePtr[imageRedOffset] + imagePtr[imageGreenOffset] + imagePtr[imageBlueOffset]) / 3d);
                                 }
                                 else // 2 byte channel
                                 {
                                     var temporaryRed = ToUInt16(imagePtr, targetGraySampleInfo.IsBigEndian, imageRedOffset);
                                     var temporaryGreen = ToUInt16(imagePtr, targetGraySampleInfo.IsBigEndian, imageGreenOffset);
                                     var temporaryBlue = ToUInt16(imagePtr, targetGraySampleInfo.IsBigEndian, imageBlueOffset);
-                                    ((ushort)((temporaryRed + temporaryGreen + temporaryBlue) / 3d)).ToBytePointer(ptemporaryPixels1, targetGraySampleInfo.IsBigEndian);
+                                    ((ushort)((temporaryRed + temporaryGreen + temporaryBlue) / 3d)).ToBytePointer(temporaryPixelsPtr, targetGraySampleInfo.IsBigEndian);
                                 }
 
                                 // The grey channel is written at the start of the target pixel.
-                                TrySetChannel(targetPtr, 0, targetGray, ptemporaryPixels1, 0, targetGraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
+                                TrySetChannel(targetPtr, 0, targetGray, temporaryPixelsPtr, 0, targetGraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
                             }
                             else
                             {
@@ -203,9 +202,9 @@ namespace ElveDex.Imaging
                                 // becomes fully opaque.
                                 if (imageAlphaOffset == -1) // source not has alpha channel set alpha to 255
                                 {
-                                    *ptemporaryPixels1 = (byte)255;
-                                    ptemporaryPixels1[1] = (byte)255;
-                                    TrySetChannel(targetPtr, targetAlphaOffset, targetAlpha, ptemporaryPixels1, 0, targetGraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
+                                    *temporaryPixelsPtr = (byte)255;
+                                    temporaryPixelsPtr[1] = (byte)255;
+                                    TrySetChannel(targetPtr, targetAlphaOffset, targetAlpha, temporaryPixelsPtr, 0, targetGraySampleInfo, imageAlphaValue, imageAlphaInvertedValue);
                                 }
                                 else
                                 {
