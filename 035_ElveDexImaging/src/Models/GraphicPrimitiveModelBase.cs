@@ -295,11 +295,11 @@ namespace ElveDex.Imaging.Models
             if (obj == null)
                 return false;
 
-             var objAsPerson = obj as GraphicPrimitiveModelBase;
-            if (objAsPerson == null)
+             var primitive = obj as GraphicPrimitiveModelBase;
+            if (primitive == null)
                 return false;
             else
-                return Equals(objAsPerson);
+                return Equals(primitive);
         }
 
         /// <summary>
