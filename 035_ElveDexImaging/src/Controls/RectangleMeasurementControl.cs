@@ -281,8 +281,8 @@ namespace ElveDex.Imaging.Controls
         /// </summary>
         private static void AdornerCenterActionMove(RectangleMeasurementControl e, HashSet<Guid> modelIds, Point newPoint)
         {
-            var asd = e.Model.Center;
-            var delta = newPoint - asd;
+            var center = e.Model.Center;
+            var delta = newPoint - center;
 
             MoveFigureMessage.SendWith(new MoveFigureMessageData(modelIds, delta), null);
         }
