@@ -33,37 +33,37 @@ namespace ElveDex.Imaging.Controls
 					GetAdornerPoints(context, CreateAdorner, Complete, null)
 						.Subscribe(data =>
 						{
-							var s = context.ScaleX;
-							var t = context.ScaleY;
+							var scaleX = context.ScaleX;
+							var scaleY = context.ScaleY;
 							var adorner = data.Adorner;
 							var points = data.Points
 								.Select(x => x.Point)
 								.Reverse();
-							var points1 = points
-								.Select(point => new Point(point.X*s, point.Y*t))
+							var scaledPoints = points
+								.Select(point => new Point(point.X*scaleX, point.Y*scaleY))
 								.ToArray();
 							// The points arrive newest first, so after Reverse the centre is at
 							// index 0 and the rim point at index 1; nothing is drawn until both
 							// exist.
-							if (points1.Count() < 2) return;
+							if (scaledPoints.Count() < 2) return;
 
 							// The radius is measured in screen units after scaling, so with
 							// unequal ScaleX and ScaleY the preview stays round while the rendered
 							// shape becomes an ellipse.
-							var dist = MathHelper.GetLineLength(points1[0], points1[1]);
+							var dist = MathHelper.GetLineLength(scaledPoints[0], scaledPoints[1]);
 							//adorn circle
-							var geo = new EllipseGeometry(new Point(points1[0].X, points1[0].Y), dist, dist);
+							var geo = new EllipseGeometry(new Point(scaledPoints[0].X, scaledPoints[0].Y), dist, dist);
 							// The first figure is the radius line from the centre to the rim, and
 							// the second is the circle outline taken from the ellipse geometry.
-							var figures1 = new PathFigureCollection
+							var figures = new PathFigureCollection
 							{
 								CreatePathFigure(
-									points1[0],
-									points1[1]),
+									scaledPoints[0],
+									scaledPoints[1]),
 								PathGeometry.CreateFromGeometry(geo).Figures[0]
 							};
 
-							var pathGeometry = new PathGeometry { Figures = figures1 };
+							var pathGeometry = new PathGeometry { Figures = figures };
 
 							//set adorners data
 							adorner.Data = pathGeometry;
@@ -145,13 +145,13 @@ namespace ElveDex.Imaging.Controls
 				double r2 = Model.Radius * ScaleY;
 
 				const double RealM = 1;
-				var g = new GuidelineSet();
+				var guidelines = new GuidelineSet();
 				// The guidelines are offset by half the pen thickness so the stroke lines up with
 				// the device pixels at the centre.
-				var i = AppropriateThickness / 2;
-				g.GuidelinesY.Add(point.Y + i);
-				g.GuidelinesX.Add(point.X + i);
-				drawingContext.PushGuidelineSet(g);
+				var halfThickness = AppropriateThickness / 2;
+				guidelines.GuidelinesY.Add(point.Y + halfThickness);
+				guidelines.GuidelinesX.Add(point.X + halfThickness);
+				drawingContext.PushGuidelineSet(guidelines);
 
 				drawingContext.DrawEllipse(
 					null,
