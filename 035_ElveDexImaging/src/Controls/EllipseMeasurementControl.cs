@@ -50,15 +50,15 @@ namespace ElveDex.Imaging.Controls
                 if (IsSelected && RenderSelection)
                 {
                     //frame
-                    var dv = new GuidelineSet();
+                    var guidelines = new GuidelineSet();
                     var point1 = new Point(model.Point1.X * ScaleX, model.Point1.Y * ScaleY);
                     var point2 = new Point(model.Point2.X * ScaleX, model.Point2.Y * ScaleY);
-                    var thinness = AppropriateThickness / 2;
-                    dv.GuidelinesY.Add(point1.Y + thinness);
-                    dv.GuidelinesX.Add(point1.X + thinness);
-                    dv.GuidelinesY.Add(point2.Y + thinness);
-                    dv.GuidelinesX.Add(point2.X + thinness);
-                    drawingContext.PushGuidelineSet(dv);
+                    var halfThickness = AppropriateThickness / 2;
+                    guidelines.GuidelinesY.Add(point1.Y + halfThickness);
+                    guidelines.GuidelinesX.Add(point1.X + halfThickness);
+                    guidelines.GuidelinesY.Add(point2.Y + halfThickness);
+                    guidelines.GuidelinesX.Add(point2.X + halfThickness);
+                    drawingContext.PushGuidelineSet(guidelines);
                     var tempPen = new Pen(new SolidColorBrush(SelectedFigureColor), AppropriateThickness) { DashStyle = DashStyles.Dash };
 
                     var rect = new Rect(point1, point2);
