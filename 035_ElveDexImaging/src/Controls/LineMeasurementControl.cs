@@ -41,15 +41,15 @@ namespace ElveDex.Imaging.Controls
             // gives screen positions, e.g. a point at (100, 50) with scale 2 draws at (200, 100).
             var point1 = new Point(Model.Point1.X * ScaleX, Model.Point1.Y * ScaleY);
             var point2 = new Point(Model.Point2.X * ScaleX, Model.Point2.Y * ScaleY);
-            var gl = new GuidelineSet();
+            var guidelines = new GuidelineSet();
             // Guidelines are offset by half the stroke so the line edges snap to whole device
             // pixels and stay sharp instead of blurring across two pixels.
             var halfThickness = AppropriateThickness / 2;
-            gl.GuidelinesY.Add(point1.Y + halfThickness);
-            gl.GuidelinesX.Add(point1.X + halfThickness);
-            gl.GuidelinesY.Add(point2.Y + halfThickness);
-            gl.GuidelinesX.Add(point2.X + halfThickness);
-            drawingContext.PushGuidelineSet(gl);
+            guidelines.GuidelinesY.Add(point1.Y + halfThickness);
+            guidelines.GuidelinesX.Add(point1.X + halfThickness);
+            guidelines.GuidelinesY.Add(point2.Y + halfThickness);
+            guidelines.GuidelinesX.Add(point2.X + halfThickness);
+            drawingContext.PushGuidelineSet(guidelines);
 
             // The sensitive pen is drawn first, beneath the visible stroke.
             drawingContext.DrawLine(StrokeSensitivePen, point1, point2);
@@ -68,10 +68,10 @@ namespace ElveDex.Imaging.Controls
 
             // These guidelines are added after the set was already pushed onto the drawing
             // context.
-            gl.GuidelinesY.Add(dimy + halfThickness);
-            gl.GuidelinesX.Add(dimx + halfThickness);
-            gl.GuidelinesY.Add(-dimy + halfThickness);
-            gl.GuidelinesX.Add(-dimx + halfThickness);
+            guidelines.GuidelinesY.Add(dimy + halfThickness);
+            guidelines.GuidelinesX.Add(dimx + halfThickness);
+            guidelines.GuidelinesY.Add(-dimy + halfThickness);
+            guidelines.GuidelinesX.Add(-dimx + halfThickness);
             drawingContext.DrawLine(new Pen(new SolidColorBrush(Model.Color), AppropriateThickness), new Point(point1.X - dimx, point1.Y - dimy), new Point(point1.X + dimx, point1.Y + dimy));
             drawingContext.DrawLine(new Pen(new SolidColorBrush(Model.Color), AppropriateThickness), new Point(point2.X - dimx, point2.Y - dimy), new Point(point2.X + dimx, point2.Y + dimy));
 
