@@ -106,11 +106,11 @@ namespace ElveDex.Imaging.Controls
             var Xmax = _actualWidthHistogram;
             double halfPenWidth = penGray.Thickness / 2;
 
-            var gs = new GuidelineSet();
-            gs.GuidelinesX.Add(0 + halfPenWidth);
-            gs.GuidelinesX.Add(Xmax+halfPenWidth);
-            gs.GuidelinesY.Add(0 + halfPenWidth);
-            gs.GuidelinesY.Add(yMax + halfPenWidth);
+            var guidelines = new GuidelineSet();
+            guidelines.GuidelinesX.Add(0 + halfPenWidth);
+            guidelines.GuidelinesX.Add(Xmax+halfPenWidth);
+            guidelines.GuidelinesY.Add(0 + halfPenWidth);
+            guidelines.GuidelinesY.Add(yMax + halfPenWidth);
 
             // Tallest bin across all channels, so every channel in RGB mode shares one vertical
             // scale.
@@ -119,16 +119,16 @@ namespace ElveDex.Imaging.Controls
             // Pixels per count. This is zero when the histogram is empty, which keeps the division
             // below from running on zero.
             double koef = maxChannelValue == 0 ? 0 : Math.Max(yMax / maxChannelValue,0);
-            drawingContext.PushGuidelineSet(gs);
+            drawingContext.PushGuidelineSet(guidelines);
             DrawBorder(drawingContext,penIntensBrush,-1,0, Xmax,yMax);
             drawingContext.Pop();
 
             // These guidelines are added to the same set after the border is drawn, so the channel
             // and scale drawing snap to both the old and the new lines.
-            gs.GuidelinesX.Add(0 + halfPenWidth);
-            gs.GuidelinesY.Add(ActualHeight+2 + halfPenWidth);
+            guidelines.GuidelinesX.Add(0 + halfPenWidth);
+            guidelines.GuidelinesY.Add(ActualHeight+2 + halfPenWidth);
 
-            drawingContext.PushGuidelineSet(gs);
+            drawingContext.PushGuidelineSet(guidelines);
 
             // Starts with no stops. The channel drawing method fills it in, and the scale bar
             // below paints it. This is why the bar is drawn after the switch.
