@@ -310,16 +310,16 @@ namespace ElveDex.Imaging.Controls
                 Cursor = ImageEditorToolBase.GetCustomCursor("pack://application:,,,/ElveDex.Resources;component/Cursors/MouseOver.cur"),
                 GetGeometry = (p, d) =>
                 {
-                    var text1 = this.GetFormatedText();
+                    var formattedText = this.GetFormatedText();
                     var point = new Point(Model.Point1.X, Model.Point1.Y);
-                    var geometry = text1.BuildGeometry(point);
+                    var geometry = formattedText.BuildGeometry(point);
 
                     // A frozen geometry cannot take a transform, so it is cloned before the scale
                     // is set; the result is frozen again before it is returned.
-                    var geometry1 = geometry.IsFrozen ? geometry.Clone() : geometry;
-                    geometry1.Transform = new ScaleTransform(this.ScaleX, this.ScaleY);
-                    geometry1.Freeze();
-                    return new Tuple<Geometry, GuidelineSet>(geometry1, new GuidelineSet());
+                    var scaledGeometry = geometry.IsFrozen ? geometry.Clone() : geometry;
+                    scaledGeometry.Transform = new ScaleTransform(this.ScaleX, this.ScaleY);
+                    scaledGeometry.Freeze();
+                    return new Tuple<Geometry, GuidelineSet>(scaledGeometry, new GuidelineSet());
                 },
                 ActionMove = AdornerActionMove
             };
