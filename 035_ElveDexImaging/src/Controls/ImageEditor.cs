@@ -765,7 +765,7 @@ namespace ElveDex.Imaging.Controls
             this.contextMenuImageEditor = (ContextMenu)dic["ContextMenuImageEditor"];
 
             this.contextMenuMeasurements = (ContextMenu)dic["ContextMenuMeasurements"];
-            this.menuItemEditAnnotations = (MenuItem) this.contextMenuMeasurements.Items.Cast<MenuItem>().FirstOrDefault(item => item.Name == "menuItemEditAnnotations");
+            this.menuItemEditAnnotations = this.contextMenuMeasurements.Items.Cast<MenuItem>().FirstOrDefault(item => item.Name == "menuItemEditAnnotations");
 
 
             this.CopyCommand = new AsyncCommand(this.CopyCommandExecute, this.CanCopyCommandExecute, true);
