@@ -29,20 +29,18 @@ namespace ElveDex.Imaging.Controls
         {
             public override IDisposable Attach(IImageEditorToolContext context)
             {
-                var context1 = context;
-
                 var customCursor = GetCustomCursor("pack://application:,,,/ElveDex.Resources;component/Cursors/Draw.cur");
-                context1.PushCursor(customCursor);
-                context1.IsToolInputSurfaceActive = true;
+                context.PushCursor(customCursor);
+                context.IsToolInputSurfaceActive = true;
 
                 // Preview stream; each emission rebuilds the whole geometry and re-adds the
                 // adorner for the current points.
-                var adornerSubscription = this.GetAdornerPoints(context1, CreateAdorner, Complete)
+                var adornerSubscription = this.GetAdornerPoints(context, CreateAdorner, Complete)
                     .Subscribe(
                         data =>
                         {
-                            var scaleX = context1.ScaleX;
-                            var scaleY = context1.ScaleY;
+                            var scaleX = context.ScaleX;
+                            var scaleY = context.ScaleY;
                             var adorner = data.Adorner;
                             // The list's head holds the latest point (Complete checks Head), so
                             // Reverse puts points in drawing order with the first point at index
@@ -72,10 +70,10 @@ namespace ElveDex.Imaging.Controls
                             var pathGeometry = new PathGeometry() { Figures = figures };
                             adorner.Data = pathGeometry;
 
-                            context1.AdornerService.AddAdorner(adorner, 0, 0);
+                            context.AdornerService.AddAdorner(adorner, 0, 0);
                         });
 
-                var addItemSubscription = GetFinalPoints(context1, Complete)
+                var addItemSubscription = GetFinalPoints(context, Complete)
                     .Subscribe(async points =>
                         {
                             // Final points stay in image pixels, so the pixel length is
@@ -128,8 +126,8 @@ namespace ElveDex.Imaging.Controls
                 {
                     adornerSubscription.Dispose();
                     addItemSubscription.Dispose();
-                    context1.IsToolInputSurfaceActive = false;
-                    context1.PopCursor();
+                    context.IsToolInputSurfaceActive = false;
+                    context.PopCursor();
                 });
             }
 
