@@ -239,9 +239,6 @@ namespace ElveDex.Imaging.Tools
             var leftMouseDown = input.MouseDown.Where(e => e.ChangedButton == MouseButton.Left);
             mutate = mutate ?? (x => x);
 
-            // Copied so the handler above reads the argument captured at call time.
-            var tmpIsFinalPoints = isFinalPoints;
-
             // Only a left click made while no gesture is running opens a new inner sequence. Later
             // clicks go into the running sequence as Start points.
             IObservable<MouseButtonEventArgs> exprStart = leftMouseDown.Where(x => !isToolActive)
@@ -258,7 +255,7 @@ namespace ElveDex.Imaging.Tools
                     // Marks the right-button release as handled only in final-points mode, which
                     // stops it routing further. In adorner mode (isFinalPoints false) it keeps
                     // routing.
-                    e.Handled = tmpIsFinalPoints;
+                    e.Handled = isFinalPoints;
                     return PointInfo.Break();
                 });
                 var escapeDown = input.KeyDown.Where(e => e.Key == Key.Escape).Select(e => PointInfo.Break());
