@@ -216,10 +216,8 @@ namespace ElveDex.Imaging.Codecs
                                                };
                 }
                 // Version part 
-                var versionDocument = version;
-
                 // CreatedOn takes the current time, not the image's Created value.
-                versionDocument.Document = new ImageVersionElement
+                version.Document = new ImageVersionElement
                                                {
                                                    CreatedOn = DateTimeOffset.Now,
                                                    Layers =
