@@ -168,8 +168,7 @@ namespace ElveDex.Imaging.Codecs
             // the ruler extends the canvas up or to the left.
             measurementsOffset = new Point(0, 0);
 
-            BitmapSource initialBitmapSource = image.ImageLayer;
-            BitmapSource source = initialBitmapSource;
+            BitmapSource source = image.ImageLayer;
 
             DpiConvertedImage dpiConvertedImage = null;
 
