@@ -73,6 +73,7 @@ namespace ElveDex.Camera.ValneRa.Settings
 			settings[SettingNames.Gain] = 0.ToString();
 			settings[SettingNames.PowerlineFrequency] = PowerlineFrequencies.Frequency50Hz.ToString();
 			settings[SettingNames.AutoExposurePriority] = false.ToString();
+			settings[SettingNames.Denoise] = 0.ToString();
         }
 
 		public Resolution Resolution
@@ -417,10 +418,6 @@ namespace ElveDex.Camera.ValneRa.Settings
 			}
 		}
 
-		/// <summary>
-		/// The constructor sets no Denoise entry, so reading this before a value is set or loaded
-		/// fails on the dictionary lookup.
-		/// </summary>
 		public int Denoise
 		{
 			get
