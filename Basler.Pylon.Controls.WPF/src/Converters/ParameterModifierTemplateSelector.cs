@@ -39,7 +39,7 @@ namespace Basler.Pylon.Controls.WPF.Converters
       {
         bool isReadonly = (bool)values[1];
 
-        if (!isReadonly)
+        if (isReadonly)
         {
           return modifierType == ParameterValueRepresentation.Boolean
             ? BooleanDisabledDataTemplate
