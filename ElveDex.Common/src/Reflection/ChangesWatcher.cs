@@ -65,6 +65,7 @@ namespace ElveDex.Common.Reflection
                         var observer = childWatcherSource(x);
                         // Kept here so Dispose reaches the child observer if it is IDisposable.
                         allWatchers.Add(observer);
+                        allWatchers.Add(observer.HasChangesObservable.Subscribe(y => Action()));
                     })
                     .Skip(1)
                     .Subscribe(x =>

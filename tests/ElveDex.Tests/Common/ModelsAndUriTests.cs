@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using ElveDex.Common.Extensions;
 using ElveDex.Common.Models;
+using ElveDex.Common.Reflection;
 using ElveDex.Common.Services;
 using ElveDex.Common.Services.UriResolution;
 using ElveDex.VideoRecording;
@@ -107,6 +109,33 @@ namespace ElveDex.Tests.Common
             Assert.Equal(0.25, loaded[1].Coefficient);
             Assert.Equal(calibrations[1].Id, single.Id);
             Assert.Equal(0.25, single.Coefficient);
+        }
+
+        private class Node : INotifyPropertyChanged
+        {
+            private string name;
+
+            public event PropertyChangedEventHandler PropertyChanged;
+
+            public Node Child { get; set; }
+
+            public string Name
+            {
+                get { return name; }
+                set { name = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Name))); }
+            }
+        }
+
+        [Fact]
+        public void ChangesWatcherReportsAChangeInsideAWatchedChild()
+        {
+            var root = new Node { Child = new Node() };
+            var watcher = ChangesWatcher<Node>.Create(root)
+                .WatchOn(x => x.Child, child => ChangesWatcher<Node>.Create(child).WatchOn(x => x.Name));
+
+            root.Child.Name = "changed";
+
+            Assert.True(watcher.HasChanges);
         }
     }
 }
