@@ -180,7 +180,7 @@ namespace ElveDex.Imaging.UI.ViewModels
         /// <summary>
         /// Register SelectedFontSize property.
         /// </summary>
-        public static readonly PropertyData SelectedFontSizeProperty = RegisterProperty("SelectedFontSize", typeof(int), 12d);
+        public static readonly PropertyData SelectedFontSizeProperty = RegisterProperty("SelectedFontSize", typeof(int), 12);
 
         /// <summary>
         /// Register SelectedStrokeWidth property.
