@@ -117,6 +117,9 @@ namespace ElveDex.Imaging.UI.ViewModels
             if (Image.IsNew)
             {
                 SaveAs();
+                // Save As only opens the backstage. The document counts as saved once the file is
+                // written and reloaded; a cancelled or failed Save As leaves the changes pending.
+                return;
             }
             else
             {
@@ -138,8 +141,7 @@ namespace ElveDex.Imaging.UI.ViewModels
                 RaisePropertyChanged(() => Image);
             }
 
-            // Marks the current state as saved. This runs after both the Save As path and the
-            // normal save path.
+            // Marks the current state as saved after the normal save path.
             SavedModificationId = CurrentModificationId;
             HasChanges = false;
         }
