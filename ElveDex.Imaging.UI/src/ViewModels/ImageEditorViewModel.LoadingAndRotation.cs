@@ -110,7 +110,28 @@ namespace ElveDex.Imaging.UI.ViewModels
         private async void OnReloadDocumentMessageMessageReceived(ReloadDocumentMessage message)
         {
             path = message.Data.LocalPath;
-            var imageModel = await imageService.ReadImageAsync(path);
+            ImageModel imageModel = null;
+            string exceptionKey = null;
+            try
+            {
+                imageModel = await imageService.ReadImageAsync(path);
+            }
+            catch (FileNotFoundException)
+            {
+                exceptionKey = "FileNotFoundExceptionMessage";
+            }
+            catch (NotSupportedException)
+            {
+                exceptionKey = "ImageFormatNotSupportedExceptionMessage";
+            }
+            // A file that cannot be read is reported, and the document keeps the image it holds.
+            if (exceptionKey != null)
+            {
+                await messageService.ShowErrorAsync(
+                    LanguageService.GetString<ImageEditorViewModel>(exceptionKey),
+                    string.Empty);
+                return;
+            }
             Image = imageModel;
             // A freshly read image starts with no saved modification id, and the undo history for
             // the old file is cleared with it.
