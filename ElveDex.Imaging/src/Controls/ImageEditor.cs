@@ -1358,15 +1358,17 @@ namespace ElveDex.Imaging.Controls
 
 
 		/// <summary>Generate measurement id</summary>
-		public string GenerateId(Type type)
+		/// <param name="type">Measurement type</param>
+		/// <param name="pending">Measurements of that type numbered but not yet added</param>
+		public string GenerateId(Type type, int pending = 0)
 		{
 			// The id prefix comes from a resource key built from the type name with "Model"
-			// replaced by "IdPrefix". The number is one more than the current count of that type,
-			// so ids can repeat after deletions.
+			// replaced by "IdPrefix". The number is one more than the current count of that type
+			// plus the pending ones, so ids can repeat after deletions.
 			string idPrefix = this.languageService.GetAssemblyResourcesString(type.Name.Replace("Model", "IdPrefix"));
 			return string.Format("{0} {1}",
 								 idPrefix,
-								 this.Image.Measurements.Count(x => x.GetType() == type) + 1);
+								 this.Image.Measurements.Count(x => x.GetType() == type) + pending + 1);
 		}
 
 
@@ -2183,13 +2185,14 @@ namespace ElveDex.Imaging.Controls
 
                 // Pasted items get new ids, so pasting the same clipboard content twice never
                 // produces duplicate ids. Measurements also get a new user id numbered after the
-                // existing ones of their type.
+                // existing ones of their type and the pasted ones of that type before them.
                 item.Id = Guid.NewGuid();
 
                 var measurement = item as MeasurementModelBase;
                 if (measurement != null)
                 {
-                    measurement.UserId = this.GenerateId(measurement.GetType());
+                    measurement.UserId = this.GenerateId(measurement.GetType(),
+                        primitivesList.GraphicPrimitives.TakeWhile(p => p != item).Count(p => p.GetType() == item.GetType()));
                 }
             }
 
