@@ -1796,12 +1796,12 @@ namespace ElveDex.Imaging.Controls
             double multi = cal * mousePosition.X / Math.Max(this.Scale, 0.01);
 			this.MousePosition = new Point(Math.Round(multi, 2), Math.Round(cal * mousePosition.Y / Math.Max(this.Scale, 0.01), 2));
 			
-			// The bounds test runs on the calibrated, rounded position, so with a calibration
-			// coefficient other than 1 it is compared against pixel counts in calibrated units.
+			// The bounds test and the pixel readout use the uncalibrated position in image pixels.
 			// Outside the image the displayed position is reset to the origin and the pixel
 			// readout is not updated.
-			if (this.MousePosition.X >= this.Image.ImageLayer.PixelWidth ||
-				this.MousePosition.Y >= this.Image.ImageLayer.PixelHeight ||
+			var pixelPosition = new Point(mousePosition.X / Math.Max(this.Scale, 0.01), mousePosition.Y / Math.Max(this.Scale, 0.01));
+			if (pixelPosition.X >= this.Image.ImageLayer.PixelWidth ||
+				pixelPosition.Y >= this.Image.ImageLayer.PixelHeight ||
 				position.X < 0 || position.Y < 0)
 			{
 				this.MousePosition = new Point(0.0, 0.0);
@@ -1813,11 +1813,11 @@ namespace ElveDex.Imaging.Controls
 			if (this.Image.ImageLayer.Format == PixelFormats.Gray8 ||
 				this.Image.ImageLayer.Format == PixelFormats.Gray16)
 			{
-                this.Grayscale = this.GetGrayPixel(this.Image.ImageLayer, this.MousePosition.X, this.MousePosition.Y);
+                this.Grayscale = this.GetGrayPixel(this.Image.ImageLayer, pixelPosition.X, pixelPosition.Y);
 			}
 			else
 			{
-				this.PixelRGB = this.GetColorPixel(this.Image.ImageLayer, this.MousePosition.X, this.MousePosition.Y);
+				this.PixelRGB = this.GetColorPixel(this.Image.ImageLayer, pixelPosition.X, pixelPosition.Y);
 			}
 		}
 
