@@ -1754,8 +1754,13 @@ namespace ElveDex.Imaging.Controls
 		{
             // Fit-to-view takes the smaller of the width and height ratios, so the whole image
             // fits inside the viewport. For example, a 1000x500 viewport and a 2000x2000 image
-            // give min(0.5, 0.25) = 0.25. This needs both the template and an image with a layer
-            // to be present.
+            // give min(0.5, 0.25) = 0.25. This needs the template to be present; without an image
+            // with a layer the scale stays as it is.
+            if (this.Image == null || this.Image.ImageLayer == null)
+            {
+                return;
+            }
+
             var horScale = this.scrollViewer.ActualWidth / this.Image.ImageLayer.PixelWidth;
             var vertScale = this.scrollViewer.ActualHeight / this.Image.ImageLayer.PixelHeight;
 
