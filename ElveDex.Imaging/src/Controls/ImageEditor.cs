@@ -2156,10 +2156,10 @@ namespace ElveDex.Imaging.Controls
         private Task PasteCommandExecute()
         {
             // Paste reads the clipboard as a string in the editor's own data format. When it is
-            // absent or blank the command does nothing.
+            // absent or blank, or no image with a layer is loaded, the command does nothing.
             string data = (string) Clipboard.GetData(ClipboarDataFormat);
 
-            if (string.IsNullOrWhiteSpace(data))
+            if (string.IsNullOrWhiteSpace(data) || this.Image == null || this.Image.ImageLayer == null)
             {
                 return TaskEx.FromResult(null as object);
             }
