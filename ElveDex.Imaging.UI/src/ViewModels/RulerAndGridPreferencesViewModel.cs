@@ -591,7 +591,7 @@ namespace ElveDex.Imaging.UI.ViewModels
             {
                 case LengthUnit.Centimeter:
                 {
-                    coeff = Calibration.Coefficient;
+                    coeff = Calibration.Coefficient * CentimeterToInch;
                     break;
                 }
                 case LengthUnit.Millimeter:
