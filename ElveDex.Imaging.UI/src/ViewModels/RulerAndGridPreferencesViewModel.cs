@@ -611,7 +611,7 @@ namespace ElveDex.Imaging.UI.ViewModels
                 }
                 case LengthUnit.Inch:
                 {
-                    coeff = Calibration.Coefficient * CentimeterToInch;
+                    coeff = Calibration.Coefficient;
                     break;
                 }
             }
