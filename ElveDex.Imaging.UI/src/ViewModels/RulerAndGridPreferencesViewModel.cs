@@ -614,6 +614,11 @@ namespace ElveDex.Imaging.UI.ViewModels
                     coeff = Calibration.Coefficient;
                     break;
                 }
+                case LengthUnit.Uinc:
+                {
+                    coeff = Calibration.Coefficient * MicroinchToInch;
+                    break;
+                }
             }
 
             // Guards the divisions below. If the factor is near zero, the method returns and the
