@@ -629,21 +629,33 @@ namespace ElveDex.Imaging.UI.ViewModels
             }
 
             HorizontalOffset = HorizontalRulerZero * HorizontalCorrectCoeff;
-            // Pixel and percentage values are not divided by the factor. With calibration, a
-            // percentage is not scaled by the image size either.
-            if(SelectedHorizontalUnit != Units.Pixels && SelectedHorizontalUnit != Units.Percents)
+            // Pixel values are not divided by the factor, and a percentage is scaled by the image
+            // size as without calibration.
+            if(SelectedHorizontalUnit == Units.Percents)
+            {
+                HorizontalOffset = HorizontalOffset * ImageWidth / 100.0;
+            }
+            else if(SelectedHorizontalUnit != Units.Pixels)
             {
                 HorizontalOffset /= coeff;
             }
 
             VerticalOffset = VerticalRulerZero * VerticalCorrectCoeff;
-            if(SelectedVerticalUnit != Units.Pixels && SelectedVerticalUnit != Units.Percents)
+            if(SelectedVerticalUnit == Units.Percents)
+            {
+                VerticalOffset = VerticalOffset * ImageHeight / 100.0;
+            }
+            else if(SelectedVerticalUnit != Units.Pixels)
             {
                 VerticalOffset /= coeff;
             }
 
             GridLineStep = GridLineValue * GridLineCorrectCoeff;
-            if(SelectedGridLineUnit != Units.Pixels && SelectedGridLineUnit != Units.Percents)
+            if(SelectedGridLineUnit == Units.Percents)
+            {
+                GridLineStep = GridLineStep * ImageWidth / 100.0;
+            }
+            else if(SelectedGridLineUnit != Units.Pixels)
             {
                 GridLineStep /= coeff;
             }
