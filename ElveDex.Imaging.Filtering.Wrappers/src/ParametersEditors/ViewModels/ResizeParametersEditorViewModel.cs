@@ -240,28 +240,28 @@ namespace ElveDex.Imaging.Filtering.Wrappers.ParametersEditors.ViewModels
 		#region Calc Methods
 
 		/// <summary>
-		/// In Percent mode this returns the scale as a whole percent. For example, a scale of 1.234
-		/// gives 123, so the pixel size field only holds whole numbers in both modes.
+		/// In Percent mode this returns the scale as a percent rounded to the 0.01 step, so a scale
+		/// of 1.23456 gives 123.46; in Pixel mode it returns whole pixels.
 		/// </summary>
-		int CalcPixelWidth()
+		double CalcPixelWidth()
 		{
 			var pixelWidth = initialWidth * WidthScale;
 
 			switch(PixelUnits)
 			{
-					case PixelDimensionUnits.Percent: return (int) Math.Round((pixelWidth / initialWidth * 100));
+					case PixelDimensionUnits.Percent: return Math.Round(pixelWidth / initialWidth * 100, 2);
 							case PixelDimensionUnits.Pixel: return (int) Math.Round(pixelWidth);
 					default: throw new NotImplementedException();
 			}
 		}
 
-		int CalcPixelHeight()
+		double CalcPixelHeight()
 		{
 			var pixelHeight = initialHeight * HeightScale;
 
 			switch(PixelUnits)
 			{
-					case PixelDimensionUnits.Percent: return (int) Math.Round((pixelHeight / initialHeight * 100));
+					case PixelDimensionUnits.Percent: return Math.Round(pixelHeight / initialHeight * 100, 2);
 							case PixelDimensionUnits.Pixel: return (int) Math.Round(pixelHeight);
 					default: throw new NotImplementedException();
 			}
