@@ -18,13 +18,9 @@ namespace ElveDex.VideoRecording
     public class VideoRecorder : IVideoRecorder, INotifyPropertyChanged
     {
         private readonly bool frameAligned;
-        /// <summary>
-        /// A single token source for the recorder's lifetime; once cancelled by Stop, a later Start
-        /// would have its queue Add and Take cancelled at once.
-        /// </summary>
-        private readonly CancellationTokenSource frameProcessingCancellationTokenSource = new CancellationTokenSource();
+        private CancellationTokenSource frameProcessingCancellationTokenSource = new CancellationTokenSource();
         private readonly IObservable<Frame> frameSource;
-        private readonly BlockingCollection<FrameData> queueFrameData = new BlockingCollection<FrameData>( new ConcurrentQueue<FrameData>() );
+        private BlockingCollection<FrameData> queueFrameData = new BlockingCollection<FrameData>( new ConcurrentQueue<FrameData>() );
         private bool disposed;
         private DateTime recordStartTime;
         private Stopwatch stopWatch;
@@ -116,6 +112,11 @@ namespace ElveDex.VideoRecording
             var rate = ( int )Math.Round( FrameRate, 0 );
 
             writer.Open( OutputFileName, Width, Height, rate, VideoCodec, BitRate );
+
+            // A fresh token and queue, so a Start after Stop is not cancelled at once and writes none
+            // of the frames the last recording left queued.
+            frameProcessingCancellationTokenSource = new CancellationTokenSource();
+            queueFrameData = new BlockingCollection<FrameData>( new ConcurrentQueue<FrameData>() );
 
             // Subscribing before State becomes Recording is harmless, since OnNext drops frames until
             // then.

@@ -65,6 +65,27 @@ namespace ElveDex.Tests.VideoRecording
         }
 
         [Fact]
+        public void Start_after_Stop_records_the_new_frames_and_none_left_from_the_last_recording()
+        {
+            using ( var recorder = new VideoRecorder( frames, file, 640, 480, 25, VideoCodec.Raw, 1000000 ) ) {
+                recorder.Start();
+                // Pushed faster than they are written, so some are still queued when Stop comes.
+                var red = Solid( 640, 480, Color.Red );
+                for ( var i = 0; i < 50; i++ ) {
+                    Push( red, DateTime.Now.AddMilliseconds( 40 * i ) );
+                }
+                recorder.Stop();
+
+                recorder.Start();
+                Push( Solid( 640, 480, Color.Blue ), DateTime.Now );
+                Drain( recorder );
+            }
+
+            var avi = Avi.Read( file );
+            Assert.Equal( new[] { Color.Blue.ToArgb() }, avi.Pictures.ConvertAll( p => avi.CenterPixel( p ).ToArgb() ) );
+        }
+
+        [Fact]
         public void Calls_from_the_wrong_state_are_rejected()
         {
             var recorder = new VideoRecorder( frames, file, 16, 16, 25, VideoCodec.Raw, 1000000 );
@@ -91,7 +112,8 @@ namespace ElveDex.Tests.VideoRecording
         private static void Drain( VideoRecorder recorder )
         {
             var queue = ( ICollection )typeof( VideoRecorder ).GetField( "queueFrameData", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( recorder );
-            Assert.True( SpinWait.SpinUntil( () => queue.Count == 0, 5000 ) );
+            // Count falls as soon as Take's wait succeeds, before the frame leaves the queue, so look at the items.
+            Assert.True( SpinWait.SpinUntil( () => !queue.GetEnumerator().MoveNext(), 5000 ) );
         }
 
         // Reads back the AVI header and idx1 index of a recording.
