@@ -125,10 +125,11 @@ namespace ElveDex.VideoRecording
             stopWatch = new Stopwatch();
             stopWatch.Start();
 
-            State = VideoRecordingState.Recording;
-
+            // Set before State becomes Recording, so no frame is offset from an unset or old start time.
             // Frames stamped before this moment give negative offsets.
             recordStartTime = DateTime.Now;
+
+            State = VideoRecordingState.Recording;
 
             threadProcessNextFrame = new Thread( ProcessFrames );
             threadProcessNextFrame.IsBackground = true;
