@@ -11,11 +11,14 @@ namespace ElveDex.VideoRecording
     {
         internal Bitmap Frame { get; private set; }
         internal TimeSpan TimeStamp { get; private set; }
+        // Set when Frame is the recorder's own scaled copy, which it disposes once written.
+        internal bool Scaled { get; private set; }
 
-        internal FrameData( Bitmap frame, TimeSpan ts )
+        internal FrameData( Bitmap frame, TimeSpan ts, bool scaled )
         {
             Frame = frame;
             TimeStamp = ts;
+            Scaled = scaled;
         }
     }
 }

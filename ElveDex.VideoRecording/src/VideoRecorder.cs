@@ -210,7 +210,7 @@ namespace ElveDex.VideoRecording
                        : frame.Bitmap;
 
             try {
-                queueFrameData.Add( new FrameData( bitmap, ts ),
+                queueFrameData.Add( new FrameData( bitmap, ts, bitmap != frame.Bitmap ),
                                     frameProcessingCancellationTokenSource.Token );
             }
             catch {
@@ -232,6 +232,10 @@ namespace ElveDex.VideoRecording
                 }
 
                 writer.WriteVideoFrame( frameData.Frame, frameData.TimeStamp );
+
+                if ( frameData.Scaled ) {
+                    frameData.Frame.Dispose();
+                }
             }
         }
     }
