@@ -110,9 +110,9 @@ namespace ElveDex.Tests.VideoPlayer
                 frames.OnNext(new Frame(new Bitmap(32, 24), start.AddMilliseconds(i * 40)));
             }
 
-            // Stop drops what is still queued.
+            // Stop drops what is still queued; Count falls before Take has removed the frame, so look at the items.
             var queue = (ICollection)typeof(VideoRecorder).GetField("queueFrameData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(recorder);
-            Assert.True(SpinWait.SpinUntil(() => queue.Count == 0, 5000));
+            Assert.True(SpinWait.SpinUntil(() => !queue.GetEnumerator().MoveNext(), 5000));
             recorder.Stop();
             return file;
         }
