@@ -18,9 +18,9 @@ namespace ElveDex.VideoRecording
     public class VideoRecorder : IVideoRecorder, INotifyPropertyChanged
     {
         private readonly bool frameAligned;
-        private CancellationTokenSource frameProcessingCancellationTokenSource = new CancellationTokenSource();
+        private CancellationTokenSource frameProcessingCancellationTokenSource;
         private readonly IObservable<Frame> frameSource;
-        private BlockingCollection<FrameData> queueFrameData = new BlockingCollection<FrameData>( new ConcurrentQueue<FrameData>() );
+        private BlockingCollection<FrameData> queueFrameData;
         private bool disposed;
         private DateTime recordStartTime;
         private Stopwatch stopWatch;
@@ -113,8 +113,8 @@ namespace ElveDex.VideoRecording
 
             writer.Open( OutputFileName, Width, Height, rate, VideoCodec, BitRate );
 
-            // A fresh token and queue, so a Start after Stop is not cancelled at once and writes none
-            // of the frames the last recording left queued.
+            // Each recording gets its own token and queue, so a Start after Stop is not cancelled at
+            // once and writes none of the frames the last recording left queued.
             frameProcessingCancellationTokenSource = new CancellationTokenSource();
             queueFrameData = new BlockingCollection<FrameData>( new ConcurrentQueue<FrameData>() );
 
